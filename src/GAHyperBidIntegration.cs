@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GAHyperBidIntegration : MonoBehaviour {
+
+    /// <summary>
+    /// The body is empty, so the callback passed in is never called.
+    /// </summary>
+    public static void ListenForImpressions (System.Action<string> callback) {
+    }
+
+}

@@ -1,0 +1,9 @@
+public class GAIronSourceIntegration {
+
+    /// <summary>
+    /// The body is empty, so the callback passed in is never called.
+    /// </summary>
+    public static void ListenForImpressions (System.Action<string> callback) {
+    }
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Utils.RenderUtils
+{
+    public static class CameraExtensions
+    {
+        /// <summary>
+        /// Gives the world-space view of an orthographic camera with zero depth; e.g. size 5 on a
+        /// 16:9 screen gives 17.78 by 10.
+        /// </summary>
+        public static Bounds OrthographicBounds(this Camera camera)
+        {
+            float screenAspect = (float)Screen.width / (float)Screen.height;
+            float cameraHeight = camera.orthographicSize * 2;
+            Bounds bounds = new Bounds(
+            camera.transform.position,
+            new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
+            return bounds;
+        }
+    }
+}
