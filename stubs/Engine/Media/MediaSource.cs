@@ -1,0 +1,121 @@
+// Stand-in for a media file or stream as the video players see it: its length and whether it opens.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    internal static class MediaSource
+    {
+        public const double DefaultSeconds = 60.0;
+
+        static readonly Dictionary<string, double> lengths = new Dictionary<string, double>();
+        static readonly HashSet<string> failing = new HashSet<string>();
+
+        public static void SetLength(string path, double seconds)
+        {
+            lock (lengths)
+            {
+                lengths[path ?? ""] = seconds;
+            }
+        }
+
+        public static void SetFails(string path, bool fails)
+        {
+            lock (failing)
+            {
+                if (fails)
+                {
+                    failing.Add(path ?? "");
+                }
+                else
+                {
+                    failing.Remove(path ?? "");
+                }
+            }
+        }
+
+        public static void Clear()
+        {
+            lock (lengths)
+            {
+                lengths.Clear();
+            }
+            lock (failing)
+            {
+                failing.Clear();
+            }
+        }
+
+        // Length in seconds: the media's own setting, else GAME_MEDIA_SECONDS, else 60 s.
+        public static double LengthOf(string path)
+        {
+            lock (lengths)
+            {
+                double seconds;
+                if (lengths.TryGetValue(path ?? "", out seconds))
+                {
+                    return Math.Max(0.0, seconds);
+                }
+            }
+            string setting = Environment.GetEnvironmentVariable("GAME_MEDIA_SECONDS");
+            double value;
+            if (!string.IsNullOrEmpty(setting)
+                && double.TryParse(setting, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            {
+                return Math.Max(0.0, value);
+            }
+            return DefaultSeconds;
+        }
+
+        // True when the media cannot be opened: marked as failing, or a local file that is absent.
+        public static bool Fails(string path)
+        {
+            lock (failing)
+            {
+                if (failing.Contains(path ?? ""))
+                {
+                    return true;
+                }
+            }
+            string local = LocalPath(path);
+            return local != null && !File.Exists(local);
+        }
+
+        // The file a path names, or null for a remote stream.
+        public static string LocalPath(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return null;
+            }
+            Uri uri;
+            if (Uri.TryCreate(path, UriKind.Absolute, out uri))
+            {
+                return uri.IsFile ? uri.LocalPath : null;
+            }
+            return path;
+        }
+    }
+
+    public static partial class Player
+    {
+        // Sets the length in seconds of the media at this path or URL (else GAME_MEDIA_SECONDS, else 60 s).
+        public static void SetMediaLength(string pathOrUrl, double seconds)
+        {
+            MediaSource.SetLength(pathOrUrl, seconds);
+        }
+
+        // Makes opening this path or URL fail as a broken stream would (a missing local file always fails).
+        public static void SetMediaFails(string pathOrUrl, bool fails = true)
+        {
+            MediaSource.SetFails(pathOrUrl, fails);
+        }
+
+        public static void ClearMediaSettings()
+        {
+            MediaSource.Clear();
+        }
+    }
+}
