@@ -48,15 +48,18 @@ namespace UnityEngine
             }
         }
 
-        // Length in seconds: the media's own setting, else GAME_MEDIA_SECONDS, else 60 s.
-        public static double LengthOf(string path)
+        // Length in seconds: the media's own setting (under any of its names), else GAME_MEDIA_SECONDS, else 60 s.
+        public static double LengthOf(params string[] names)
         {
             lock (lengths)
             {
-                double seconds;
-                if (lengths.TryGetValue(path ?? "", out seconds))
+                foreach (string name in names)
                 {
-                    return Math.Max(0.0, seconds);
+                    double seconds;
+                    if (lengths.TryGetValue(name ?? "", out seconds))
+                    {
+                        return Math.Max(0.0, seconds);
+                    }
                 }
             }
             string setting = Environment.GetEnvironmentVariable("GAME_MEDIA_SECONDS");
@@ -69,17 +72,21 @@ namespace UnityEngine
             return DefaultSeconds;
         }
 
-        // True when the media cannot be opened: marked as failing, or a local file that is absent.
-        public static bool Fails(string path)
+        // True when the media cannot be opened: marked as failing (under any of its names), or a
+        // local file that is absent (the first name is the full path).
+        public static bool Fails(params string[] names)
         {
             lock (failing)
             {
-                if (failing.Contains(path ?? ""))
+                foreach (string name in names)
                 {
-                    return true;
+                    if (failing.Contains(name ?? ""))
+                    {
+                        return true;
+                    }
                 }
             }
-            string local = LocalPath(path);
+            string local = LocalPath(names.Length > 0 ? names[0] : null);
             return local != null && !File.Exists(local);
         }
 

@@ -110,7 +110,7 @@ namespace RenderHeads.Media.AVProVideo
             MediaPath = new MediaPath(path.Path, path.PathType);
             openedPath = path.GetResolvedFullPath();
             playRequested = autoPlay;
-            if (MediaSource.Fails(openedPath) || MediaSource.Fails(path.Path))
+            if (MediaSource.Fails(openedPath, path.Path))
             {
                 state = State.Failing;
             }
@@ -189,7 +189,7 @@ namespace RenderHeads.Media.AVProVideo
             openingStep++;
             if (openingStep == 1)
             {
-                duration = MediaSource.LengthOf(openedPath);
+                duration = MediaSource.LengthOf(openedPath, MediaPath.Path);
                 hasMetaData = true;
                 Events.Invoke(this, MediaPlayerEvent.EventType.MetaDataReady, ErrorCode.None);
             }
