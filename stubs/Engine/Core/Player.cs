@@ -76,6 +76,9 @@ namespace UnityEngine
         /// <summary>Registers an asset that Resources.Load returns for the path.</summary>
         public static void AddResource(string path, Object asset) => resources[path] = asset;
 
+        /// <summary>The first registered asset of that type.</summary>
+        public static Object FindAsset(Type type) => resources.Values.FirstOrDefault(type.IsInstanceOfType);
+
         internal static Object GetResource(string path) => resources.TryGetValue(path, out var o) ? o : null;
 
         internal static IEnumerable<KeyValuePair<string, Object>> AllResources => resources;
