@@ -1,0 +1,132 @@
+// Stand-in for Unity's Animator and legacy Animation: they keep parameters and the current state name; nothing moves.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        internal float enteredAt;
+
+        public bool IsName(string name) => stateName == name;
+
+        public int shortNameHash => Animator.StringToHash(stateName ?? "");
+
+        public float length => 1f;
+
+        /// <summary>Time in the state, in state lengths (one second each).</summary>
+        public float normalizedTime => Time.time - enteredAt;
+    }
+
+    public class Animator : Behaviour
+    {
+        // Parameters by name; a trigger is a bool that stays set until a transition or ResetTrigger takes it.
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        // Stand-in-only transitions set through Player: trigger i leads to state i.
+        internal List<string> transitionTriggers = new List<string>();
+        internal List<string> transitionStates = new List<string>();
+        internal string stateName = "";
+        internal float stateEnteredAt;
+
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool applyRootMotion { get; set; }
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = 17;
+                foreach (char c in name) h = h * 31 + c;
+                return h;
+            }
+        }
+
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            int i = transitionTriggers.IndexOf(name);
+            if (i >= 0)
+            {
+                parameters[name] = false;
+                EnterState(transitionStates[i]);
+            }
+        }
+
+        public void ResetTrigger(string name) => parameters[name] = false;
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+
+        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
+
+        public void SetInteger(string name, int value) => parameters[name] = value;
+
+        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+
+        public void SetFloat(string name, float value) => parameters[name] = value;
+
+        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
+
+        public void Play(string stateName) => EnterState(stateName);
+
+        public void Play(string stateName, int layer) => EnterState(stateName);
+
+        public void Play(string stateName, int layer, float normalizedTime) => EnterState(stateName);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { stateName = stateName, enteredAt = stateEnteredAt };
+
+        public void Rebind()
+        {
+            parameters.Clear();
+            EnterState("");
+        }
+
+        internal void EnterState(string name)
+        {
+            stateName = name ?? "";
+            stateEnteredAt = Time.time;
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        string playing;
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+
+        public bool isPlaying => playing != null;
+
+        public bool IsPlaying(string name) => playing == name;
+
+        public bool Play()
+        {
+            playing = clip != null ? clip.name : "";
+            return true;
+        }
+
+        public bool Play(string animation)
+        {
+            playing = animation;
+            return true;
+        }
+
+        public void Stop() => playing = null;
+
+        public void Stop(string name)
+        {
+            if (playing == name) playing = null;
+        }
+    }
+}
