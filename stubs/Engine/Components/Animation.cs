@@ -32,7 +32,8 @@ namespace UnityEngine
     {
         // Parameters by name; a trigger is a bool that stays set until a transition or ResetTrigger takes it.
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        // Stand-in-only transitions set through Player: trigger i leads to state i.
+        // Stand-in-only transitions set through Player: trigger i leads from state i (null: any) to state i.
+        internal List<string> transitionFrom = new List<string>();
         internal List<string> transitionTriggers = new List<string>();
         internal List<string> transitionStates = new List<string>();
         internal string stateName = "";
@@ -40,7 +41,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
 
         public static int StringToHash(string name)
         {
@@ -55,11 +55,12 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             parameters[name] = true;
-            int i = transitionTriggers.IndexOf(name);
-            if (i >= 0)
+            for (int i = 0; i < transitionTriggers.Count; i++)
             {
+                if (transitionTriggers[i] != name || (transitionFrom[i] != null && transitionFrom[i] != stateName)) continue;
                 parameters[name] = false;
                 EnterState(transitionStates[i]);
+                return;
             }
         }
 
@@ -104,7 +105,6 @@ namespace UnityEngine
         string playing;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
 
         public bool isPlaying => playing != null;
 

@@ -56,7 +56,7 @@ namespace UnityEngine
 
         // Half the view's height at a distance along the camera's forward axis.
         float HalfHeight(float distance) =>
-            orthographic ? orthographicSize : Mathf.Abs(distance) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            orthographic ? orthographicSize : Mathf.Abs(distance) * System.MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
