@@ -25,6 +25,9 @@ namespace UnityEngine
         void Update()
         {
             Collider2D[] all = FindObjectsOfType<Collider2D>();
+            var listens = new bool[all.Length];
+            var shapes = new Shape2D[all.Length];
+            for (int i = 0; i < all.Length; i++) listens[i] = HasReceiver(all[i].gameObject);
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b)>();
             for (int i = 0; i < all.Length; i++)
             {
@@ -32,9 +35,11 @@ namespace UnityEngine
                 {
                     Collider2D a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
+                    if (!listens[i] && !listens[j]) continue;
                     if (a.gameObject == b.gameObject) continue;
-                    if (!HasReceiver(a.gameObject) && !HasReceiver(b.gameObject)) continue;
-                    if (!a.WorldShape().Overlaps(b.WorldShape())) continue;
+                    shapes[i] = shapes[i] ?? a.WorldShape();
+                    shapes[j] = shapes[j] ?? b.WorldShape();
+                    if (!shapes[i].Overlaps(shapes[j])) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a.GetInstanceID(), b.GetInstanceID()) : (b.GetInstanceID(), a.GetInstanceID());
                     now[key] = (a, b);
                 }
