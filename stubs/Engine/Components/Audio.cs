@@ -63,8 +63,6 @@ namespace UnityEngine
             startedAt = Time.unscaledTime;
         }
 
-        public void Play(ulong delay) => Play();
-
         public void Stop()
         {
             playing = false;
