@@ -59,6 +59,11 @@ namespace Host
             {
                 if (type.Assembly != engine)
                     return scene.FirstOrDefault(s => type.IsInstanceOfType(s)) ?? (object)Object.FindObjectOfType(type);
+                if (typeof(MonoBehaviour).IsAssignableFrom(type) && !type.Namespace.StartsWith("UnityEngine"))
+                {
+                    var shared = scene.FirstOrDefault(s => type.IsInstanceOfType(s));
+                    if (shared != null) return shared;
+                }
                 if (type.IsAbstract) return null;
                 bool rect = owner.transform is RectTransform || type.Namespace == "UnityEngine.UI" || type == typeof(RectTransform);
                 var child = Child(owner, f.Name, rect);

@@ -83,11 +83,13 @@ namespace UnityEngine
 
     public class Font : Object
     {
+        public Material material { get; } = new Material((Shader)null);
     }
 
     public class AudioClip : Object
     {
         public float length { get; set; } = 1f;
+        public bool isReadyToPlay => true;
     }
 
     public class Shader : Object
@@ -101,6 +103,7 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; color = source.color; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
         public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
         public void SetFloat(string property, float value) { }
     }

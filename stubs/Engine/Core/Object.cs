@@ -408,6 +408,6 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Player.AllGameObjects(false).Where(g => g.tag == tag).ToArray();
 
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer));
     }
 }
