@@ -1,0 +1,314 @@
+// Stand-in-only controls, UI part: find, click, type into and drag the live UI, bind scene events, and read the screen as text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static partial class Player
+    {
+        // The first active object, depth-first from Player.Roots(), named nameOrPath, or whose
+        // full path ends with it ("Canvas/Panel/Button", "Panel/Button").
+        public static GameObject FindActive(string nameOrPath)
+        {
+            return FindActive(nameOrPath, null);
+        }
+
+        // As FindActive, but among several matches the first that passes prefer wins.
+        private static GameObject FindActive(string nameOrPath, Func<GameObject, bool> prefer)
+        {
+            if (string.IsNullOrEmpty(nameOrPath))
+            {
+                return null;
+            }
+            string wanted = nameOrPath.Trim('/');
+            bool isPath = wanted.IndexOf('/') >= 0;
+            GameObject first = null;
+            foreach (GameObject go in UIHierarchy.ActiveObjects())
+            {
+                bool match;
+                if (isPath)
+                {
+                    string path = UIHierarchy.PathOf(go);
+                    match = path == wanted || path.EndsWith("/" + wanted, StringComparison.Ordinal);
+                }
+                else
+                {
+                    match = go.name == wanted;
+                }
+                if (!match)
+                {
+                    continue;
+                }
+                if (prefer == null || prefer(go))
+                {
+                    return go;
+                }
+                if (first == null)
+                {
+                    first = go;
+                }
+            }
+            return first;
+        }
+
+        // A press and release on the object, as Unity's input module sends them: pointer down up the
+        // parents, pointer up to the pressed object, then the click when it is the click handler.
+        // Button invokes onClick when active and interactable, Toggle flips, EventTrigger runs its
+        // PointerDown/PointerUp/PointerClick entries, and any other pointer handlers run.
+        public static bool Click(string nameOrPath)
+        {
+            GameObject go = FindActive(nameOrPath, HandlesPointer);
+            if (go == null)
+            {
+                return false;
+            }
+            PointerEventData data = NewPointer(go);
+            data.eligibleForClick = true;
+            data.pressPosition = data.position;
+            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            data.clickCount = 1;
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            if (pressed == null)
+            {
+                pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            }
+            data.pointerPress = pressed;
+            data.rawPointerPress = go;
+
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            if (data.pointerPress != null && data.pointerPress == clickHandler && data.eligibleForClick)
+            {
+                data.pointerClick = clickHandler;
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+            }
+            data.pointerPress = null;
+            data.rawPointerPress = null;
+            return true;
+        }
+
+        // Focuses the InputField on (or above) the object, sets its text (firing onValueChanged when
+        // it changes) and ends the edit (firing onEndEdit). False when there is none, or it is not
+        // interactable or read-only.
+        public static bool Type(string nameOrPath, string text)
+        {
+            GameObject go = FindActive(nameOrPath, g => g.GetComponent<InputField>() != null);
+            if (go == null)
+            {
+                return false;
+            }
+            InputField field = go.GetComponent<InputField>();
+            if (field == null)
+            {
+                field = go.GetComponentInParent<InputField>();
+            }
+            if (field == null)
+            {
+                return false;
+            }
+            try
+            {
+                return field.TypeText(text);
+            }
+            catch (Exception e)
+            {
+                LogException(e);
+                return true;
+            }
+        }
+
+        // A UI drag from one object onto another, in the order Unity's input module sends it:
+        // pointer down, initialize-potential-drag, begin drag (at the source), drag (with the pointer
+        // at the target), pointer up, drop on the target (up its parents), end drag.
+        public static bool Drag(string nameOrPath, string targetNameOrPath)
+        {
+            GameObject source = FindActive(nameOrPath, g => ExecuteEvents.CanHandleEvent<IDragHandler>(g));
+            GameObject target = FindActive(targetNameOrPath, g => ExecuteEvents.CanHandleEvent<IDropHandler>(g));
+            if (source == null || target == null)
+            {
+                return false;
+            }
+            PointerEventData data = NewPointer(source);
+            Vector2 from = data.position;
+            Vector2 to = ScreenPoint(target);
+            data.eligibleForClick = true;
+            data.pressPosition = from;
+            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            data.clickCount = 1;
+
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(source, data, ExecuteEvents.pointerDownHandler);
+            if (pressed == null)
+            {
+                pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(source);
+            }
+            data.pointerPress = pressed;
+            data.rawPointerPress = source;
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
+            if (data.pointerDrag != null)
+            {
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                data.dragging = true;
+                if (data.pointerPress != data.pointerDrag)
+                {
+                    ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                    data.eligibleForClick = false;
+                    data.pointerPress = null;
+                    data.rawPointerPress = null;
+                }
+            }
+
+            data.delta = to - from;
+            data.position = to;
+            data.pointerCurrentRaycast = RaycastAt(target, to);
+            data.pointerEnter = target;
+            if (data.pointerDrag != null && data.dragging)
+            {
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+            }
+
+            data.delta = Vector2.zero;
+            if (data.pointerPress != null)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            }
+            if (data.pointerDrag != null && data.dragging)
+            {
+                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            }
+            data.dragging = false;
+            data.pointerDrag = null;
+            data.pointerPress = null;
+            data.rawPointerPress = null;
+            return true;
+        }
+
+        // The screen as text: the active scene, then each active object that shows text or takes
+        // input, indented two spaces a level, with its path and what it shows.
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("scene: ").Append(SceneManager.GetActiveScene().name).Append('\n');
+            foreach (GameObject go in UIHierarchy.ActiveObjects())
+            {
+                string indent = new string(' ', 2 * UIHierarchy.DepthOf(go));
+                string path = UIHierarchy.PathOf(go);
+                foreach (string what in Describe(go))
+                {
+                    sb.Append(indent).Append(path).Append(' ').Append(what).Append('\n');
+                }
+            }
+            return sb.ToString();
+        }
+
+        // Binds a scene or prefab event to a method by name, as Unity's inspector does: the call is
+        // kept as data, so a clone of the object calls the clone's method.
+        public static void AddPersistentListener(UnityEventBase unityEvent, Object target, string methodName)
+        {
+            unityEvent.AddPersistent(target, methodName, false, null);
+        }
+
+        // The same with a fixed argument (an int, float, string, bool or Object), as the inspector allows.
+        public static void AddPersistentListener(UnityEventBase unityEvent, Object target, string methodName, object argument)
+        {
+            unityEvent.AddPersistent(target, methodName, true, argument);
+        }
+
+        private static IEnumerable<string> Describe(GameObject go)
+        {
+            List<string> lines = new List<string>();
+            InputField field = go.GetComponent<InputField>();
+            if (field != null && field.isActiveAndEnabled)
+            {
+                lines.Add("[InputField" + Disabled(field) + "] " + Quote(field.DisplayText));
+            }
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null && toggle.isActiveAndEnabled)
+            {
+                lines.Add("[Toggle " + (toggle.isOn ? "on" : "off") + Disabled(toggle) + "]");
+            }
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null && slider.isActiveAndEnabled)
+            {
+                lines.Add("[Slider " + slider.value.ToString(CultureInfo.InvariantCulture) + Disabled(slider) + "]");
+            }
+            Button button = go.GetComponent<Button>();
+            if (button != null && button.isActiveAndEnabled)
+            {
+                lines.Add("[Button" + Disabled(button) + "]");
+            }
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text))
+            {
+                string shown = text.text;
+                if (!string.IsNullOrEmpty(shown))
+                {
+                    lines.Add("[Text] " + Quote(shown));
+                }
+            }
+            return lines;
+        }
+
+        private static string Disabled(Selectable selectable)
+        {
+            return selectable.IsInteractable() ? "" : " disabled";
+        }
+
+        // An InputField's own label repeats its text, which the field's line already shows.
+        private static bool IsFieldLabel(Text text)
+        {
+            InputField field = text.GetComponentInParent<InputField>();
+            return field != null && field.textComponent == text;
+        }
+
+        private static string Quote(string s)
+        {
+            if (s == null)
+            {
+                s = "";
+            }
+            return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "").Replace("\n", "\\n") + "\"";
+        }
+
+        private static bool HandlesPointer(GameObject go)
+        {
+            return ExecuteEvents.CanHandleEvent<IPointerClickHandler>(go)
+                || ExecuteEvents.CanHandleEvent<IPointerDownHandler>(go)
+                || ExecuteEvents.CanHandleEvent<IPointerUpHandler>(go);
+        }
+
+        private static Vector2 ScreenPoint(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            return new Vector2(p.x, p.y);
+        }
+
+        private static RaycastResult RaycastAt(GameObject go, Vector2 screenPoint)
+        {
+            RaycastResult hit = new RaycastResult();
+            hit.gameObject = go;
+            hit.module = go.GetComponentInParent<BaseRaycaster>();
+            hit.worldPosition = go.transform.position;
+            hit.screenPosition = screenPoint;
+            return hit;
+        }
+
+        private static PointerEventData NewPointer(GameObject go)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.pointerId = -1;
+            data.button = PointerEventData.InputButton.Left;
+            data.position = ScreenPoint(go);
+            data.pointerCurrentRaycast = RaycastAt(go, data.position);
+            data.pointerEnter = go;
+            return data;
+        }
+    }
+}
