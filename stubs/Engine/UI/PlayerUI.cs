@@ -112,15 +112,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            try
-            {
-                return field.TypeText(text);
-            }
-            catch (Exception e)
-            {
-                LogException(e);
-                return true;
-            }
+            return field.TypeText(text);
         }
 
         // A UI drag from one object onto another, in the order Unity's input module sends it:

@@ -66,8 +66,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        min = Vector3.Min(min, p);
-                        max = Vector3.Max(max, p);
+                        min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
+                        max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
                     }
                 }
             }
@@ -75,9 +75,7 @@ namespace UnityEngine
             {
                 return new Bounds(Vector3.zero, Vector3.zero);
             }
-            Bounds bounds = new Bounds(min, Vector3.zero);
-            bounds.Encapsulate(max);
-            return bounds;
+            return new Bounds((min + max) * 0.5f, max - min);
         }
     }
 }

@@ -50,12 +50,13 @@ namespace UnityEngine.UI
             get { return null; }
         }
 
+        // UI objects always have a RectTransform; one made with a plain Transform gets it here.
         public RectTransform rectTransform
         {
             get
             {
                 RectTransform rt = transform as RectTransform;
-                return rt != null ? rt : GetComponent<RectTransform>();
+                return rt != null ? rt : gameObject.AddComponent<RectTransform>();
             }
         }
 

@@ -515,7 +515,8 @@ namespace UnityEngine.UI
             base.OnDeselect(eventData);
         }
 
-        // Typing as a person does: focus, the new text, then the end of editing.
+        // Typing as a person does: focus, the new text, then the end of editing; a listener's
+        // exception is logged and the edit goes on.
         internal bool TypeText(string value)
         {
             if (!IsActive() || !IsInteractable() || readOnly)
@@ -523,8 +524,22 @@ namespace UnityEngine.UI
                 return false;
             }
             ActivateInputField();
-            text = value;
-            DeactivateInputField();
+            try
+            {
+                text = value;
+            }
+            catch (Exception e)
+            {
+                Player.LogException(e);
+            }
+            try
+            {
+                DeactivateInputField();
+            }
+            catch (Exception e)
+            {
+                Player.LogException(e);
+            }
             return true;
         }
     }

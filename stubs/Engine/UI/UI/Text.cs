@@ -1,4 +1,6 @@
 // Stand-in for Unity's UI Text: keeps the string and its settings; measures with the TextGenerator stand-in; draws nothing.
+using System.Runtime.CompilerServices;
+
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -9,8 +11,9 @@ namespace UnityEngine.UI
         [SerializeField]
         private Font m_Font;
 
-        private TextGenerator m_TextCache;
-        private TextGenerator m_TextCacheForLayout;
+        // Kept outside the component so that a clone gets generators of its own.
+        private static readonly ConditionalWeakTable<Text, TextGenerator> s_TextCache = new ConditionalWeakTable<Text, TextGenerator>();
+        private static readonly ConditionalWeakTable<Text, TextGenerator> s_TextCacheForLayout = new ConditionalWeakTable<Text, TextGenerator>();
 
         public int fontSize = 14;
         public FontStyle fontStyle = FontStyle.Normal;
@@ -30,34 +33,29 @@ namespace UnityEngine.UI
             set { m_Text = value ?? string.Empty; }
         }
 
+        // A Text made in the editor starts with the built-in Arial font, so a new one has it too.
         public Font font
         {
-            get { return m_Font; }
+            get
+            {
+                if (m_Font == null)
+                {
+                    m_Font = new Font();
+                    m_Font.name = "Arial";
+                }
+                return m_Font;
+            }
             set { m_Font = value; }
         }
 
         public TextGenerator cachedTextGenerator
         {
-            get
-            {
-                if (m_TextCache == null)
-                {
-                    m_TextCache = new TextGenerator();
-                }
-                return m_TextCache;
-            }
+            get { return s_TextCache.GetValue(this, t => new TextGenerator()); }
         }
 
         public TextGenerator cachedTextGeneratorForLayout
         {
-            get
-            {
-                if (m_TextCacheForLayout == null)
-                {
-                    m_TextCacheForLayout = new TextGenerator();
-                }
-                return m_TextCacheForLayout;
-            }
+            get { return s_TextCacheForLayout.GetValue(this, t => new TextGenerator()); }
         }
 
         public override Texture mainTexture
