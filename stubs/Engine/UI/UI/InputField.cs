@@ -509,6 +509,12 @@ namespace UnityEngine.UI
             }
         }
 
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            ActivateInputField();
+        }
+
         public override void OnDeselect(BaseEventData eventData)
         {
             DeactivateInputField();
