@@ -185,7 +185,7 @@ namespace UnityEngine
     /// <summary>Loads as an empty bundle: art only, each asset a blank placeholder.</summary>
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+        public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
