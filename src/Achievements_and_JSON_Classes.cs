@@ -17,25 +17,6 @@ public class VersionData
 }
 
 [Serializable]
-public class NotificationJSON
-{
-    /// <summary>
-    /// Keys the notification. LocalNotificationsJson keeps the list of known notifications, so this
-    /// id is what a stored entry and a fresh one are matched by.
-    /// </summary>
-    public int notificationId;
-    public string imageURL;
-    public int maxShowNumber;
-    public string startDate;
-    public string endDate;
-    /// <summary>
-    /// Where a tap on the notification leads. Fields of the link that do not apply to a given
-    /// target keep their defaults (null strings, zero ids).
-    /// </summary>
-    public DeepLinkJSON deeplink;
-}
-
-[Serializable]
 public class DeepLinkJSON
 {
     public string scene;
@@ -47,24 +28,6 @@ public class DeepLinkJSON
     public string reportInterval;
     public int videoId;
     public int songId;
-}
-
-[Serializable]
-public class AllNotificationsJSON
-{
-    public bool success;
-    public string message;
-    public NotificationJSON[] notifications;
-}
-
-[Serializable]
-public class LocalNotificationsJson
-{
-    /// <summary>
-    /// A List rather than an array so stored notifications can be added to and saved back with
-    /// JsonUtility.
-    /// </summary>
-    public List<NotificationJSON> existingNotifications;
 }
 
 [Serializable]
@@ -143,24 +106,6 @@ public class WordPuzzleData
         public string show_letters;
         public int show_word;
         public string song;
-    }
-}
-
-[Serializable]
-public class MathPuzzleData
-{
-    public bool success;
-    public string message;
-    public QuestionData[] questions;
-    public int averageTime;
-    public int percent;
-
-    [Serializable]
-    public class QuestionData
-    {
-        public string math;
-        public string description;
-        public bool isfirstdone;
     }
 }
 

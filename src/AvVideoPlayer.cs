@@ -262,12 +262,12 @@ public class AvVideoPlayer : VideoPlayer
 			{
 				videoLodaer.gameObject.SetActive(true);
 				videoLodaerSolrevex.gameObject.SetActive(true);
-				videoLodaerPritario.gameObject.SetActive(false);
+				videoLodaerLuda.gameObject.SetActive(false);
 			}
 			else
 			{
 				videoLodaer.gameObject.SetActive(true);
-				videoLodaerPritario.gameObject.SetActive(true);
+				videoLodaerLuda.gameObject.SetActive(true);
 				videoLodaerSolrevex.gameObject.SetActive(false);
 			}
 		}

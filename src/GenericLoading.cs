@@ -386,7 +386,7 @@ public class GenericLoading : MonoBehaviour {
 	/// Every animation is stopped and hidden whether show is true or false, so showing the screen
 	/// this way never starts an animation.
 	/// </summary>
-	public void ShowLoading (bool show) {
+	public void ShowLoading (bool show = false) {
 		fadeScreen.SetActive (show);
 
 		for (int i = 0; i < animations.Length; i++) {

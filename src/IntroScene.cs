@@ -28,7 +28,7 @@ public class ABCTraceData
 
 public class IntroScene : MonoBehaviour
 {
-    public VideoPlayer VideoPlayer;
+    public UnityEngine.Video.VideoPlayer VideoPlayer;
     public string[] videoUrls;
     public string Path = "solrevex";
     [Space(20)]
@@ -59,12 +59,12 @@ public class IntroScene : MonoBehaviour
         this.VideoPlayer.Play();
     }
 
-    private void VideoPlayerOnloopPointReached(VideoPlayer source)
+    private void VideoPlayerOnloopPointReached(UnityEngine.Video.VideoPlayer source)
     {
         OnEnd();
     }
 
-    private void VideoPlayerOnerrorReceived(VideoPlayer source, string message)
+    private void VideoPlayerOnerrorReceived(UnityEngine.Video.VideoPlayer source, string message)
     {
         OnEnd();
     }

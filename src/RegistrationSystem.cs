@@ -36,7 +36,7 @@ public class RegistrationSystem : MonoBehaviour
 
 	public void Registration()
 	{
-		UIManager.instance.InteractionMenu1(v: false);
+		UIManager.instance.InteractionMenu1(false);
 		StartCoroutine(IEmailValidation(redData.emailText, redData.passwordText));
 	}
 
@@ -68,7 +68,7 @@ public class RegistrationSystem : MonoBehaviour
 		if (www.error != null || string.IsNullOrEmpty(www.text))
 		{
 			Debug.Log("[RegistrationSystem] registration error");
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 			CheckConnection.instance.CheckInternetConnection();
 			yield break;
 		}
@@ -77,10 +77,10 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (authResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 			if (authResponse.error_code == 1)
 			{
 				UIManager.instance.ShowInvalidMail(TextsHolder._instance.GetTextForKey("onb_2_invalid_mail"), new Color32(byte.MaxValue, 0, 0, 150));
@@ -117,7 +117,7 @@ public class RegistrationSystem : MonoBehaviour
 		if (www.error != null || string.IsNullOrEmpty(www.text))
 		{
 			Debug.Log("[RegistrationSystem] registration error");
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 			CheckConnection.instance.CheckInternetConnection();
 			yield break;
 		}
@@ -126,7 +126,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (authResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			if (authResponse.error_message == "Validation error!")
 			{
@@ -134,7 +134,7 @@ public class RegistrationSystem : MonoBehaviour
 			}
 			redData.ResetPassFields();
 			Debug.Log("[RegistrationSystem] not success");
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 			yield break;
 		}
 		Debug.Log("[RegistrationSystem] success");
@@ -185,7 +185,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			Debug.Log("[RegistrationSystem] registration error");
 			CheckConnection.instance.CheckInternetConnection();
-			UIManager.instance.InteractionMenu3(v: true);
+			UIManager.instance.InteractionMenu3(true);
 			yield break;
 		}
 		CreateChildObj serverResponse = JsonUtility.FromJson<CreateChildObj>(www.text);
@@ -193,7 +193,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (serverResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			else if (serverResponse.message == "Was reached the limit for kids")
 			{
@@ -232,7 +232,7 @@ public class RegistrationSystem : MonoBehaviour
 			}
 			else if (serverResponse.can_add_new_kid)
 			{
-				UIManager.instance.InteractionMenu3(v: false);
+				UIManager.instance.InteractionMenu3(false);
 				if (!TextsHolder._instance.RTL)
 				{
 					UIManager.instance.MoveSetp_Left();
@@ -296,7 +296,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (serverResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
 			yield break;
@@ -312,7 +312,7 @@ public class RegistrationSystem : MonoBehaviour
 			ChildData.crownsNo = serverResponse.childs[0].crowns;
 			ChildData.stationNo = serverResponse.childs[0].current_station;
 			StatsBar.instance.FillNameAndAvatar();
-			StatsBar.instance.SetExpBar(ChildData.stationNo - 1, first: true);
+			StatsBar.instance.SetExpBar(ChildData.stationNo - 1, true);
 			int num = ChildData.stationNo;
 			string set_Max = "180";
 			if (num >= 180)
@@ -324,7 +324,7 @@ public class RegistrationSystem : MonoBehaviour
 				num = 360;
 			}
 			StatsBar.instance.SetLeftAndRightText(num.ToString(), set_Max);
-			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), first: false);
+			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), false);
 		}
 		if ((bool)GenericLoading._instance)
 		{
@@ -356,7 +356,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			Debug.Log("[RegistrationSystem] registration error");
 			CheckConnection.instance.CheckInternetConnection();
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 			yield break;
 		}
 		SolrevexAuth authResponse = JsonUtility.FromJson<SolrevexAuth>(www.text);
@@ -364,15 +364,15 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (authResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
 			if (authResponse.limit)
 			{
 				UserData.userId = authResponse.user.id;
-				AlertsSingleton._instance.DevicesLimit_PopUp_Show(v: true);
+				AlertsSingleton._instance.DevicesLimit_PopUp_Show(true);
 			}
-			UIManager.instance.InteractionMenu1(v: true);
+			UIManager.instance.InteractionMenu1(true);
 		}
 		else
 		{
@@ -397,11 +397,11 @@ public class RegistrationSystem : MonoBehaviour
 				}
 				if (!TextsHolder._instance.RTL)
 				{
-					notiffication_popUp.ShowPopUp(v: true);
+					notiffication_popUp.ShowPopUp(true);
 				}
 				else
 				{
-					rtl_notiffication_popUp.ShowPopUp(v: true);
+					rtl_notiffication_popUp.ShowPopUp(true);
 				}
 			}
 			else if (MainConfig.Instance.funnel_login_path == ConfigConsts.ShortOnBoardingPopup)
@@ -450,13 +450,13 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (authResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
 			if (authResponse.limit)
 			{
 				UserData.userId = authResponse.user.id;
-				AlertsSingleton._instance.DevicesLimit_PopUp_Show(v: true);
+				AlertsSingleton._instance.DevicesLimit_PopUp_Show(true);
 			}
 			if (!TextsHolder._instance.RTL)
 			{
@@ -517,7 +517,7 @@ public class RegistrationSystem : MonoBehaviour
 		{
 			if (serverResponse.message == "user blocked")
 			{
-				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), v: true);
+				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
 			if ((bool)GenericLoading._instance)
@@ -541,7 +541,7 @@ public class RegistrationSystem : MonoBehaviour
 			ChildData.crownsNo = serverResponse.childs[0].crowns;
 			ChildData.stationNo = serverResponse.childs[0].current_station;
 			StatsBar.instance.FillNameAndAvatar();
-			StatsBar.instance.SetExpBar(ChildData.stationNo - 1, first: true);
+			StatsBar.instance.SetExpBar(ChildData.stationNo - 1, true);
 			int num = ChildData.stationNo;
 			string set_Max = "180";
 			if (num >= 180)
@@ -553,7 +553,7 @@ public class RegistrationSystem : MonoBehaviour
 				num = 360;
 			}
 			StatsBar.instance.SetLeftAndRightText(num.ToString(), set_Max);
-			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), first: false);
+			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), false);
 			UserData.autoLogIn = true;
 		}
 		if ((bool)GenericLoading._instance)
@@ -570,11 +570,11 @@ public class RegistrationSystem : MonoBehaviour
 	{
 		if (!isLogIn)
 		{
-			Subscribe_PopUp.instance.FBSignIn_OnB_Password_PopUp_Show(v: true);
+			Subscribe_PopUp.instance.FBSignIn_OnB_Password_PopUp_Show(true);
 		}
 		else
 		{
-			Subscribe_PopUp.instance.FBLogIn_OnB_Password_PopUp_Show(v: true);
+			Subscribe_PopUp.instance.FBLogIn_OnB_Password_PopUp_Show(true);
 		}
 	}
 

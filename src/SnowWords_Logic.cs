@@ -170,7 +170,7 @@ public class SnowWords_Logic : MonoBehaviour
 			wordImage.sprite = Sprite.Create(imageTexture, new Rect(0f, 0f, imageTexture.width, imageTexture.height), new Vector2(0.5f, 0.5f), 100f);
 			wordImage.color = Color.white;
 		}
-		ProgressBar._instance.SetCurrentTaskBall(cur: false, tutorial: false, indexOfQuestion);
+		ProgressBar._instance.SetCurrentTaskBall(false, false, indexOfQuestion);
 		currentLetter = 0;
 		isCorrect = true;
 		// Drops a trail left from the previous round before new bubbles spawn.
@@ -416,7 +416,7 @@ public class SnowWords_Logic : MonoBehaviour
 		SaveTaskToScore();
 		if (indexOfQuestion < gameData.questions.Length)
 		{
-			ProgressBar._instance.SetCurrentTaskBall(cur: true, hintUsed, indexOfQuestion);
+			ProgressBar._instance.SetCurrentTaskBall(true, hintUsed, indexOfQuestion);
 			StartCoroutine(StartPuzzle());
 			return;
 		}

@@ -260,7 +260,7 @@ public class StatsBar : MonoBehaviour
         pathBarHandler.OnChangeValueOfStation(int.Parse(left));
     }
 
-    public void SetExpBar(int tillStation, bool fromZero)
+    public void SetExpBar(int tillStation, bool fromZero = false)
     {
         // Animates the bar from the previous station to tillStation, as a fraction of 180
         // stations, or of 360 once tillStation is at least 180. For example, tillStation 90 goes
@@ -293,7 +293,7 @@ public class StatsBar : MonoBehaviour
     }
 
     public void SetCrownsBar(int fromCrowns, int tillCrowns, int currentCrownsAmount, int previousCrownsAmount,
-        Sprite nextBadgeSprite, Sprite curBadgeSprite, bool afterStation)
+        Sprite nextBadgeSprite, Sprite curBadgeSprite, bool afterStation = false)
     {
         crownsLabel.text = currentCrownsAmount.ToString() + "/" + tillCrowns.ToString();
 

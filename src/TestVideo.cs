@@ -1,7 +1,6 @@
 using UnityEngine;
 using RenderHeads.Media.AVProVideo;
 using DG.Tweening;
-using com.adjust.sdk;
 using Lean.Touch;
 
 /// <summary>

@@ -19,7 +19,7 @@ public class TextAlignment : MonoBehaviour
         text = GetComponent<Text>();
 
         // Hebrew reads right to left, so the text is anchored to the right edge.
-        if (language == Language.Hebrew)
+        if (language == Language.hebrew)
             text.alignment = TextAnchor.MiddleRight;
         else
             text.alignment = TextAnchor.MiddleLeft;

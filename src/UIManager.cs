@@ -6,7 +6,6 @@ using UnityEngine.Purchasing.Extension;
 using System;
 using UnityEngine.SceneManagement;
 using Utils.Consts;
-using Communication_log;
 
 /// <summary>
 /// Singleton screen controller for onboarding; every public method is meant to be wired to UI

@@ -1,9 +1,7 @@
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using Naninovel.UI;
 using DG.Tweening;
-using SojaExiles;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
