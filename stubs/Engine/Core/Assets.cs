@@ -83,11 +83,13 @@ namespace UnityEngine
 
     public class Font : Object
     {
+        public Material material { get; } = new Material((Shader)null);
     }
 
     public class AudioClip : Object
     {
         public float length { get; set; } = 1f;
+        public bool isReadyToPlay => true;
     }
 
     public class Shader : Object
@@ -101,6 +103,7 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; color = source.color; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
         public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
         public void SetFloat(string property, float value) { }
     }
@@ -182,7 +185,7 @@ namespace UnityEngine
     /// <summary>Loads as an empty bundle: art only, each asset a blank placeholder.</summary>
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+        public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileName(path) };
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
