@@ -267,7 +267,7 @@ public class IAPHolder : MonoBehaviour, IStoreListener
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
             // The price is cut to a whole number before the multiply by 100, so 4.99 is sent as
             // 400, not 499.
-            AnalyticsSingleton._instance.SendPurchaseEvent(args.purchasedProduct.metadata.isoCurrencyCode, (decimal.ToInt32(args.purchasedProduct.metadata.localizedPrice) * 100), "Subscription", kProductIDSubscription, "Parents section", args.purchasedProduct.receipt);
+            AnalyticsSingleton._instance.SendPurchaseEvent(args.purchasedProduct.metadata.isoCurrencyCode, (decimal.ToInt32(args.purchasedProduct.metadata.localizedPrice) * 100), "Subscription", kProductIDSubscription, "Parents section", args.purchasedProduct.receipt, "");
             FbAnalyticsSingleton._instance.Event_Subscription();
             // send purchase receipt to server
             StartCoroutine(SendReceipt(args.purchasedProduct.receipt));

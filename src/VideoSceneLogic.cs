@@ -609,7 +609,7 @@ public class VideoSceneLogic : MonoBehaviour
             }
         for (int i = 0; i < seriesJson.series.Length; i++)
         {
-            GameObject temp = Instantiate(seriesElement, seriesContent);
+            GameObject temp = Instantiate(this.seriesElement, seriesContent);
             if (TextsHolder._instance.RTL)
             {
                 // Same reversal as the video rows, so the first series appears at the right edge
