@@ -85,6 +85,9 @@ namespace UnityEngine
         }
 
         /// <summary>Makes no sound; the clip is not kept.</summary>
+        /// <summary>The delay in samples is not kept: there is no sound.</summary>
+        public void Play(ulong delay) => Play();
+
         public void PlayOneShot(AudioClip clip) { }
 
         public void PlayOneShot(AudioClip clip, float volumeScale) { }

@@ -31,7 +31,7 @@ namespace UnityEngine
 
     public enum TextureWrapMode { Repeat, Clamp }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10 }
 
     public class Texture2D : Texture
     {

@@ -193,7 +193,7 @@ namespace UnityEngine
         public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, Q = 113, F1 = 282, Mouse0 = 323 }
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, G = 103, Q = 113, R = 114, F1 = 282, Mouse0 = 323 }
 
     public static class Input
     {
