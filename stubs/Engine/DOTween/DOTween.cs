@@ -18,6 +18,16 @@ namespace DG.Tweening
         static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenComponent manager;
 
+        static DOTween()
+        {
+            // A fresh player drops every tween with the world they belonged to.
+            Player.ResetHooks += () =>
+            {
+                tweens.Clear();
+                manager = null;
+            };
+        }
+
         public static Sequence Sequence()
         {
             Sequence s = new Sequence();

@@ -198,7 +198,7 @@ namespace DG.Tweening
                     Tween t = item.tween;
                     float start = item.at + t.delay;
                     float end = start + t.FullDuration;
-                    if (start > to || end < from)
+                    if (start > to + TimeEpsilon || end < from)
                     {
                         continue;
                     }

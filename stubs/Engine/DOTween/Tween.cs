@@ -43,6 +43,8 @@ namespace DG.Tweening
         internal int completedLoops;
         internal Sequence sequenceParent;
 
+        internal const float TimeEpsilon = 0.0001f;
+
         internal bool IsNested
         {
             get { return sequenceParent != null; }
@@ -85,7 +87,8 @@ namespace DG.Tweening
             {
                 to = 0f;
             }
-            if (to > full)
+            // Sums of frame steps fall a hair short of exact ends: such a hair counts as the end.
+            if (to > full - TimeEpsilon)
             {
                 to = full;
             }

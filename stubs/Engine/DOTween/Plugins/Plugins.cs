@@ -43,6 +43,10 @@ namespace DG.Tweening.Plugins.Core
         public override void Evaluate(TweenerCore<float, float, FloatOptions> t, float eased, int incrementalLoops, bool callbacks)
         {
             float v = t.startValue + t.changeValue * (incrementalLoops + eased);
+            if (eased == 1f && incrementalLoops == 0)
+            {
+                v = t.endValue;
+            }
             if (t.plugOptions.snapping)
             {
                 v = MathF.Round(v);
@@ -97,6 +101,12 @@ namespace DG.Tweening.Plugins.Core
             float x = s.x + c.x * f;
             float y = s.y + c.y * f;
             float z = s.z + c.z * f;
+            if (f == 1f)
+            {
+                x = t.endValue.x;
+                y = t.endValue.y;
+                z = t.endValue.z;
+            }
             if (t.plugOptions.snapping)
             {
                 x = MathF.Round(x);
@@ -167,6 +177,11 @@ namespace DG.Tweening.Plugins.Core
             float f = incrementalLoops + eased;
             float x = t.startValue.x + t.changeValue.x * f;
             float y = t.startValue.y + t.changeValue.y * f;
+            if (f == 1f)
+            {
+                x = t.endValue.x;
+                y = t.endValue.y;
+            }
             if (t.plugOptions.snapping)
             {
                 x = MathF.Round(x);
@@ -215,12 +230,17 @@ namespace DG.Tweening.Plugins.Core
             float f = incrementalLoops + eased;
             Color s = t.startValue;
             Color c = t.changeValue;
-            float a = s.a + c.a * f;
+            float a = f == 1f ? t.endValue.a : s.a + c.a * f;
             if (t.plugOptions.alphaOnly)
             {
                 // A fade leaves the colour channels as they are now.
                 Color current = t.getter();
                 t.setter(new Color(current.r, current.g, current.b, a));
+                return;
+            }
+            if (f == 1f)
+            {
+                t.setter(t.endValue);
                 return;
             }
             t.setter(new Color(s.r + c.r * f, s.g + c.g * f, s.b + c.b * f, a));
