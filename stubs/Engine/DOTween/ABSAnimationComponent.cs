@@ -1,4 +1,5 @@
 // Stand-in for DOTween Pro's animation component base: inspector settings and events shared by DOTweenAnimation and DOTweenPath.
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -28,7 +29,8 @@ namespace DG.Tweening.Core
 
         public Tween tween;
 
-        bool created;
+        // Kept outside the component so that a copy made by Instantiate builds its own tween.
+        static readonly ConditionalWeakTable<ABSAnimationComponent, object> created = new ConditionalWeakTable<ABSAnimationComponent, object>();
 
         // Builds the component's tween (null when its settings name nothing to tween).
         protected abstract Tween BuildTween();
@@ -36,11 +38,12 @@ namespace DG.Tweening.Core
         // The tween is made at Start, or earlier when a script controls the component first.
         internal void CreateTween()
         {
-            if (created)
+            if (created.TryGetValue(this, out _))
             {
                 return;
             }
-            created = true;
+            created.Add(this, null);
+            tween = null;
             Tween t = BuildTween();
             if (t == null)
             {
@@ -95,7 +98,7 @@ namespace DG.Tweening.Core
 
         protected virtual void OnDestroy()
         {
-            if (tween != null && tween.IsActive())
+            if (tween != null && tween.IsActive() && ReferenceEquals(tween.target, gameObject))
             {
                 tween.Kill();
             }
