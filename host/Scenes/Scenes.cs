@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,12 +8,27 @@ namespace Host
     /// <summary>The scene builders: each does what its scene file did, then wires what is left empty.</summary>
     public static partial class Scenes
     {
-        /// <summary>Registers every scene, in build order.</summary>
+        /// <summary>The game's scenes, in build order.</summary>
+        static readonly string[] names =
+        {
+            "IntroScene", "Initialization", "EmptyLoading", "LogIn", "Lobby", "VideoScene", "SongScene",
+            "SeriesScene", "AlbumScene", "GamesScene", "DownloadScene", "CharacterZone", "PathMap",
+            "MathPuzzle", "WordsPuzzle", "FallingBalls", "ABCTrace", "123Trace", "ShapeTrace",
+            "DinoCounting", "SnowWords", "blockLight", "TestVideo",
+        };
+
+        /// <summary>Registers every scene that has a builder (a method named Build + the scene name), in build order.</summary>
         public static void Register()
         {
-            Player.RegisterScene("IntroScene", BuildIntroScene);
-            Player.RegisterScene("Initialization", BuildInitialization);
-            Player.RegisterScene("EmptyLoading", () => { });
+            foreach (string name in names)
+            {
+                var method = typeof(Scenes).GetMethod("Build" + name, BindingFlags.NonPublic | BindingFlags.Static);
+                if (method != null) Player.RegisterScene(name, (Action)Delegate.CreateDelegate(typeof(Action), method));
+            }
+        }
+
+        static void BuildEmptyLoading()
+        {
         }
 
         /// <summary>A new object with the component, under the parent (UI objects get a RectTransform).</summary>
