@@ -1,4 +1,4 @@
-// Stand-in-only controls for the store stand-ins (Steam inventory, Unity IAP): only a test's own call sets a paid state.
+// Stand-in-only controls for the store stand-ins (Steam inventory, Unity IAP): only a test's own call sets a paid state; Player.Reset clears it.
 using Steamworks;
 using UnityEngine.Purchasing;
 
@@ -16,13 +16,6 @@ namespace UnityEngine
         public static void SetStorePaid(string productId, string receipt)
         {
             PurchasingStandIn.SetPaid(productId, receipt);
-        }
-
-        /// <summary>Both stores back to unpaid.</summary>
-        public static void ResetStores()
-        {
-            SteamStandIn.Reset();
-            PurchasingStandIn.Reset();
         }
     }
 }

@@ -21,20 +21,21 @@ namespace Sdks.StandIn
         private static SdkFrames runner;
         private static readonly List<Entry> queued = new List<Entry>();
 
+        static SdkFrames()
+        {
+            Player.ResetHooks += () => queued.Clear();
+        }
+
         public static void Post(Action action)
         {
             queued.Add(new Entry { frame = Time.frameCount, action = action });
             if (runner == null)
             {
                 var go = new GameObject("[Sdk stand-in callbacks]");
+                go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 runner = go.AddComponent<SdkFrames>();
             }
-        }
-
-        public static void Clear()
-        {
-            queued.Clear();
         }
 
         void Update()

@@ -199,6 +199,11 @@ namespace UnityEngine.Purchasing
         private static readonly Dictionary<string, string> paid = new Dictionary<string, string>();
         private static int transactions;
 
+        static PurchasingStandIn()
+        {
+            Player.ResetHooks += Reset;
+        }
+
         public static void SetPaid(string productId, string receipt)
         {
             paid[productId] = receipt;

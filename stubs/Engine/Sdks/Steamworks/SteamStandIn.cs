@@ -10,8 +10,13 @@ namespace Steamworks
         private static readonly Dictionary<ulong, object> answers = new Dictionary<ulong, object>();
         private static ulong lastId;
 
+        static SteamStandIn()
+        {
+            UnityEngine.Player.ResetHooks += Reset;
+        }
+
         /// <summary>The user owns these item definitions: the inventory lists them and buying them succeeds.</summary>
-        public static void SetOwned(params int[] itemDefs)
+        internal static void SetOwned(params int[] itemDefs)
         {
             foreach (int def in itemDefs)
             {
@@ -24,7 +29,7 @@ namespace Steamworks
         }
 
         /// <summary>Back to unpaid: no owned items, no open results or calls.</summary>
-        public static void Reset()
+        internal static void Reset()
         {
             owned.Clear();
             results.Clear();

@@ -25,6 +25,11 @@ namespace Unity.Services.Core
 
     public static class UnityServices
     {
+        static UnityServices()
+        {
+            Player.ResetHooks += () => State = ServicesInitializationState.Uninitialized;
+        }
+
         public static ServicesInitializationState State { get; private set; }
 
         public static Task InitializeAsync()
