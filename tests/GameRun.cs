@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,6 +13,28 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>The game's static fields as a fresh process has them, put back before each run.</summary>
+    static class Statics
+    {
+        static List<(FieldInfo field, object value)> initial;
+
+        static object Copy(object v) => v is Array a ? a.Clone() : v is IList l && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), l) : v;
+
+        public static void Restore()
+        {
+            if (initial == null)
+            {
+                initial = typeof(UserData).Assembly.GetTypes()
+                    .Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                    .Select(f => (f, Copy(f.GetValue(null))))
+                    .ToList();
+            }
+            foreach (var (field, value) in initial) field.SetValue(null, Copy(value));
+        }
+    }
+
     /// <summary>A fresh data folder and server stand-in, and the game started through the host.</summary>
     public sealed class GameRun : IDisposable
     {
@@ -20,6 +46,7 @@ namespace Tests
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Player.Reset();
+            Statics.Restore();
             Server = serverUp ? StubServer.Start() : "http://127.0.0.1:9/";
         }
 
