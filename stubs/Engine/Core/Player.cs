@@ -349,7 +349,18 @@ namespace UnityEngine
         {
             while (!c.done)
             {
-                if (c.waiting != null && !c.Ready(endOfFrame)) return;
+                bool ready;
+                try
+                {
+                    ready = c.waiting == null || c.Ready(endOfFrame);
+                }
+                catch (Exception e)
+                {
+                    LogException(e);
+                    c.Stop();
+                    return;
+                }
+                if (!ready) return;
                 c.waiting = null;
                 IEnumerator top = c.stack.Peek();
                 bool moved;
