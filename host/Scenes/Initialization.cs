@@ -27,9 +27,10 @@ namespace Host
             loading.fadeBack = Add<RectTransform>("fadeBack", loading.fadeScreen.transform).gameObject;
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
-            Add<AlertsSingleton>("AlertsSingleton", null, true);
+            var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
+            AccountPopUps(alerts, stats);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
