@@ -509,6 +509,7 @@ public static partial class StubServer
             Child c = ChildOf(f, "id_child");
             c.stationStars.Clear();
             c.stationScores.Clear();
+            c.crowns = 0;
             return Ok();
         }
 
@@ -588,6 +589,11 @@ public static partial class StubServer
                 return Fail("Station not found");
             }
             JObject t = StationTemplate(number);
+            Account a = Accounts.FirstOrDefault(x => x.id == c.parent_id);
+            if (a != null && a.status == "trial" && number >= (int)Content.SelectToken("path.trial_number_of_stations"))
+            {
+                return Fail("Should subscribe");
+            }
             if (S(f, "method") == "set")
             {
                 int stars = Math.Max(0, Math.Min(3, I(f, "stars")));

@@ -38,6 +38,9 @@ namespace UnityEngine
         internal List<string> transitionStates = new List<string>();
         internal string stateName = "";
         internal float stateEnteredAt;
+        internal int stateEntries;
+        // Stand-in-only animation events set through Player: (state, seconds into it, action).
+        internal List<(string state, float time, System.Action action)> events = new List<(string, float, System.Action)>();
 
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -97,6 +100,8 @@ namespace UnityEngine
         {
             stateName = name ?? "";
             stateEnteredAt = Time.time;
+            stateEntries++;
+            foreach (var e in events) if (e.state == stateName) Player.ScheduleAnimationEvent(this, e.time, e.action);
         }
     }
 

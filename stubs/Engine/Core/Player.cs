@@ -460,6 +460,7 @@ namespace UnityEngine
                     if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
                     Message(i.owner, i.method);
                 }
+                RunAnimationEvents();
                 foreach (var b in LiveBehaviours()) if (Runs(b)) Message(b, "LateUpdate");
                 Input.EndFrame();
                 endOfFramePhase = true;
@@ -601,6 +602,7 @@ namespace UnityEngine
             behaviours.Clear();
             destroyQueue.Clear();
             invokes.Clear();
+            animationEvents.Clear();
             pendingLoads.Clear();
             resources.Clear();
             sceneBuilders.Clear();
