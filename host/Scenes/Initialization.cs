@@ -21,6 +21,9 @@ namespace Host
             Add<CachedImages>("CachedImages");
             Add<TargetFrameRate>("TargetFrameRate");
             Add<SocialLogin>("SocialLogin");
+            // Downloads for offline: the list and one download at a time.
+            var downloads = Add<DownloadsSingleton>("DownloadsSingleton");
+            downloads.fastDownload = downloads.gameObject.AddComponent<FastDownloader>();
             var loading = Add<GenericLoading>("GenericLoading", null, true);
             loading.fadeScreen = Add<RectTransform>("fadeScreen", loading).gameObject;
             loading.fadeImage = Add<Image>("fadeImage", loading.fadeScreen.transform);

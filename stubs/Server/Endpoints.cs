@@ -16,7 +16,7 @@ public static partial class StubServer
             handlers = new Dictionary<string, Func<Dictionary<string, string>, object>>
             {
                 // start-up and texts
-                { "appVersion", f => Merge(Ok(), C("app.version")) },
+                { "appVersion", AppVersion },
                 { "config", f => Merge(Ok(), C("app.config")) },
                 { "textsBackend", f => Merge(Ok(), C("texts")) },
                 { "faqText", f => Merge(Ok(), C("help.faq")) },
@@ -70,6 +70,16 @@ public static partial class StubServer
         Dictionary<string, Func<Dictionary<string, string>, object>> Handlers()
         {
             return handlers;
+        }
+
+        /// <summary>The lowest build the app may run; an older build_version gets version_status 0 (update pop-up). From data/app.json, for tests to raise.</summary>
+        public string MinAppVersion = (string)C("app.version.min_version");
+
+        object AppVersion(Dictionary<string, string> f)
+        {
+            Version build, min;
+            bool old = Version.TryParse(S(f, "build_version"), out build) && Version.TryParse(MinAppVersion, out min) && build < min;
+            return With(Merge(Ok(), C("app.version")), "version_status", old ? 0 : 1);
         }
 
         // ---------- reply helpers

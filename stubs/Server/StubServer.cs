@@ -369,7 +369,10 @@ public static partial class StubServer
             res.OutputStream.Close();
         }
 
-        /// <summary>Files named in the content (images, songs, videos) answer a small placeholder of their kind.</summary>
+        /// <summary>
+        /// Files named in the content (images, songs, videos) answer a placeholder of their kind; a song or video
+        /// is MediaBytes long, made from its path. The files of an item marked "missing_files" answer 404.
+        /// </summary>
         static void Media(HttpListenerResponse res, string path)
         {
             string ext = Path.GetExtension(path).ToLowerInvariant();
@@ -381,21 +384,40 @@ public static partial class StubServer
                 bytes = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
                 type = "image/png";
             }
-            else if (ext == ".mp3")
-            {
-                bytes = new byte[] { 0x49, 0x44, 0x33, 3, 0, 0, 0, 0, 0, 0 };
-                type = "audio/mpeg";
-            }
             else
             {
-                bytes = Encoding.ASCII.GetBytes("stand-in media " + path);
-                type = "video/mp4";
+                int id;
+                int.TryParse(Path.GetFileNameWithoutExtension(path).Split('_')[0], out id);
+                JToken item = (Content.SelectToken("media.items") as JArray).FirstOrDefault(v => (int)v["id"] == id);
+                if (item == null || (bool?)item["missing_files"] == true)
+                {
+                    Write(res, 404, "{\"success\":false,\"message\":\"not found\"}");
+                    return;
+                }
+                bytes = MediaBytes(path);
+                type = ext == ".mp3" ? "audio/mpeg" : "video/mp4";
             }
             res.StatusCode = 200;
             res.ContentType = type;
             res.ContentLength64 = bytes.Length;
             res.OutputStream.Write(bytes, 0, bytes.Length);
             res.OutputStream.Close();
+        }
+
+        /// <summary>Length of every song and video file.</summary>
+        public const int MediaLength = 2000000;
+
+        /// <summary>The bytes the server sends for a song or video path: MediaLength of them, the same for the same path.</summary>
+        public static byte[] MediaBytes(string path)
+        {
+            int seed = 0;
+            foreach (char c in path)
+            {
+                seed = seed * 31 + c;
+            }
+            byte[] bytes = new byte[MediaLength];
+            new Random(seed).NextBytes(bytes);
+            return bytes;
         }
 
         /// <summary>Query fields, then urlencoded or multipart body fields.</summary>

@@ -255,7 +255,32 @@ namespace UnityEngine
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = true;
                 p.Writable = true;
+                p.ValueProvider = new NoNulls(p.ValueProvider, ((FieldInfo)member).FieldType);
                 return p;
+            }
+        }
+
+        /// <summary>As Unity writes them, a null string is "", a null list or array is empty, a null class is its defaults.</summary>
+        class NoNulls : IValueProvider
+        {
+            readonly IValueProvider inner;
+            readonly Type type;
+
+            public NoNulls(IValueProvider inner, Type type)
+            {
+                this.inner = inner;
+                this.type = type;
+            }
+
+            public void SetValue(object target, object value) => inner.SetValue(target, value);
+
+            public object GetValue(object target)
+            {
+                object value = inner.GetValue(target);
+                if (value != null || type.IsValueType) return value;
+                if (type == typeof(string)) return "";
+                if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+                return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
             }
         }
 

@@ -13,7 +13,8 @@ namespace UnityEngine
     public static partial class Player
     {
         // The first active object, depth-first from Player.Roots(), named nameOrPath, or whose
-        // full path ends with it ("Canvas/Panel/Button", "Panel/Button").
+        // full path ends with it ("Canvas/Panel/Button", "Panel/Button"); "NAME#N" is the N-th of
+        // them, for objects that share a name (the copies of one prefab).
         public static GameObject FindActive(string nameOrPath)
         {
             return FindActive(nameOrPath, null);
@@ -27,6 +28,12 @@ namespace UnityEngine
                 return null;
             }
             string wanted = nameOrPath.Trim('/');
+            int hash = wanted.LastIndexOf('#');
+            int nth = 0;
+            if (hash > 0 && int.TryParse(wanted.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) && nth > 0)
+            {
+                wanted = wanted.Substring(0, hash);
+            }
             bool isPath = wanted.IndexOf('/') >= 0;
             GameObject first = null;
             foreach (GameObject go in UIHierarchy.ActiveObjects())
@@ -43,6 +50,14 @@ namespace UnityEngine
                 }
                 if (!match)
                 {
+                    continue;
+                }
+                if (nth > 0)
+                {
+                    if (--nth == 0)
+                    {
+                        return go;
+                    }
                     continue;
                 }
                 if (prefer == null || prefer(go))

@@ -25,6 +25,7 @@ namespace RenderHeads.Media.AVProVideo
         double duration;
         double time;
         bool playRequested;
+        bool autoStart;
         bool playing;
         bool finished;
         bool startedRaised;
@@ -109,7 +110,8 @@ namespace RenderHeads.Media.AVProVideo
             CloseMedia();
             MediaPath = new MediaPath(path.Path, path.PathType);
             openedPath = path.GetResolvedFullPath();
-            playRequested = autoPlay;
+            // As AVPro's auto start: it plays once ready, even after a Pause or Stop while opening.
+            autoStart = autoPlay;
             if (MediaSource.Fails(openedPath, path.Path))
             {
                 state = State.Failing;
@@ -201,7 +203,8 @@ namespace RenderHeads.Media.AVProVideo
             else
             {
                 state = State.Ready;
-                playing = playRequested;
+                playing = playRequested || autoStart;
+                autoStart = false;
                 Events.Invoke(this, MediaPlayerEvent.EventType.FirstFrameReady, ErrorCode.None);
             }
         }
@@ -243,6 +246,7 @@ namespace RenderHeads.Media.AVProVideo
             duration = 0.0;
             time = 0.0;
             playRequested = false;
+            autoStart = false;
             playing = false;
             finished = false;
             startedRaised = false;

@@ -1,0 +1,10 @@
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void BuildSongScene()
+        {
+            BuildMediaList();
+        }
+    }
+}
