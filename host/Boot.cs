@@ -10,6 +10,9 @@ namespace Host
         /// <summary>The server's base URL that the language asset hands to the game.</summary>
         public static string ServerUrl { get; private set; }
 
+        /// <summary>The GAME_HOST_MAP a person set, read once; its entries win over the host's own.</summary>
+        static readonly string userHostMap = Environment.GetEnvironmentVariable("GAME_HOST_MAP");
+
         /// <summary>The language asset of the build, as the scenes reference it.</summary>
         public static Lang_ScriptableObject Language { get; private set; }
 
@@ -18,6 +21,8 @@ namespace Host
         {
             Player.Reset();
             ServerUrl = serverUrl;
+            // The reachability check's site answers from the server, so "connected" means the server is up.
+            Environment.SetEnvironmentVariable("GAME_HOST_MAP", "www.google.com=" + serverUrl + (string.IsNullOrEmpty(userHostMap) ? "" : "," + userHostMap));
             Language = ScriptableObject.CreateInstance<Lang_ScriptableObject>();
             Language.name = "Lang_ScriptableObject";
             Language.languageId = "english";

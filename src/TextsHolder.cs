@@ -79,10 +79,10 @@ public class TextsHolder : MonoBehaviour
         {
             Debug.Log("[TextsHolder] www error");
             // The fallback parses the cached file. If no cache exists, LoadData returns "", and
-            // the parse result may be null before contents is read.
+            // the bundled texts stay.
             TextsJson fromJsonText = JsonUtility.FromJson<TextsJson>(LoadData("Lang"));
-            textsDictionary = fromJsonText.contents;
-            avatarsTexts = fromJsonText.avatars;
+            textsDictionary = fromJsonText?.contents ?? textsDictionary;
+            avatarsTexts = fromJsonText?.avatars ?? avatarsTexts;
         }
         else
         {

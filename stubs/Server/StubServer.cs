@@ -315,6 +315,12 @@ public static partial class StubServer
                     body = ms.ToArray();
                 }
 
+                if (path.Length == 0)
+                {
+                    // The reachability check's site, pointed here by GAME_HOST_MAP.
+                    Write(ctx.Response, 200, "{}");
+                    return;
+                }
                 if (path.StartsWith("media/"))
                 {
                     Media(ctx.Response, path);

@@ -1,0 +1,73 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>The Lobby's sections in MenuScroll's order; each menu button is named after the scene it opens.</summary>
+        static readonly string[] lobbySections = { "PathMap", "VideoScene", "GamesScene", "SongScene", "DownloadScene", "CharacterZone" };
+
+        static void BuildLobby()
+        {
+            var camera = Add<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+
+            var canvas = Add<Canvas>("Canvas", null, true);
+            var scaler = canvas.gameObject.AddComponent<CanvasScaler>();
+            var lobby = canvas.gameObject.AddComponent<global::Lobby>();
+            lobby.mainCanvasScaler = scaler;
+            lobby.scroll = Add<RectTransform>("scroll", canvas);
+            lobby.scrollRect = lobby.scroll.gameObject.AddComponent<ScrollRect>();
+            lobby.content = Add<RectTransform>("content", lobby.scroll);
+            lobby.scrollRect.content = lobby.content;
+            lobby.FadeColors = ScriptableObject.CreateInstance<Configs.FadeColors>();
+            lobby.FadeColors.TransitionColors = new Configs.TransitionColors();
+
+            var menu = Add<MenuScroll>("MenuScroll", canvas);
+            lobby.menuScroll = menu;
+            menu.scroll = lobby.scrollRect;
+            menu.content = lobby.content;
+            menu.center = Add<RectTransform>("center", canvas);
+            menu.ambient = Add<MusicPattern>("ambient", menu);
+            menu.ambient.audioSources = Many(7, i => Add<AudioSource>("music" + i, menu.ambient));
+            int n = lobbySections.Length;
+            menu.title_text = new string[n];
+            menu.title_Color = new Color[n];
+            menu.backgroundTitle_Color = new Color[n];
+            menu.arrColors = new Sprite[n];
+            menu.arrBlack = new Sprite[n];
+            menu.shortcutsImage = Many(n, i => Add<Image>("shortcut" + i, menu));
+            menu.points_Min = Many(n, i => Add<RectTransform>("pointMin" + i, menu));
+            menu.points_Max = Many(n, i => Add<RectTransform>("pointMax" + i, menu));
+            menu.soundZones = Many(n, i => Add<AudioSource>("soundZone" + i, menu).gameObject.AddComponent<LobbySoundZone>());
+            menu.lobbySound = Many(n, i =>
+            {
+                var sound = Add<LobbySound>("lobbySound" + i, menu);
+                sound.lobbySource = sound.gameObject.AddComponent<AudioSource>();
+                return sound;
+            });
+            lobby.menuXPos = new float[n];
+            menu.menuElements = Many(n, i =>
+            {
+                int id = i;
+                var button = Add<Button>(lobbySections[i], lobby.content, true);
+                button.onClick.AddListener(() => menu.ShortCutGoTo(id));
+                var rect = (RectTransform)button.transform;
+                rect.sizeDelta = new Vector2(400, 400);
+                rect.anchoredPosition = new Vector2(400 * i, 0);
+                lobby.menuXPos[i] = -400 * i;
+                return rect;
+            });
+            Wiring.Wire();
+        }
+
+        static T[] Many<T>(int count, Func<int, T> make)
+        {
+            var items = new T[count];
+            for (int i = 0; i < count; i++) items[i] = make(i);
+            return items;
+        }
+    }
+}
