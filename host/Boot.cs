@@ -16,6 +16,17 @@ namespace Host
         /// <summary>The language asset of the build, as the scenes reference it.</summary>
         public static Lang_ScriptableObject Language { get; private set; }
 
+        /// <summary>A language asset's settings for a build in that language: "hebrew" reads right to left from the Hebrew server, "french" is the French version.</summary>
+        public static Action<Lang_ScriptableObject> Languages(string languageId)
+        {
+            return language =>
+            {
+                language.languageId = languageId;
+                language.isLeftToRight = languageId != "hebrew";
+                if (languageId == "hebrew") language.serverURL += "he/";
+            };
+        }
+
         /// <summary>A fresh player with every scene registered, then IntroScene loaded.</summary>
         public static void Start(string serverUrl, Action<Lang_ScriptableObject> configureLanguage = null)
         {

@@ -10,14 +10,16 @@ namespace Host
         {
             string server = null;
             bool verbose = false;
+            string language = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--server" && i + 1 < args.Length) server = args[++i];
                 else if (args[i] == "--verbose") verbose = true;
+                else if (args[i] == "--language" && i + 1 < args.Length) language = args[++i];
             }
             if (server == null) server = StubServer.Start();
             if (verbose) Player.LogListener = line => Console.WriteLine("log: " + line);
-            Boot.Start(server);
+            Boot.Start(server, language == null ? null : Boot.Languages(language));
             Player.Wait(1);
             Console.WriteLine("server: " + server);
             Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);

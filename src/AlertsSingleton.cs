@@ -110,13 +110,13 @@ public class AlertsSingleton : MonoBehaviour
 		// also stops any GetDevices or ILogOut request running on this object.
 		StopAllCoroutines();
 		alertBack.color = redColor;
-		dismissButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
+		dismissButton.GetComponentInChildren<Text>(true).text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
 		// The two banner buttons are shared by every alert. Old listeners must be removed first,
 		// or one click would run the actions of every earlier alert.
 		dismissButton.onClick.RemoveAllListeners();
 		dismissButton.onClick.AddListener(() => DismissAlert());
 		dismissButton.gameObject.SetActive(true);
-		tryAgainButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
+		tryAgainButton.GetComponentInChildren<Text>(true).text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
 		tryAgainButton.onClick.RemoveAllListeners();
 		tryAgainButton.onClick.AddListener(() => Reconnect());
 		tryAgainButton.gameObject.SetActive(true);

@@ -91,7 +91,7 @@ public class OfflineChecker : MonoBehaviour
 
             TimeSpan difference = currentTime - recievedTime;
             // Start-up, login and lobby scenes are never redirected.
-            if (SceneManager.GetActiveScene().name == "IntroScene" || SceneManager.GetActiveScene().name == "Initialization" || SceneManager.GetActiveScene().name == "Login" || SceneManager.GetActiveScene().name == "Lobby")
+            if (SceneManager.GetActiveScene().name == "IntroScene" || SceneManager.GetActiveScene().name == "Initialization" || SceneManager.GetActiveScene().name == "LogIn" || SceneManager.GetActiveScene().name == "Lobby")
             {
             }
             else if(SceneManager.GetActiveScene().name == "PathMap" || (StationTask._instance != null || difference.TotalMinutes > 5))

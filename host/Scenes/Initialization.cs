@@ -10,7 +10,7 @@ namespace Host
         {
             // The persistent singletons, in the order their Awake calls need each other.
             Add<ServerData>("ServerData");
-            Add<LanguageDataSingleton>("LanguageDataSingleton");
+            Add<LanguageDataSingleton>("LanguageDataSingleton")._language = Boot.Language.languageId == "hebrew" ? Language.hebrew : Boot.Language.languageId == "french" ? Language.french : Language.english;
             Add<TextsHolder>("TextsHolder").langScrObj = Boot.Language;
             Add<MainConfig>("MainConfig");
             Add<UserReports>("UserReports");
@@ -45,7 +45,7 @@ namespace Host
             Wiring.Wire();
         }
 
-        /// <summary>The persistent objects the Lobby needs: the stats bar's parts, its switch-child panel, the connection check.</summary>
+        /// <summary>The persistent objects the Lobby needs: the stats bar's parts and switch-child panel, the subscribe pop-up, the tutorial, notifications, settings and connection checks.</summary>
         static void BuildLobbySingletons(StatsCanvas stats, StatsBar bar)
         {
             // Avatar ids index these arrays.
@@ -59,7 +59,18 @@ namespace Host
             Bind(bar.pathBarHandler, "OnPressButton", bar.pathBarHandler.OnPressButton);
             Add<StatsPathAvatarAnimationHandler>("StatsPathAvatar", bar);
             bar.switchButton = Bind(bar, "ShowSwitch", bar.ShowSwitch);
-            bar.volumeControl = Add<VolumeControl>("VolumeControl", null, true);
+            bar.lobbyTitle_text = Label("lobbyTitle_text", Add<RectTransform>("lobbyTitle_rect", bar));
+            bar.lobbyTitle_text.gameObject.AddComponent<TextAlignment>();
+
+            var volume = Add<VolumeControl>("VolumeControl", null, true);
+            bar.volumeControl = volume;
+            volume.holder = Add<RectTransform>("holder", volume).gameObject;
+            Bind(volume.holder.transform, "OpenSlider", volume.OpenSlider);
+            Bind(volume.holder.transform, "MuteSound", volume.MuteSound);
+            volume.volumeSlider = Add<Slider>("volumeSlider", volume.holder.transform);
+            volume.volumeSlider.onValueChanged.AddListener(v => volume.OnSliderValueChanged());
+            volume.volumeSlider.interactable = false;
+            volume.holder.SetActive(false);
 
             // The switch-child panel: a carousel of child cards and the play button.
             bar.switchHolder = Add<RectTransform>("switchHolder", stats).gameObject;
@@ -67,6 +78,7 @@ namespace Host
             spawn.scroll = Add<ScrollRect>("scroll", spawn);
             spawn.content = Add<RectTransform>("content", spawn.scroll);
             spawn.scroll.content = spawn.content;
+            spawn.content.gameObject.AddComponent<RowLayout>();
             spawn.childPrefab = Player.AsAsset(() => ChildCard("childElement"));
             spawn.createNew = Player.AsAsset(() => ChildCard("createNewElement"));
             spawn.bt_rect = (RectTransform)Bind(spawn, "SwitchChildButton", spawn.SwitchChildButton).transform;
@@ -77,13 +89,93 @@ namespace Host
             stats.parent_zone = Player.AsAsset(() =>
             {
                 var zone = Add<ParentZone_Controller>("ParentZone", null, true);
+                zone.close_bt = new[] { Add<Button>("close_bt", zone) };
                 Wiring.Wire(zone.gameObject);
                 return zone.gameObject;
             });
             stats.rtl_parent_zone = stats.parent_zone;
 
+            BuildSubscribePopUp(stats);
+            var alerts = Object.FindObjectOfType<AlertsSingleton>();
+            alerts.dismissButton = Add<Button>("dismissButton", alerts, true);
+            Label("Text", alerts.dismissButton);
+            alerts.tryAgainButton = Add<Button>("tryAgainButton", alerts, true);
+            Label("Text", alerts.tryAgainButton);
+            alerts.noInternet_PopUp = Add<RectTransform>("noInternet_PopUp", alerts, true).gameObject;
+            Label("dwl_status_no_connection", alerts.noInternet_PopUp.transform).gameObject.AddComponent<TextSetter>();
+            alerts.noInternet_PopUp.SetActive(false);
             Add<CheckConnection>("CheckConnection", stats);
             Add<OfflineChecker>("OfflineChecker");
+            Add<SessionTimeCounter>("SessionTimeCounter");
+            Add<TimerSingle>("TimerSingle");
+            Add<ScreenTimeOutSlepp>("ScreenTimeOutSlepp");
+
+            var tutorial = Add<Tutorial>("Tutorial", null, true);
+            tutorial.heightCanvas = Add<Canvas>("heightCanvas", tutorial);
+            tutorial.widthCanvas = Add<Canvas>("widthCanvas", tutorial);
+            tutorial.professor = Add<Image>("professor", tutorial.heightCanvas).transform;
+            tutorial.chatBox = Add<RectTransform>("chatBox", tutorial.heightCanvas);
+            tutorial.tutorialText = Label("tutorialText", tutorial.chatBox);
+            tutorial.tutorialText.gameObject.AddComponent<DescriptionAlignment>();
+            Bind(tutorial.chatBox, "SkipTutorial", tutorial.SkipTutorial);
+            tutorial.tap = Add<RectTransform>("tap", tutorial.widthCanvas);
+            tutorial.heightCanvas.gameObject.SetActive(false);
+            tutorial.widthCanvas.gameObject.SetActive(false);
+
+            var notifications = Add<InAppNotifications>("InAppNotifications", null, true);
+            notifications.notifAnimator = notifications.gameObject.AddComponent<Animator>();
+            notifications.notificationImage = Add<Image>("notificationImage", notifications);
+            Bind(notifications.notificationImage, "HideNotification(true)", () => notifications.HideNotification(true));
+            Bind(notifications.notificationImage, "HideNotification(false)", () => notifications.HideNotification(false));
+        }
+
+        /// <summary>The subscribe pop-up, its learn-more panel and its terms and privacy panels.</summary>
+        static void BuildSubscribePopUp(StatsCanvas stats)
+        {
+            var sub = Add<Subscribe_PopUp>("Subscribe_PopUp", stats);
+            sub.popUp = Add<RectTransform>("popUp", sub).gameObject;
+            var body = sub.popUp.transform;
+            sub.eng_title = Add<RectTransform>("eng_title", body).gameObject;
+            Label("title", sub.eng_title.transform, "Subscribe");
+            sub.french_title = Add<RectTransform>("french_title", body).gameObject;
+            Label("title", sub.french_title.transform, "Abonnez-vous");
+            sub.rtl_title = Add<RectTransform>("rtl_title", body).gameObject;
+            sub.rtl_title_tex = Label("rtl_title_tex", sub.rtl_title.transform);
+            sub.lernMore_text = Label("lernMore_text", body);
+            sub.close_bt = Bind(body, "Close_SubscribePopUp", sub.Close_SubscribePopUp).gameObject;
+            sub.openParentZone_bt = Bind(body, "Open_ParentZone", sub.Open_ParentZone).gameObject;
+            Bind(body, "LernMore_Open", sub.LernMore_Open);
+            sub.terms_bt = (RectTransform)Bind(body, "Terms_PopUp_Show(true)", () => sub.Terms_PopUp_Show(true)).transform;
+            sub.privacy_bt = (RectTransform)Bind(body, "Privacy_PopUp_Show(true)", () => sub.Privacy_PopUp_Show(true)).transform;
+            sub.popUp.SetActive(false);
+
+            var terms = Add<TermsAndConditionsLoader>("termsPopUp", sub);
+            terms.termsText_prefab = Player.AsAsset(() => Label("termsText", null).gameObject);
+            Bind(terms, "Terms_PopUp_Show(false)", () => sub.Terms_PopUp_Show(false));
+            sub.termsPopUp = terms.gameObject;
+            sub.termsPopUp.SetActive(false);
+            var privacy = Add<PrivacyPolicyLoader>("privacyPopUp", sub);
+            privacy.termsText_prefab = terms.termsText_prefab;
+            Bind(privacy, "Privacy_PopUp_Show(false)", () => sub.Privacy_PopUp_Show(false));
+            sub.privacyPopUp = privacy.gameObject;
+            sub.privacyPopUp.SetActive(false);
+
+            var learnMore = Add<SpawnSubTerms>("subscribeLernMore_PopUp", sub);
+            learnMore.trial_prefab = Player.AsAsset(() =>
+            {
+                var row = Add<TrialElement>("trialElement", null, true);
+                row.terms_text = Label("terms_text", row);
+                row.element = (RectTransform)row.transform;
+                Wiring.Wire(row.gameObject);
+                return row.gameObject;
+            });
+            learnMore.rtl_trial_prefab = learnMore.trial_prefab;
+            learnMore.check_sprites = Many(4, i => Resources.Load<Sprite>("check" + i));
+            learnMore.lernMore_text = Label("lernMore_text", learnMore);
+            learnMore.close_bt = Bind(learnMore, "HideSubTerms", learnMore.HideSubTerms).gameObject;
+            learnMore.parentZone_bt = Bind(learnMore, "Open_ParentZone", learnMore.Open_ParentZone).gameObject;
+            sub.subscribeLernMore_PopUp = learnMore.gameObject;
+            sub.subscribeLernMore_PopUp.SetActive(false);
         }
 
         /// <summary>A card of the switch-child carousel; a tap centres it.</summary>

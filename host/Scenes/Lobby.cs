@@ -60,6 +60,31 @@ namespace Host
                 lobby.menuXPos[i] = -400 * i;
                 return rect;
             });
+
+            // The desktop exit: a grown-up's sum before the goodbye screen and quit.
+            var windows = Add<WindowsHelper>("WindowsHelper", canvas);
+            windows.exitButton = Bind(windows, "ExitGame", windows.ExitGame).transform;
+            var quit = Add<QuitPassword>("QuitPassword", canvas);
+            windows.subPassword_PopUp = quit;
+            quit.hint_text = Label("hint_text", quit);
+            quit.content = Add<RectTransform>("content", quit);
+            quit.dot_prefab = Player.AsAsset(() =>
+            {
+                var dot = Add<Password_Dot>("dot", null, true);
+                Wiring.Wire(dot.gameObject);
+                return dot.gameObject;
+            });
+            for (int i = 0; i < 10; i++)
+            {
+                string digit = i.ToString();
+                Bind(quit, "OnUp" + digit, () => quit.OnUp(digit));
+            }
+            Bind(quit, "CloseWindows", () =>
+            {
+                quit.CloseWindows();
+                quit.gameObject.SetActive(false);
+            });
+            quit.gameObject.SetActive(false);
             Wiring.Wire();
         }
 

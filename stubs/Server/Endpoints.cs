@@ -18,7 +18,7 @@ public static partial class StubServer
                 // start-up and texts
                 { "appVersion", f => Merge(Ok(), C("app.version")) },
                 { "config", f => Merge(Ok(), C("app.config")) },
-                { "textsBackend", f => Merge(Ok(), C("texts")) },
+                { "textsBackend", f => Merge(Ok(), C(S(f, "language") == "he" ? "texts_he" : "texts")) },
                 { "faqText", f => Merge(Ok(), C("help.faq")) },
                 { "curriculumText", f => Merge(Ok(), C("help.curriculum")) },
                 { "termsBackend", f => Merge(Ok(), C("help.terms")) },

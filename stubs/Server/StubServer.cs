@@ -175,6 +175,8 @@ public static partial class StubServer
         /// <summary>Children asked for by an id that no account holds (the scripts send 1 when no child is chosen).</summary>
         public readonly Dictionary<int, Child> LooseChildren = new Dictionary<int, Child>();
         public readonly List<Request> Requests = new List<Request>();
+        /// <summary>While set, every request fails with 503, as a server that is down.</summary>
+        public bool Down;
         int nextAccountId = 1;
         int nextChildId = 101;
         HttpListener listener;
@@ -315,6 +317,11 @@ public static partial class StubServer
                     body = ms.ToArray();
                 }
 
+                if (Down)
+                {
+                    Write(ctx.Response, 503, "");
+                    return;
+                }
                 if (path.Length == 0)
                 {
                     // The reachability check's site, pointed here by GAME_HOST_MAP.
@@ -329,6 +336,12 @@ public static partial class StubServer
 
                 Dictionary<string, string> form = ParseForm(req, body);
                 Func<Dictionary<string, string>, object> handler;
+                // A Hebrew build's server URL ends in "he/": the same endpoints, with the Hebrew texts.
+                if (path.StartsWith("he/"))
+                {
+                    path = path.Substring(3);
+                    form["language"] = "he";
+                }
                 if (!Handlers().TryGetValue(path, out handler))
                 {
                     Write(ctx.Response, 404, "{\"success\":false,\"message\":\"not found\"}");

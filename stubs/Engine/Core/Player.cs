@@ -487,6 +487,12 @@ namespace UnityEngine
             do Frame(); while (Time.unscaledTime < end && !QuitRequested);
         }
 
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause on every active script.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in LiveBehaviours()) if (b.awoken && b.gameObject.activeInHierarchy) Message(b, "OnApplicationPause", paused);
+        }
+
         /// <summary>Runs the given number of frames.</summary>
         public static void Frames(int count)
         {

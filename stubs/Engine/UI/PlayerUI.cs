@@ -27,6 +27,14 @@ namespace UnityEngine
                 return null;
             }
             string wanted = nameOrPath.Trim('/');
+            // "name[2]": the second active object of that name or path, for clones that share a name.
+            int nth = 0;
+            System.Text.RegularExpressions.Match indexed = System.Text.RegularExpressions.Regex.Match(wanted, @"^(.+)\[(\d+)\]$");
+            if (indexed.Success)
+            {
+                wanted = indexed.Groups[1].Value;
+                nth = int.Parse(indexed.Groups[2].Value, CultureInfo.InvariantCulture);
+            }
             bool isPath = wanted.IndexOf('/') >= 0;
             GameObject first = null;
             foreach (GameObject go in UIHierarchy.ActiveObjects())
@@ -43,6 +51,14 @@ namespace UnityEngine
                 }
                 if (!match)
                 {
+                    continue;
+                }
+                if (nth > 0)
+                {
+                    if (--nth == 0)
+                    {
+                        return go;
+                    }
                     continue;
                 }
                 if (prefer == null || prefer(go))

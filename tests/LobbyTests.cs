@@ -1,0 +1,273 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class LobbyTests
+    {
+        /// <summary>Started with the saved log-in, the child chosen in the switch panel and the Lobby's intro done.</summary>
+        static GameRun InLobby(Action<StubServer.Site> seed = null, Action<Lang_ScriptableObject> language = null)
+        {
+            var run = StartTests.SavedLogIn(new GameRun());
+            seed?.Invoke(StubServer.Get(run.Server));
+            run.Start(10, language);
+            run.Do("click SwitchChildButton");
+            run.Do("wait 6");
+            return run;
+        }
+
+        /// <summary>What each section scene's way home does: its ChangeScene("Lobby").</summary>
+        static void BackToLobby(GameRun run)
+        {
+            GenericLoading._instance.FadeAndLoad(null, Color.white, "Lobby");
+            run.Do("wait 3");
+        }
+
+        static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+        [Fact]
+        public void LobbyOpensEachSectionAndComesBack()
+        {
+            using var run = InLobby();
+            string[] sections = { "PathMap", "VideoScene", "GamesScene", "SongScene", "DownloadScene", "CharacterZone" };
+            for (int i = 0; i < sections.Length; i++)
+            {
+                Assert.Contains("scene: " + sections[i], run.Do("click " + sections[i]) + run.Do("wait 3"));
+                Assert.Equal(i, Lobby.menuIndex);
+                BackToLobby(run);
+                Assert.Equal("Lobby", run.Scene);
+            }
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void SwitchChildTutorialShowsOnceAndEndsOnTheSwitchTap()
+        {
+            using var run = InLobby(site =>
+            {
+                site.AddChild(site.FindAccount("parent@example.com"), "Tom");
+                UserData.tutorialStepReady = 7;
+                UserData.Instance.SaveTutorialData();
+            });
+            run.Do("click VideoScene");
+            BackToLobby(run);
+            Assert.Contains("tutorialText [Text] \"Have fun!\"", Player.Show());
+            Assert.Equal(8, UserData.tutorialStepReady);
+
+            run.Do("click ShowSwitch");
+            Assert.Equal(0, PlayerPrefs.GetInt("tutorialStepReady"));
+            run.Do("click ShowSwitch");
+            run.Do("click VideoScene");
+            BackToLobby(run);
+            Assert.DoesNotContain("Have fun!", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void StatsBarShowsTheChildsStationAndCrowns()
+        {
+            using var run = InLobby(site =>
+            {
+                var noa = site.FindAccount("parent@example.com").children[0];
+                noa.crowns = 40;
+                noa.stationStars[1] = 3;
+                noa.stationStars[2] = 2;
+            });
+            string screen = Player.Show();
+            Assert.Contains("childName [Text] \"Noa\"", screen);
+            Assert.Contains("leftText [Text] \"3\"", screen);
+            Assert.Contains("rightText [Text] \"180\"", screen);
+            Assert.Contains("crownsLabel [Text] \"40/50\"", screen);
+            var bar = StatsBar.instance;
+            Assert.Equal("Avatar2", bar.avatar.sprite.name);
+            Assert.Equal("Object3", bar.rightBadgeImage.sprite.name);
+            Assert.Equal(new Vector2(80, 50), ((RectTransform)bar.pathBarHandler.transform.Find("_avatarTr")).anchoredPosition);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void SwitchPanelMakesTheTappedChildThePlayingOne()
+        {
+            using var run = InLobby(site => site.AddChild(site.FindAccount("parent@example.com"), "Tom", 3));
+            run.Do("click ShowSwitch");
+            var cards = StatsBar.instance.switchHolder.GetComponentsInChildren<ChildElement>();
+            Assert.Equal(new[] { "", "Noa", "Tom" }, cards.Select(c => c.child_name).ToArray());
+
+            run.Do("click childElement(Clone)[2]");
+            run.Do("wait 2");
+            Assert.Equal("Tom", ChildData.childName);
+            Assert.Equal(3, ChildData.avatarId);
+            Assert.Contains("childName [Text] \"Tom\"", Player.Show());
+            Assert.False(StatsBar.instance.switchHolder.activeSelf);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void VolumeSliderOpensMutesAndClosesItself()
+        {
+            using var run = InLobby();
+            run.Do("click OpenSlider");
+            Assert.True(StatsBar.instance.volumeControl.volumeSlider.interactable);
+            run.Do("click MuteSound");
+            Assert.Equal(0f, AudioListener.volume);
+            Assert.Equal(StatsBar.instance.volumeControl.noSoundSprite, StatsBar.instance.volumeControl.volumeIcon.sprite);
+            run.Do("wait 3");
+            Assert.False(StatsBar.instance.volumeControl.volumeSlider.interactable);
+            Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+            run.AssertClean();
+        }
+
+        static string Answer()
+        {
+            string[] parts = Find<Text>("hint_text").text.Split(' ');
+            int a = int.Parse(parts[0]), b = int.Parse(parts[2]);
+            return (parts[1] == "+" ? a + b : parts[1] == "-" ? a - b : a * b).ToString(CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void ExitGateQuitsOnlyOnTheRightAnswer()
+        {
+            using var run = InLobby();
+            run.Do("click ExitGame");
+            foreach (char digit in Answer()) run.Do("click OnUp" + (digit - '0' + 1) % 10);
+            Assert.False(Player.QuitRequested);
+
+            foreach (char digit in Answer()) run.Do("click OnUp" + digit);
+            Assert.True(Player.QuitRequested);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void HebrewBuildShowsTheHebrewTextsFlippedAndRightAligned()
+        {
+            using var run = InLobby(language: Host.Boot.Languages("hebrew"));
+            Assert.Equal("סרטונים", TextsHolder._instance.GetTextForKey("lobby_vod", false));
+            Assert.Contains("rtl_title_tex [Text] \"" + FlipText.FlipString("נסו שוב!") + " " + FlipText.FlipString("כל הכבוד!") + "\"", Player.Show());
+            Assert.DoesNotContain("\"Subscribe\"", Player.Show());
+            Assert.Equal(TextAnchor.MiddleRight, StatsBar.instance.lobbyTitle_text.alignment);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void FrenchBuildShowsTheFrenchTitle()
+        {
+            using var run = InLobby(language: Host.Boot.Languages("french"));
+            Assert.Contains("french_title/title [Text] \"Abonnez-vous\"", Player.Show());
+            Assert.DoesNotContain("\"Subscribe\"", Player.Show());
+            Assert.Equal(TextAnchor.MiddleLeft, StatsBar.instance.lobbyTitle_text.alignment);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void WithTheServerDownTheAlertShowsAndTheRetryLoopRecovers()
+        {
+            using var run = InLobby();
+            var site = StubServer.Get(run.Server);
+            site.Down = true;
+            run.Do("click ShowSwitch");
+            Assert.Contains("alertText [Text] \"No connection\"", Player.Show());
+            Assert.Contains("tryAgainButton/Text [Text] \"Try again\"", Player.Show());
+            Assert.False(CheckConnection.instance.connectionEstablished);
+
+            site.Down = false;
+            run.Do("wait 2");
+            Assert.True(CheckConnection.instance.connected);
+            Assert.True(CheckConnection.instance.connectionEstablished);
+            run.AssertClean();
+        }
+
+        /// <summary>The app in the background for ten minutes, as its saved exit time tells.</summary>
+        static void LongPause(GameRun run)
+        {
+            Player.Pause(true);
+            PlayerPrefs.SetString("exitTime", DateTime.Now.AddMinutes(-10).ToString());
+            Player.Pause(false);
+            run.Do("wait 3");
+        }
+
+        [Fact]
+        public void LongPauseReturnsToTheLobbyAndItsSwitchPanel()
+        {
+            using var run = InLobby();
+            run.Do("click VideoScene");
+            run.Do("wait 3");
+            LongPause(run);
+            Assert.Equal("Lobby", run.Scene);
+            Assert.True(StatsBar.instance.switchHolder.activeSelf);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void LongPauseLeavesTheLogInScene()
+        {
+            using var run = new GameRun().Start(8);
+            LongPause(run);
+            Assert.Equal("LogIn", run.Scene);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void UnpaidAccountGetsTheSubscribePopUpWithLearnMoreTermsAndPrivacy()
+        {
+            using var run = InLobby();
+            string screen = Player.Show();
+            Assert.Contains("eng_title/title [Text] \"Subscribe\"", screen);
+            Assert.Contains("popUp/Close_SubscribePopUp [Button]", screen);
+            Assert.Contains(StubServer.Get(run.Server).Requests, r => r.path == "getSubscriptionStatus" && r.form["id_parent"] == UserData.userId.ToString());
+
+            run.Do("click LernMore_Open");
+            Assert.Contains("terms_text [Text] \"Every learning game\"", Player.Show());
+            run.Do("click HideSubTerms");
+            run.Do("click Terms_PopUp_Show(true)");
+            Assert.Contains("Terms of use", Player.Show());
+            run.Do("click Terms_PopUp_Show(false)");
+            run.Do("click Privacy_PopUp_Show(true)");
+            Assert.Contains("termsText(Clone) [Text]", Player.Show());
+            Assert.DoesNotContain("Terms of use", Player.Show());
+            run.Do("click Close_SubscribePopUp");
+            Assert.DoesNotContain("\"Subscribe\"", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void NotificationTapFollowsItsDeepLink()
+        {
+            using var run = InLobby();
+            run.Do("wait 6");
+            Assert.True(InAppNotifications._instance.notifAnimator.GetBool("Show"));
+            run.Do("click HideNotification(true)");
+            run.Do("wait 3");
+            Assert.Equal("SeriesScene", run.Scene);
+            Assert.Equal(1, SeriesSceneLogic.idSeries);
+            Assert.Contains(StubServer.Get(run.Server).Requests, r => r.path == "clickedNotification" && r.form["id_notification"] == "1");
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.DataDir, "CachedImages", "notification1.png")));
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void NotificationSkipIsReportedAndTutorialStepsHoldNotificationsBack()
+        {
+            using (var run = InLobby())
+            {
+                run.Do("wait 6");
+                run.Do("click HideNotification(false)");
+                Assert.Equal("Lobby", run.Scene);
+                Assert.Contains(StubServer.Get(run.Server).Requests, r => r.path == "skippedNotification");
+            }
+            using (var run = InLobby(site =>
+            {
+                UserData.tutorialStepReady = 7;
+                UserData.Instance.SaveTutorialData();
+            }))
+            {
+                run.Do("wait 6");
+                Assert.False(InAppNotifications._instance.notifAnimator.GetBool("Show"));
+                Assert.DoesNotContain(StubServer.Get(run.Server).Requests, r => r.path.EndsWith("Notification"));
+            }
+        }
+    }
+}
