@@ -41,6 +41,7 @@ namespace Tests
                 BackToLobby(run);
                 Assert.Equal("Lobby", run.Scene);
             }
+            Assert.Equal("Lobby", SessionTimeCounter._instance.sessionName);
             run.AssertClean();
         }
 

@@ -28,10 +28,11 @@ namespace Host
             loading.fadeBack = Add<RectTransform>("fadeBack", loading.fadeScreen.transform).gameObject;
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
-            Add<AlertsSingleton>("AlertsSingleton", null, true);
+            var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             var bar = Add<StatsBar>("StatsBar", stats);
-            BuildLobbySingletons(stats, bar);
+            AccountPopUps(alerts, stats);
+            BuildLobbySingletons(alerts, stats, bar);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -46,11 +47,11 @@ namespace Host
         }
 
         /// <summary>The persistent objects the Lobby needs: the stats bar's parts and switch-child panel, the subscribe pop-up, the tutorial, notifications, settings and connection checks.</summary>
-        static void BuildLobbySingletons(StatsCanvas stats, StatsBar bar)
+        static void BuildLobbySingletons(AlertsSingleton alerts, StatsCanvas stats, StatsBar bar)
         {
-            // Avatar ids index these arrays.
-            bar.avatarsRect = Many(9, i => new Vector2(200, 200));
-            bar.avatarsPivot = Many(9, i => new Vector2(0.5f, 0.5f));
+            // Avatar ids (0 to 12) index these arrays.
+            bar.avatarsRect = Many(13, i => new Vector2(200, 200));
+            bar.avatarsPivot = Many(13, i => new Vector2(0.5f, 0.5f));
             var stations = ScriptableObject.CreateInstance<Configs.StationPositionDataConfig>();
             stations.Stations = new List<Configs.StationPathData>();
             for (int i = 1; i <= 180; i++) stations.Stations.Add(new Configs.StationPathData { Id = i, Position = new Vector3(i, 0, 0) });
@@ -96,7 +97,6 @@ namespace Host
             stats.rtl_parent_zone = stats.parent_zone;
 
             BuildSubscribePopUp(stats);
-            var alerts = Object.FindObjectOfType<AlertsSingleton>();
             alerts.dismissButton = Add<Button>("dismissButton", alerts, true);
             Label("Text", alerts.dismissButton);
             alerts.tryAgainButton = Add<Button>("tryAgainButton", alerts, true);
