@@ -10,7 +10,7 @@ namespace Host
         {
             // The persistent singletons, in the order their Awake calls need each other.
             Add<ServerData>("ServerData");
-            Add<LanguageDataSingleton>("LanguageDataSingleton")._language = Boot.Language.languageId == "hebrew" ? Language.hebrew : Boot.Language.languageId == "french" ? Language.french : Language.english;
+            Add<LanguageDataSingleton>("LanguageDataSingleton")._language = System.Enum.TryParse(Boot.Language.languageId, out Language language) ? language : Language.english;
             Add<TextsHolder>("TextsHolder").langScrObj = Boot.Language;
             Add<MainConfig>("MainConfig");
             Add<UserReports>("UserReports");
