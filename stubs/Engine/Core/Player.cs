@@ -349,7 +349,18 @@ namespace UnityEngine
         {
             while (!c.done)
             {
-                if (c.waiting != null && !c.Ready(endOfFrame)) return;
+                bool ready;
+                try
+                {
+                    ready = c.waiting == null || c.Ready(endOfFrame);
+                }
+                catch (Exception e)
+                {
+                    LogException(e);
+                    c.Stop();
+                    return;
+                }
+                if (!ready) return;
                 c.waiting = null;
                 IEnumerator top = c.stack.Peek();
                 bool moved;
@@ -485,6 +496,12 @@ namespace UnityEngine
         {
             float end = Time.unscaledTime + seconds - FrameStep / 2;
             do Frame(); while (Time.unscaledTime < end && !QuitRequested);
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause on every active script.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in LiveBehaviours()) if (b.awoken && b.gameObject.activeInHierarchy) Message(b, "OnApplicationPause", paused);
         }
 
         /// <summary>Runs the given number of frames.</summary>

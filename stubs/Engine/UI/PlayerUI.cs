@@ -13,8 +13,7 @@ namespace UnityEngine
     public static partial class Player
     {
         // The first active object, depth-first from Player.Roots(), named nameOrPath, or whose
-        // full path ends with it ("Canvas/Panel/Button", "Panel/Button"); "NAME#N" is the N-th of
-        // them, for objects that share a name (the copies of one prefab).
+        // full path ends with it ("Canvas/Panel/Button", "Panel/Button").
         public static GameObject FindActive(string nameOrPath)
         {
             return FindActive(nameOrPath, null);
@@ -28,11 +27,13 @@ namespace UnityEngine
                 return null;
             }
             string wanted = nameOrPath.Trim('/');
-            int hash = wanted.LastIndexOf('#');
+            // "name[2]": the second active object of that name or path, for clones that share a name.
             int nth = 0;
-            if (hash > 0 && int.TryParse(wanted.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) && nth > 0)
+            System.Text.RegularExpressions.Match indexed = System.Text.RegularExpressions.Regex.Match(wanted, @"^(.+)\[(\d+)\]$");
+            if (indexed.Success)
             {
-                wanted = wanted.Substring(0, hash);
+                wanted = indexed.Groups[1].Value;
+                nth = int.Parse(indexed.Groups[2].Value, CultureInfo.InvariantCulture);
             }
             bool isPath = wanted.IndexOf('/') >= 0;
             GameObject first = null;
