@@ -156,8 +156,7 @@ public class AlertsSingleton : MonoBehaviour
 		alertBack.color = redColor;
 		dismissButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
 		dismissButton.onClick.RemoveAllListeners();
-		// Dismissing, or letting the timer run out, clears every errored download through
-		// DeleteErrorDownloads.
+		// Dismissing, or letting the timer run out, deletes this failed download.
 		dismissButton.onClick.AddListener(() => DismissAlertAndCloseDownload(fileId));
 		dismissButton.gameObject.SetActive(true);
 		tryAgainButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
@@ -174,7 +173,7 @@ public class AlertsSingleton : MonoBehaviour
 			alertText.text = TextsHolder._instance.GetTextForKey("dwl_status_failed") + " " + FlipText.FlipString(fileName) + " " + TextsHolder._instance.GetTextForKey("dwl_status_downloading");
 
 		alertAnimator.SetTrigger("Show");
-		// The failed banner uses its own timer, so the errored downloads are cleared after 3
+		// The failed banner uses its own timer, so the failed download is cleared after 3
 		// seconds even without a tap.
 		StartCoroutine(DismissAlertInTimeAndCloseDownload(3, fileId));
 
@@ -262,7 +261,7 @@ public class AlertsSingleton : MonoBehaviour
 	{
 		StopAllCoroutines();
 		alertAnimator.SetTrigger("Hide");
-		DownloadsSingleton._instance.DeleteErrorDownloads();
+		DownloadsSingleton._instance.DeleteDownloadTaskByID(fileId);
 	}
 	void Redownload(int fileId)
 	{

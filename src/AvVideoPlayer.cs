@@ -223,6 +223,7 @@ public class AvVideoPlayer : VideoPlayer
 	{
 		mediaPlayer.Stop();
 		StartCoroutine(FadeOutPlayer());
+		base.CloseVideoPlayer();
 	}
 
 	public System.Collections.IEnumerator FadeOutPlayer()
@@ -370,12 +371,9 @@ public class AvVideoPlayer : VideoPlayer
 		{
 			if (temp.IsRecommendedContent == true)
 			{
-				// For recommended content both the recommended video and
-				// VideoElements[curVideoIndex - 2] are played; both indexes need curVideoIndex of
-				// at least 2.
 				temp.recomended[temp.curVideoIndex - 1].PlayVideo();
 			}
-			temp.VideoElements[temp.curVideoIndex - 2].PlayVideo();
+			else temp.VideoElements[temp.curVideoIndex - 2].PlayVideo();
 			temp.DisablePreButton();
 		}
 		else

@@ -148,7 +148,7 @@ public class NewVideoPlayer : MonoBehaviour
 
         // Playback is started before the holder is activated. SetVideo then runs as a coroutine on
         // this component, which must already be active.
-        PlayVideo(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite);
+        PlayVideo(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite, isOnDrive);
 
         videoHolder.SetActive(true);
         videoPlayer.SetActive(true);
@@ -196,7 +196,7 @@ public class NewVideoPlayer : MonoBehaviour
             thumbnailFull_img.texture = _sprite;
         }
 
-        this.videoId = _videoId;
+        this.videoId = VideoPlayer.instance.videoId = _videoId;
         description.text = _description;
         // videoName receives the episode name and episodeName receives the video name. SetVideo
         // makes the same swap.
@@ -214,7 +214,7 @@ public class NewVideoPlayer : MonoBehaviour
 
     public void PlayVideo(int _videoId, string _videoUrl, string _alternative_videoUrl, string _description, string _videoName, string _episodeName, string _lengh, Texture _sprite, bool isOnDrive = false)
     {
-        StartCoroutine(SetVideo(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite));
+        StartCoroutine(SetVideo(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite, isOnDrive));
     }
 
     public IEnumerator SetVideo(int _videoId,

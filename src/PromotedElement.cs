@@ -177,7 +177,7 @@ public class PromotedElement : MonoBehaviour
                 {
                     www.LoadImageIntoTexture(tex);
                     // Only successful downloads are written to the cache.
-                    CachedImages.Instance.SaveTextureToFile(tex, spriteUrl);
+                    CachedImages.Instance.SaveTextureToFile(tex, "promoted_" + fileName);
                     SetSprite(tex);
                     DestroyImmediate(www.texture);
                     www.Dispose();

@@ -46,7 +46,7 @@ public class SeriesElement : MonoBehaviour
 				if (www.error == null) {
 					www.LoadImageIntoTexture (tex);
 
-					CachedImages.Instance.SaveTextureToFile (tex, spriteUrl);
+					CachedImages.Instance.SaveTextureToFile (tex, "series_" + fileName);
 					SetSprite (tex);
 				DestroyImmediate (www.texture);
 				www.Dispose();

@@ -171,7 +171,7 @@ namespace Tests
             site.Down = true;
             run.Do("click ShowSwitch");
             Assert.Contains("alertText [Text] \"No connection\"", Player.Show());
-            Assert.Contains("tryAgainButton/Text [Text] \"Try again\"", Player.Show());
+            Assert.Contains("tryAgainButton [Text] \"Try again\"", Player.Show());
             Assert.False(CheckConnection.instance.connectionEstablished);
 
             site.Down = false;

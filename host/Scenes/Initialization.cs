@@ -22,9 +22,6 @@ namespace Host
             Add<CachedImages>("CachedImages");
             Add<TargetFrameRate>("TargetFrameRate");
             Add<SocialLogin>("SocialLogin");
-            // Downloads for offline: the list and one download at a time.
-            var downloads = Add<DownloadsSingleton>("DownloadsSingleton");
-            downloads.fastDownload = downloads.gameObject.AddComponent<FastDownloader>();
             var loading = Add<GenericLoading>("GenericLoading", null, true);
             loading.fadeScreen = Add<RectTransform>("fadeScreen", loading).gameObject;
             loading.fadeImage = Add<Image>("fadeImage", loading.fadeScreen.transform);
@@ -32,6 +29,7 @@ namespace Host
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
             var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
+            BuildMediaSingletons(alerts);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             var bar = Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
@@ -100,10 +98,9 @@ namespace Host
             stats.rtl_parent_zone = stats.parent_zone;
 
             BuildSubscribePopUp(stats);
-            alerts.dismissButton = Add<Button>("dismissButton", alerts, true);
-            Label("Text", alerts.dismissButton);
-            alerts.tryAgainButton = Add<Button>("tryAgainButton", alerts, true);
-            Label("Text", alerts.tryAgainButton);
+            // The banner's buttons carry their own labels, found even while a banner without buttons hides them.
+            alerts.dismissButton = Label("dismissButton", alerts).gameObject.AddComponent<Button>();
+            alerts.tryAgainButton = Label("tryAgainButton", alerts).gameObject.AddComponent<Button>();
             alerts.noInternet_PopUp = Add<RectTransform>("noInternet_PopUp", alerts, true).gameObject;
             Label("dwl_status_no_connection", alerts.noInternet_PopUp.transform).gameObject.AddComponent<TextSetter>();
             alerts.noInternet_PopUp.SetActive(false);
@@ -179,6 +176,36 @@ namespace Host
             learnMore.parentZone_bt = Bind(learnMore, "Open_ParentZone", learnMore.Open_ParentZone).gameObject;
             sub.subscribeLernMore_PopUp = learnMore.gameObject;
             sub.subscribeLernMore_PopUp.SetActive(false);
+        }
+
+        /// <summary>The downloads manager (one download at a time), and the alerts' parts that the media screens show.</summary>
+        static void BuildMediaSingletons(AlertsSingleton alerts)
+        {
+            var downloads = Add<DownloadsSingleton>("DownloadsSingleton");
+            downloads.fastDownload = downloads.gameObject.AddComponent<FastDownloader>();
+
+            alerts.notAvailable_PopUp = PopUp(alerts, "notAvailable_PopUp", "This is not available yet.");
+            Bind(alerts.notAvailable_PopUp.transform, "NotAvailable_PopUp_Show", () => alerts.NotAvailable_PopUp_Show(false));
+            alerts.noticeAvailability_PopUp = PopUp(alerts, "noticeAvailability_PopUp", "");
+            alerts.availabilityTime = Label("availabilityTime", alerts.noticeAvailability_PopUp.transform);
+            Bind(alerts.noticeAvailability_PopUp.transform, "AvailabilityTime_PopUp_Hide", alerts.AvailabilityTime_PopUp_Hide);
+            alerts.limitExceeded_PopUp = PopUp(alerts, "limitExceeded_PopUp", "");
+            alerts.limitText = Label("limitText", alerts.limitExceeded_PopUp.transform);
+            Bind(alerts.limitExceeded_PopUp.transform, "LimitExceeded_PopUp_Show", () => alerts.LimitExceeded_PopUp_Show(false));
+            alerts.deleteMedia_PopUp = PopUp(alerts, "deleteMedia_PopUp", "Delete this download?");
+            Bind(alerts.deleteMedia_PopUp.transform, "DeleteMedia_PopUp_Delete", alerts.DeleteMedia_PopUp_Delete);
+            Bind(alerts.deleteMedia_PopUp.transform, "DeleteMedia_PopUp_Hide", alerts.DeleteMedia_PopUp_Hide);
+            alerts.downloadsActive_PopUp = PopUp(alerts, "downloadsActive_PopUp", "Downloads are off. Turn them on in the parents' zone.");
+            Bind(alerts.downloadsActive_PopUp.transform, "DownloadsActive_PopUp_Show", () => alerts.DownloadsActive_PopUp_Show(false));
+        }
+
+        /// <summary>A hidden pop-up with its text.</summary>
+        static GameObject PopUp(Component parent, string name, string text)
+        {
+            var popUp = Add<RectTransform>(name, parent).gameObject;
+            if (text.Length > 0) Label("text", popUp.transform, text);
+            popUp.SetActive(false);
+            return popUp;
         }
 
         /// <summary>A card of the switch-child carousel; a tap centres it.</summary>

@@ -325,7 +325,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        // The object it is called on is always searched, even when inactive; its children only while active, unless asked.
+        public T GetComponentInChildren<T>(bool includeInactive) => includeInactive || activeInHierarchy ? GetComponentsInChildren<T>(includeInactive).FirstOrDefault() : GetComponent<T>();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
