@@ -160,6 +160,7 @@ namespace Tests
                 StubServer.Get(run.Server).MinAppVersion = "2.0.0";
                 run.Start(8);
                 Assert.Equal("IntroScene", run.Scene);
+                Assert.EndsWith("solrevex/intro.mp4", Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>().url);
                 string screen = Player.Show();
                 Assert.Contains("versionPop/versionPop_text [Text] \"A new version of the app is ready. Please update to go on playing.\"", screen);
                 Assert.Contains("button_text [Text] \"Update\"", screen);
