@@ -216,7 +216,7 @@ namespace Host
 
         /// <summary>
         /// The persistent pieces of log-in and sign-up: the devices-limit, server-message and
-        /// password-reset pop-ups of AlertsSingleton, and the stats bar pieces a log-in fills.
+        /// password-reset pop-ups of AlertsSingleton (the stats bar's pieces are built with the Lobby's).
         /// </summary>
         static void AccountPopUps(AlertsSingleton alerts, StatsCanvas stats)
         {
@@ -243,20 +243,6 @@ namespace Host
             alerts.resetPassword_text.gameObject.AddComponent<DescriptionAlignment>();
             Bind(alerts.resetPassword_PopUp.transform, "ResetPassword_PopUp_Hide", alerts.ResetPassword_PopUp_Hide);
             alerts.resetPassword_PopUp.SetActive(false);
-            Add<StatsPathAvatarAnimationHandler>("StatsPathAvatarAnimationHandler", stats);
-            // The stats bar sizes its avatar by avatar id (0 to 12) after a log-in.
-            var bar = stats.GetComponentInChildren<StatsBar>();
-            bar.avatarsRect = new Vector2[13];
-            bar.avatarsPivot = new Vector2[13];
-            for (int id = 0; id < 13; id++)
-            {
-                bar.avatarsRect[id] = new Vector2(200, 200);
-                bar.avatarsPivot[id] = new Vector2(0.5f, 0.5f);
-            }
-            Add<PathBarHandler>("pathBarHandler", bar);
-            var stations = ScriptableObject.CreateInstance<Configs.StationPositionDataConfig>();
-            stations.Stations = new System.Collections.Generic.List<Configs.StationPathData>();
-            Player.AddResource("StationPositionData", stations);
         }
     }
 }
