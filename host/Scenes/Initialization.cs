@@ -34,6 +34,8 @@ namespace Host
             var bar = Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
+            // The stats bar's items button opens the map's items pop-up.
+            bar.itemsButton = Bind(bar, "ShowUnlockedItems", bar.ShowUnlockedItems);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);

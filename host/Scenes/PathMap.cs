@@ -192,6 +192,7 @@ namespace Host
                 var badge = Add<Badge_Object>("badge" + (i + 1), badges.content);
                 badge.transform.localPosition = badges.menuElements_PosRef[i] = new Vector3(400 * i, 0, 0);
                 badges.menuElements[i] = (RectTransform)badge.transform;
+                badges.badgeObj[i] = badge;
                 badge.badge_img = Add<Image>("badge_img", badge);
                 badge.badge = badge.badge_img.transform;
                 badge.status = Add<Image>("status", badge);
@@ -221,6 +222,8 @@ namespace Host
             video.allTimeText = Label("allTimeText", video.movieControls.transform);
             video.videoSlider = Add<Slider>("videoSlider", video.movieControls.transform);
             video.movieControls.SetActive(false);
+            video.showControlsButton = Bind(video.videoPlayer.transform, "ShowControls", video.ShowControls).gameObject;
+            video.showControlsButton.SetActive(false);
             video.warningPopup = Add<RectTransform>("warningPopup", video.videoPlayer.transform).gameObject;
             video.warningtext = Label("warningtext", video.warningPopup.transform);
             Bind(video.warningPopup.transform, "ContinueMovie", video.ContinueMovie);

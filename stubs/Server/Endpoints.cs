@@ -540,11 +540,18 @@ public static partial class StubServer
             return (JObject)Cycle[(Math.Max(number, 1) - 1) % Cycle.Count];
         }
 
-        /// <summary>The first station not yet done (each done station opens the next).</summary>
+        /// <summary>A station is done once it earned a star; a done station opens the next.</summary>
+        static bool Done(Child c, int n)
+        {
+            int stars;
+            return c.stationStars.TryGetValue(n, out stars) && stars > 0;
+        }
+
+        /// <summary>The first station not yet done.</summary>
         static int CurrentStation(Child c)
         {
             int n = 1;
-            while (n < StationCount && c.stationStars.ContainsKey(n))
+            while (n < StationCount && Done(c, n))
             {
                 n++;
             }
@@ -571,7 +578,7 @@ public static partial class StubServer
                     ["game"] = (int?)t["game"] ?? 0,
                     ["topic"] = t["topic"],
                     ["type"] = t["type"],
-                    ["closed"] = n > 1 && !c.stationStars.ContainsKey(n - 1),
+                    ["closed"] = n > 1 && !Done(c, n - 1),
                     ["subject"] = t["subject"],
                     ["id"] = n,
                     ["stars"] = stars,
@@ -617,7 +624,10 @@ public static partial class StubServer
                     c.stationScores[number] = score;
                     c.crowns += score - oldScore;
                 }
-                return Stations(c);
+                // The reply lists only the station this result opened; the map keeps the played one's stars for its win animation.
+                JObject reply = Stations(c);
+                reply["stations"] = new JArray(((JArray)reply["stations"]).Where(s => (int)s["station_number"] == number + 1 && !(bool)s["closed"]));
+                return reply;
             }
             if ((string)t["type"] == "video")
             {

@@ -149,7 +149,7 @@ public static partial class StubServer
         public int life = 1;
         public bool default_child;
         public int crowns;
-        /// <summary>Best stars and crowns per station number; a station counts as done once it has an entry.</summary>
+        /// <summary>Best stars and crowns per station number; a station counts as done once it has a star.</summary>
         public Dictionary<int, int> stationStars = new Dictionary<int, int>();
         public Dictionary<int, int> stationScores = new Dictionary<int, int>();
         /// <summary>Best stars per free-play level, keyed "game/id".</summary>

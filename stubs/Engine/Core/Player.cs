@@ -149,9 +149,9 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject)) return AllGameObjects(includeInactive).Cast<Object>();
+            // As Unity: a disabled component on an active object is found too.
             return AllGameObjects(includeInactive)
                 .SelectMany(g => g.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)))
-                .Where(c => includeInactive || !(c is Behaviour b) || b.isEnabled)
                 .Cast<Object>();
         }
 

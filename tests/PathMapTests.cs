@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    public class PathMapTests
+    {
+        /// <summary>Started with the saved log-in (the child's progress seeded first), the child chosen, then the map opened from the Lobby.</summary>
+        static GameRun OnMap(Action<StubServer.Child> progress = null, string email = "parent@example.com", string password = "secret1")
+        {
+            var run = StartTests.SavedLogIn(new GameRun(), email, password);
+            progress?.Invoke(StubServer.Get(run.Server).FindAccount(email).children[0]);
+            run.Start(10);
+            run.Do("click SwitchChildButton");
+            run.Do("wait 6");
+            run.Do("click Close_SubscribePopUp");
+            run.Do("click PathMap");
+            run.Do("wait 7");
+            return run;
+        }
+
+        static void Done(StubServer.Child child, int upTo)
+        {
+            for (int n = 1; n <= upTo; n++) child.stationStars[n] = 3;
+        }
+
+        static Station StationNo(int n) => Object.FindObjectOfType<PathMapLogic>().GetStationForNo(n);
+
+        static StubServer.Child Child(GameRun run, string email = "parent@example.com") => StubServer.Get(run.Server).FindAccount(email).children[0];
+
+        /// <summary>Taps the station, then its pop-up's play button.</summary>
+        static string PlayStation(GameRun run, int n) => run.Do("touch " + n + " 0") + run.Do("wait 5") + run.Do("click PlayLevel") + run.Do("wait 3");
+
+        /// <summary>What a game does at its end: scores its tasks with TaskScoreLogic and hands the result to StationTask.</summary>
+        static void FinishGame(GameRun run)
+        {
+            var score = new GameObject("TaskScoreLogic").AddComponent<TaskScoreLogic>();
+            run.Do("wait 1");
+            score.AddDoneTask(1, 5000, false, 0, 1);
+            StationTask._instance.TaskFinished(0, score.GetTimeOfComplection());
+            run.Do("wait 6");
+        }
+
+        [Fact]
+        public void MapShowsTheChildsStationsAndATapZoomsToAStationAndOpensItsPopUp()
+        {
+            using var run = OnMap(child => { child.stationStars[1] = 3; child.stationStars[2] = 2; });
+            Assert.Equal(new[] { 3, 2, 0 }, new[] { 1, 2, 3 }.Select(n => StationNo(n).stars.Count(s => s.activeSelf)));
+            Assert.False(StationNo(3).closed);
+            Assert.True(StationNo(4).closed);
+            Assert.Equal(new Vector3(3, 0, -1), AvatarMarker._instance.transform.position);
+            Assert.Contains("curStationText [Text] \"3\"", Player.Show());
+
+            run.Do("touch 1 0");
+            run.Do("wait 5");
+            Assert.Same(StationNo(1), CameraMooving._instance.choosenStation);
+            Assert.Equal(new Vector3(1, 0, -1), AvatarMarker._instance.transform.position);
+            Assert.Equal(1, PlayPopUp.instance.canGroup.alpha);
+            string screen = Player.Show();
+            Assert.Contains("contentName [Text] \"Trace letters\"", screen);
+            Assert.Contains("playGame_Bt/PlayLevel [Button]", screen);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void TrialAccountsStationsFromTheTrialLimitOnAskToSubscribe()
+        {
+            using var run = OnMap(child => Done(child, 4), "trial@example.com", "secret5");
+            Assert.False(StationNo(4).lockUnsubscribe.activeSelf);
+            Assert.True(StationNo(5).lockUnsubscribe.activeSelf);
+            run.Do("touch 5 0");
+            Assert.True(Subscribe_PopUp.instance.popUp.activeSelf);
+            run.Do("wait 5");
+            Subscribe_PopUp.instance.Close_SubscribePopUp();
+
+            run.Do("click PlayLevel");
+            Assert.True(Subscribe_PopUp.instance.popUp.activeSelf);
+            Assert.Equal("PathMap", run.Scene);
+            Assert.True(PlayPopUp.instance.canPress);
+            Assert.False(Child(run, "trial@example.com").stationStars.ContainsKey(5));
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void GameStationRunsItsGameThenTheWinPopUpCountsUpTheCrownsAndTheNextStationOpens()
+        {
+            using var run = OnMap();
+            Assert.Contains("scene: ABCTrace", PlayStation(run, 1));
+            FinishGame(run);
+            Assert.Equal("PathMap", run.Scene);
+            var seen = new List<string>();
+            for (int i = 0; i < 300 && WinPopUp.instance.crowns.text != "100"; i++)
+            {
+                run.Do("wait 0.03");
+                seen.Add(WinPopUp.instance.crowns.text);
+            }
+            Assert.Contains("50", seen);
+            Assert.Contains("crowns [Text] \"100\"", Player.Show());
+            Assert.Equal(100, Child(run).crowns);
+            Assert.Equal(100, ChildData.crownsNo);
+
+            run.Do("click ClosePopup(true)");
+            Assert.Contains("scoreText [Text] \"10/10\"", Player.Show());
+            run.Do("wait 9");
+            Assert.Equal(2, Object.FindObjectOfType<PathMapLogic>().curStationNo);
+            Assert.False(StationNo(2).closed);
+            Assert.Contains("contentName [Text] \"Trace numbers\"", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void LeavingAStationVideoEarlyWarnsThenScoresNoStarSoTheStationIsToReplay()
+        {
+            using var run = OnMap(child => Done(child, 2));
+            PlayStation(run, 3);
+            run.Do("click ShowControls");
+            run.Do("click CheckForClose");
+            Assert.Contains("warningPopup/CloseMovie [Button]", Player.Show());
+            run.Do("click CloseMovie");
+            run.Do("wait 8");
+            Assert.Contains("playText [Text] \"Replay\"", Player.Show());
+            Assert.Equal(0, Child(run).stationStars[3]);
+
+            run.Do("click ClosePopup(true)");
+            run.Do("wait 6");
+            Assert.True(StationNo(4).closed);
+            Assert.Contains("contentName [Text] \"Farm friends\"", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void ItemsPopUpUnlocksTheBadgesTheChildsCrownsReach()
+        {
+            using var run = OnMap(child => child.crowns = 30);
+            run.Do("click ShowUnlockedItems");
+            string screen = Player.Show();
+            Assert.Contains("crowns_text [Text] \"30\"", screen);
+            Assert.Contains("items_text [Text] \"2/12", screen);
+            var badges = Badge_Ctrl.instance.badgeObj;
+            Assert.Equal(new[] { true, true, false }, badges.Take(3).Select(b => b.status.sprite == b.unlock_img));
+
+            run.Do("click CloseItemsPopup");
+            Assert.Contains("ShowUnlockedItems [Button]", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void AKeyStationsLockOpensAfterItsWinAndTheMapTakesInputAgain()
+        {
+            using var run = OnMap(child => { Done(child, 5); child.crowns = 100; });
+            Assert.Contains("scene: ShapeTrace", PlayStation(run, 6));
+            FinishGame(run);
+            run.Do("wait 4");
+            run.Do("click ClosePopup(true)");
+            run.Do("wait 9");
+            var lockControl = Object.FindObjectsOfType<LockAnimationController>().Single(l => l.stationNo == 6);
+            Assert.True(lockControl.opened);
+            Assert.False(Object.FindObjectOfType<Lean.Touch.LeanTouch>().enabled);
+            run.Do("wait 8");
+            Assert.Equal(7, Object.FindObjectOfType<PathMapLogic>().curStationNo);
+            Assert.Contains("contentName [Text] \"Letter song\"", Player.Show());
+            run.Do("click PlayPopUp/holder/ClosePopup");
+            Assert.True(Object.FindObjectOfType<Lean.Touch.LeanTouch>().enabled);
+            run.AssertClean();
+        }
+    }
+}
