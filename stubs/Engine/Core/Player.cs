@@ -298,6 +298,10 @@ namespace UnityEngine
 
         internal static void QueueDestroy(Object obj, float t) => destroyQueue.Add((obj, Time.time + t));
 
+        /// <summary>Whether Destroy was called on the object (or a parent) for this frame; Unity removes it before the frame is drawn.</summary>
+        internal static bool PendingDestroy(GameObject g) =>
+            destroyQueue.Any(d => d.time <= Time.time && d.obj is GameObject q && (g == q || g.transform.IsChildOf(q.transform)));
+
         internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed) return;

@@ -13,7 +13,8 @@ namespace UnityEngine
     public static partial class Player
     {
         // The first active object, depth-first from Player.Roots(), named nameOrPath, or whose
-        // full path ends with it ("Canvas/Panel/Button", "Panel/Button").
+        // full path ends with it ("Canvas/Panel/Button", "Panel/Button"); "NAME#N" is the N-th of
+        // them (copies made by Instantiate share a name).
         public static GameObject FindActive(string nameOrPath)
         {
             return FindActive(nameOrPath, null);
@@ -27,6 +28,16 @@ namespace UnityEngine
                 return null;
             }
             string wanted = nameOrPath.Trim('/');
+            int hash = wanted.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(wanted.Substring(hash + 1), out nth) && nth > 0)
+            {
+                wanted = wanted.Substring(0, hash);
+            }
+            else
+            {
+                nth = 0;
+            }
             bool isPath = wanted.IndexOf('/') >= 0;
             GameObject first = null;
             foreach (GameObject go in UIHierarchy.ActiveObjects())
@@ -43,6 +54,14 @@ namespace UnityEngine
                 }
                 if (!match)
                 {
+                    continue;
+                }
+                if (nth > 0)
+                {
+                    if (--nth == 0)
+                    {
+                        return go;
+                    }
                     continue;
                 }
                 if (prefer == null || prefer(go))
@@ -117,7 +136,9 @@ namespace UnityEngine
 
         // A UI drag from one object onto another, in the order Unity's input module sends it:
         // pointer down, initialize-potential-drag, begin drag (at the source), drag (with the pointer
-        // at the target), pointer up, drop on the target (up its parents), end drag.
+        // at the target), pointer up, drop on the target (up its parents), end drag. The pointer
+        // (Input's touch and mouse position) is held at the target for one frame before it is
+        // released, as a real drag spans frames.
         public static bool Drag(string nameOrPath, string targetNameOrPath)
         {
             GameObject source = FindActive(nameOrPath, g => ExecuteEvents.CanHandleEvent<IDragHandler>(g));
@@ -141,6 +162,7 @@ namespace UnityEngine
             }
             data.pointerPress = pressed;
             data.rawPointerPress = source;
+            Input.SetTouch(from, TouchPhase.Began);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             if (data.pointerDrag != null)
             {
@@ -164,6 +186,8 @@ namespace UnityEngine
             {
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
             }
+            Input.SetTouch(to, TouchPhase.Moved);
+            Frame();
 
             data.delta = Vector2.zero;
             if (data.pointerPress != null)
@@ -175,6 +199,7 @@ namespace UnityEngine
                 ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
+            Input.ClearTouch();
             data.dragging = false;
             data.pointerDrag = null;
             data.pointerPress = null;

@@ -1,4 +1,6 @@
-// Stand-in for Unity's UI layout, masking, scaling, raycasting and effect components: settings kept as data; nothing is laid out or drawn.
+// Stand-in for Unity's UI layout, masking, scaling, raycasting and effect components: settings kept as data; nothing is drawn.
+// Horizontal and vertical layout groups place their children (positions only, sizes as set); nothing else is laid out.
+using System.Text;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -34,6 +36,72 @@ namespace UnityEngine.UI
         public bool childScaleWidth;
         public bool childScaleHeight;
         public bool reverseArrangement;
+
+        string laidOut;
+
+        bool vertical => this is VerticalLayoutGroup;
+
+        void OnEnable()
+        {
+            laidOut = null;
+        }
+
+        // Unity rebuilds a layout when it is marked dirty (children added, removed, shown, hidden or
+        // resized) before the frame is drawn, without children queued for destruction; the children's
+        // signature stands in for the dirty flag, so positions set by scripts stay until then.
+        void LateUpdate()
+        {
+            RectTransform parent = transform as RectTransform;
+            if (parent == null)
+            {
+                return;
+            }
+            var children = new System.Collections.Generic.List<RectTransform>();
+            var sig = new StringBuilder().Append(parent.sizeDelta).Append(spacing).Append(childAlignment);
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                RectTransform child = parent.GetChild(i) as RectTransform;
+                LayoutElement element = child == null ? null : child.GetComponent<LayoutElement>();
+                if (child == null || !child.gameObject.activeSelf || Player.PendingDestroy(child.gameObject) || element != null && element.ignoreLayout)
+                {
+                    continue;
+                }
+                children.Add(child);
+                sig.Append('|').Append(child.GetInstanceID()).Append(child.sizeDelta);
+            }
+            if (sig.ToString() == laidOut)
+            {
+                return;
+            }
+            laidOut = sig.ToString();
+
+            Rect r = parent.rect;
+            float ax = (int)childAlignment % 3 * 0.5f, ay = (int)childAlignment / 3 * 0.5f;
+            float total = spacing * (children.Count - 1);
+            foreach (RectTransform child in children)
+            {
+                total += vertical ? child.rect.height : child.rect.width;
+            }
+            float along = vertical ? r.yMax - (r.height - total) * ay : r.xMin + (r.width - total) * ax;
+            foreach (RectTransform child in children)
+            {
+                float w = child.rect.width, h = child.rect.height;
+                Vector3 p = child.localPosition;
+                if (vertical)
+                {
+                    p.y = along - h * (1 - child.pivot.y);
+                    p.x = r.xMin + (r.width - w) * ax + w * child.pivot.x;
+                    along -= h + spacing;
+                }
+                else
+                {
+                    p.x = along + w * child.pivot.x;
+                    p.y = r.yMax - (r.height - h) * ay - h * (1 - child.pivot.y);
+                    along += w + spacing;
+                }
+                child.localPosition = p;
+            }
+        }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
