@@ -227,15 +227,11 @@ public class GameSceneLogic : MonoBehaviour
         StartCoroutine(IGetLevels());
     }
 
-    /// <summary>
-    /// This yields a bool, and a bool is not something Unity waits on. The coroutine therefore
-    /// resumes on the next frame, whatever the state of isDone.
-    /// </summary>
     private IEnumerator WaitForStatus(string _gameId)
     {
         CheckConnection.instance.isDone = false;
         CheckConnection.instance.CheckInternet();
-        yield return CheckConnection.instance.isDone;
+        yield return new WaitUntil(() => CheckConnection.instance.isDone);
 
         if (CheckConnection.instance.connected)
         {
@@ -373,9 +369,8 @@ public class GameSceneLogic : MonoBehaviour
         }
 
 
-        // Index 0 is never highlighted, so with no progress at all, task_id stays 0 and Start does
-        // nothing. After the -1 step the value can also be -1, and this check rules that out too.
-        if (maxLevelNumber < levelsHold.Length && maxLevelNumber>0)
+        // After the -1 step the value can be -1, and this check rules that out.
+        if (maxLevelNumber < levelsHold.Length && maxLevelNumber>=0)
         {
             levelsHold[maxLevelNumber].GetComponent<LevelButton>().SetSelection(true);
         }

@@ -57,6 +57,22 @@ namespace UnityEngine
             foreach (var pair in now) touching[pair.Key] = pair.Value;
         }
 
+        /// <summary>
+        /// A touching collider that is being destroyed ends its contact at once, while it still
+        /// exists, as Unity's 2D physics sends OnTriggerExit2D on destroy.
+        /// </summary>
+        internal static void Destroying(GameObject g)
+        {
+            if (instance == null) return;
+            foreach (var pair in new List<KeyValuePair<(int, int), (Collider2D a, Collider2D b)>>(instance.touching))
+            {
+                Collider2D a = pair.Value.a, b = pair.Value.b;
+                if (!(a != null && a.transform.IsChildOf(g.transform)) && !(b != null && b.transform.IsChildOf(g.transform))) continue;
+                instance.touching.Remove(pair.Key);
+                Send(a, b, "OnTriggerExit2D");
+            }
+        }
+
         static void Send(Collider2D a, Collider2D b, string message)
         {
             if (a != null && b != null)

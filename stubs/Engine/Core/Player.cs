@@ -307,6 +307,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject g)
             {
+                TriggerMessages2D.Destroying(g);
                 if (g.activeInHierarchy && IsLive(g))
                 {
                     var list = new List<GameObject>();

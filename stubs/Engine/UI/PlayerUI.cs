@@ -262,7 +262,7 @@ namespace UnityEngine
                 lines.Add("[Button" + Disabled(button) + "]");
             }
             Text text = go.GetComponent<Text>();
-            if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text))
+            if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text) && !Invisible(text))
             {
                 string shown = text.text;
                 if (!string.IsNullOrEmpty(shown))
@@ -276,6 +276,26 @@ namespace UnityEngine
         private static string Disabled(Selectable selectable)
         {
             return selectable.IsInteractable() ? "" : " disabled";
+        }
+
+        // A fully transparent text, or one under a canvas group faded out, is not on the screen.
+        private static bool Invisible(Text text)
+        {
+            if (text.color.a <= 0f)
+            {
+                return true;
+            }
+            for (Transform t = text.transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && group.alpha <= 0f)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         // An InputField's own label repeats its text, which the field's line already shows.
