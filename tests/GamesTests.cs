@@ -29,7 +29,7 @@ namespace Tests
         {
             run.Do("click " + game);
             run.Do("wait 2");
-            if (level > 0) run.Do("click level(Clone)#" + level);
+            if (level > 0) run.Do("click level(Clone)[" + level + "]");
             run.Do("click StartLevel");
             run.Do("wait 3");
         }
@@ -47,19 +47,19 @@ namespace Tests
             }
         }
 
-        /// <summary>"NAME#N": the copy of that name that shows the text (or passes the test).</summary>
+        /// <summary>"NAME[N]": the copy of that name that shows the text (or passes the test).</summary>
         static string Nth(string name, string text) => Nth(name, t => t.GetComponentsInChildren<Text>().Any(x => x.text == text));
 
         static string Nth(string name, Func<Transform, bool> which)
         {
             var all = Active().Where(t => t.name == name).ToList();
-            return name + "#" + (all.FindIndex(t => which(t)) + 1);
+            return name + "[" + (all.FindIndex(t => which(t)) + 1) + "]";
         }
 
         /// <summary>Drags the block showing each token into the slot of the same place (1-based).</summary>
         static void Place(GameRun run, string block, string slot, params (string token, int place)[] moves)
         {
-            foreach (var (token, place) in moves) run.Do("drag " + Nth(block, token) + " " + slot + "#" + place);
+            foreach (var (token, place) in moves) run.Do("drag " + Nth(block, token) + " " + slot + "[" + place + "]");
         }
 
         static string Screen => Player.Show();
@@ -86,12 +86,12 @@ namespace Tests
             Assert.True(levels[3].closedLevel.activeSelf && !levels[3].levelNumber.gameObject.activeSelf);
             Assert.True(levels[1].selectedLevel.activeSelf);
 
-            run.Do("click level(Clone)#4");
+            run.Do("click level(Clone)[4]");
             Assert.Contains("Close_SubscribePopUp [Button]", Screen);
             Assert.Equal(2, GameSceneLogic.task_id);
 
             run.Do("click Close_SubscribePopUp");
-            run.Do("click level(Clone)#3");
+            run.Do("click level(Clone)[3]");
             run.Do("click StartLevel");
             run.Do("wait 3");
             Assert.Equal("MathPuzzle", run.Scene);
@@ -254,7 +254,7 @@ namespace Tests
             Play(run, "math-count");
             foreach (int count in new[] { 3, 5 })
             {
-                for (int i = 1; i <= count; i++) run.Do("click block(Clone)#" + i);
+                for (int i = 1; i <= count; i++) run.Do("click block(Clone)[" + i + "]");
                 Assert.Contains("block(Clone)/value_text [Text] \"" + count + "\"", Screen);
                 run.Do("click " + Nth("card(Clone)", count.ToString()));
                 run.Do("wait 2");

@@ -40,12 +40,6 @@ namespace Host
             logic.lifeColor = new Color(0.41f, 0.72f, 0.24f);
             logic.level_prefab = Player.AsAsset(LevelPrefab);
             logic.gamePopUp.SetActive(false);
-
-            // A locked level opens this scene's subscribe pop-up.
-            var subscribe = Add<Subscribe_PopUp>("Subscribe_PopUp", canvas);
-            subscribe.popUp = Add<RectTransform>("subscribePopUp", subscribe).gameObject;
-            Bind(subscribe.popUp.transform, "Close_SubscribePopUp", subscribe.Close_SubscribePopUp);
-            subscribe.popUp.SetActive(false);
             Wiring.Wire();
         }
 
