@@ -13,7 +13,7 @@ namespace Tests
         static GameRun Games(Action<StubServer.Child> seed = null)
         {
             var run = new GameRun();
-            seed?.Invoke(StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.name == "Noa"));
+            seed?.Invoke(Noa(run));
             UserData.rememberMe = 1;
             UserData.email = "parent@example.com";
             UserData.pass = "secret1";
@@ -64,11 +64,12 @@ namespace Tests
 
         static string Screen => Player.Show();
 
-        static int Stars(GameRun run, string level) =>
-            StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.id == ChildData.childId).levelStars.TryGetValue(level, out int s) ? s : -1;
+        /// <summary>The server's record of the child who plays.</summary>
+        static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.name == "Noa");
 
-        static bool Played(GameRun run, string game) =>
-            StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.id == ChildData.childId).gamesPlayed.Any(f => f["game"] == game && f["type"] == "game");
+        static int Stars(GameRun run, string level) => Noa(run).levelStars.TryGetValue(level, out int s) ? s : -1;
+
+        static bool Played(GameRun run, string game) => Noa(run).gamesPlayed.Any(f => f["game"] == game && f["type"] == "game");
 
         static LevelButton[] Levels => UnityEngine.Object.FindObjectsOfType<LevelButton>();
 
@@ -114,6 +115,7 @@ namespace Tests
             run.Do("click word-puzzle");
             Assert.False(UnityEngine.Object.FindObjectOfType<GameSceneLogic>().gamePopUp.activeSelf);
             Assert.True(AlertsSingleton._instance.noInternet_PopUp.activeSelf);
+            run.AssertClean();
         }
 
         [Fact]
