@@ -23,6 +23,7 @@ namespace Host
             Language.languageId = "english";
             Language.isLeftToRight = true;
             Language.serverURL = serverUrl;
+            Language.subscriptionId = "kids.subscription.monthly";
             configureLanguage?.Invoke(Language);
             Player.AddResource("Lang_ScriptableObject", Language);
             Scenes.Register();

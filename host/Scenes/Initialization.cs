@@ -31,6 +31,7 @@ namespace Host
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
+            Purchases(alerts);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -42,6 +43,29 @@ namespace Host
             Label("expiration_text", init.expiration_PopUp.transform, "This version has expired.");
             init.expiration_PopUp.SetActive(false);
             Wiring.Wire();
+        }
+
+        /// <summary>In-app purchase, the Windows browser subscription, Steam and the analytics start-up.</summary>
+        static void Purchases(AlertsSingleton alerts)
+        {
+            Player.AddResource("LanguageData_ScripableObject", Boot.Language);
+            alerts.gameObject.AddComponent<IAPHolder>();
+            alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
+            Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);
+            alerts.windowsStartSubscribe.SetActive(false);
+            alerts.windowsEndSubscribe = Add<RectTransform>("windowsEndSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsEndSubscribe.transform, "Finished subscribing?");
+            Bind(alerts.windowsEndSubscribe.transform, "OnPreesShowWindowsEndSubscribe", alerts.OnPreesShowWindowsEndSubscribe);
+            alerts.windowsEndSubscribe.SetActive(false);
+            var steam = Add<SteamManager>("SteamManager");
+            foreach (var type in new[] { typeof(SteamAccountLink), typeof(SteamPurchaseManager), typeof(SteamSubscriptionManager), typeof(MicrotransactionManager), typeof(InventoryManager) })
+                steam.gameObject.AddComponent(type);
+            var analytics = Add<InitWithDefault>("Analytics");
+            analytics.gameObject.AddComponent(typeof(InitWithDefault).Assembly.GetType("InitWithEnvironment"));
+            analytics.gameObject.AddComponent<FirebaseInit>();
+            analytics.gameObject.AddComponent<OneSignalMain>();
+            analytics.gameObject.AddComponent<GAHyperBidIntegration>();
         }
     }
 }
