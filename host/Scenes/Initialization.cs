@@ -33,7 +33,7 @@ namespace Host
             var bar = Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
-            Purchases(alerts);
+            Purchases(alerts, stats);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -192,10 +192,17 @@ namespace Host
         }
 
         /// <summary>In-app purchase, the Windows browser subscription, Steam and the analytics start-up.</summary>
-        static void Purchases(AlertsSingleton alerts)
+        static void Purchases(AlertsSingleton alerts, StatsCanvas stats)
         {
             Player.AddResource("LanguageData_ScripableObject", Boot.Language);
-            alerts.gameObject.AddComponent<IAPHolder>();
+            var iap = alerts.gameObject.AddComponent<IAPHolder>();
+            // The subscribe pop-up's buy button, and the store panel it opens where purchase goes through the store.
+            var sub = stats.GetComponentInChildren<Subscribe_PopUp>(true);
+            Bind(sub.subscribeLernMore_PopUp.transform, "SubscribeLernMore_PopUp_Buy", sub.SubscribeLernMore_PopUp_Buy);
+            sub.goToSotre = Add<RectTransform>("goToSotre", sub).gameObject;
+            Bind(sub.goToSotre.transform, "BuySubscription", iap.BuySubscription);
+            Bind(sub.goToSotre.transform, "SubPassword_PopUp_Show(false)", () => sub.SubPassword_PopUp_Show(false));
+            sub.goToSotre.SetActive(false);
             alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
             Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
             Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);
