@@ -34,6 +34,7 @@ namespace Host
             var bar = Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
+            Purchases(alerts, stats);
             // The stats bar's items button opens the map's items pop-up.
             bar.itemsButton = Bind(bar, "ShowUnlockedItems", bar.ShowUnlockedItems);
 
@@ -220,6 +221,36 @@ namespace Host
             card.childStatus = Label("childStatus", card);
             Wiring.Wire(card.gameObject);
             return card.gameObject;
+        }
+
+        /// <summary>In-app purchase, the Windows browser subscription, Steam and the analytics start-up.</summary>
+        static void Purchases(AlertsSingleton alerts, StatsCanvas stats)
+        {
+            Player.AddResource("LanguageData_ScripableObject", Boot.Language);
+            var iap = alerts.gameObject.AddComponent<IAPHolder>();
+            // The subscribe pop-up's buy button, and the store panel it opens where purchase goes through the store.
+            var sub = stats.GetComponentInChildren<Subscribe_PopUp>(true);
+            Bind(sub.subscribeLernMore_PopUp.transform, "SubscribeLernMore_PopUp_Buy", sub.SubscribeLernMore_PopUp_Buy);
+            sub.goToSotre = Add<RectTransform>("goToSotre", sub).gameObject;
+            Bind(sub.goToSotre.transform, "BuySubscription", iap.BuySubscription);
+            Bind(sub.goToSotre.transform, "SubPassword_PopUp_Show(false)", () => sub.SubPassword_PopUp_Show(false));
+            sub.goToSotre.SetActive(false);
+            alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
+            Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);
+            alerts.windowsStartSubscribe.SetActive(false);
+            alerts.windowsEndSubscribe = Add<RectTransform>("windowsEndSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsEndSubscribe.transform, "Finished subscribing?");
+            Bind(alerts.windowsEndSubscribe.transform, "OnPreesShowWindowsEndSubscribe", alerts.OnPreesShowWindowsEndSubscribe);
+            alerts.windowsEndSubscribe.SetActive(false);
+            var steam = Add<SteamManager>("SteamManager");
+            foreach (var type in new[] { typeof(SteamAccountLink), typeof(SteamPurchaseManager), typeof(SteamSubscriptionManager), typeof(MicrotransactionManager), typeof(InventoryManager) })
+                steam.gameObject.AddComponent(type);
+            var analytics = Add<InitWithDefault>("Analytics");
+            analytics.gameObject.AddComponent(typeof(InitWithDefault).Assembly.GetType("InitWithEnvironment"));
+            analytics.gameObject.AddComponent<FirebaseInit>();
+            analytics.gameObject.AddComponent<OneSignalMain>();
+            analytics.gameObject.AddComponent<GAHyperBidIntegration>();
         }
     }
 }

@@ -133,7 +133,9 @@ namespace UnityEngine
 
         // A UI drag from one object onto another, in the order Unity's input module sends it:
         // pointer down, initialize-potential-drag, begin drag (at the source), drag (with the pointer
-        // at the target), pointer up, drop on the target (up its parents), end drag.
+        // at the target), pointer up, drop on the target (up its parents), end drag. The pointer
+        // (Input's touch and mouse position) is held at the target for one frame before it is
+        // released, as a real drag spans frames.
         public static bool Drag(string nameOrPath, string targetNameOrPath)
         {
             GameObject source = FindActive(nameOrPath, g => ExecuteEvents.CanHandleEvent<IDragHandler>(g));
@@ -157,6 +159,7 @@ namespace UnityEngine
             }
             data.pointerPress = pressed;
             data.rawPointerPress = source;
+            Input.SetTouch(from, TouchPhase.Began);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             if (data.pointerDrag != null)
             {
@@ -180,6 +183,8 @@ namespace UnityEngine
             {
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
             }
+            Input.SetTouch(to, TouchPhase.Moved);
+            Frame();
 
             data.delta = Vector2.zero;
             if (data.pointerPress != null)
@@ -191,6 +196,7 @@ namespace UnityEngine
                 ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
+            Input.ClearTouch();
             data.dragging = false;
             data.pointerDrag = null;
             data.pointerPress = null;
@@ -253,7 +259,7 @@ namespace UnityEngine
                 lines.Add("[Button" + Disabled(button) + "]");
             }
             Text text = go.GetComponent<Text>();
-            if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text))
+            if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text) && !Invisible(text))
             {
                 string shown = text.text;
                 if (!string.IsNullOrEmpty(shown))
@@ -267,6 +273,26 @@ namespace UnityEngine
         private static string Disabled(Selectable selectable)
         {
             return selectable.IsInteractable() ? "" : " disabled";
+        }
+
+        // A fully transparent text, or one under a canvas group faded out, is not on the screen.
+        private static bool Invisible(Text text)
+        {
+            if (text.color.a <= 0f)
+            {
+                return true;
+            }
+            for (Transform t = text.transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && group.alpha <= 0f)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         // An InputField's own label repeats its text, which the field's line already shows.
