@@ -88,9 +88,14 @@ namespace Tests
         [Fact]
         public void GameStationRunsItsGameThenTheWinPopUpCountsUpTheCrownsAndTheNextStationOpens()
         {
-            using var run = OnMap();
-            Assert.Contains("scene: ABCTrace", PlayStation(run, 1));
-            FinishGame(run);
+            using var run = OnMap(child => Done(child, 4));
+            Assert.Contains("scene: FallingBalls", PlayStation(run, 5));
+            foreach (string answer in new[] { "3", "4", "4" })
+            {
+                run.Do("drag number" + answer + " solutionNumber(Clone)");
+                run.Do("wait 1");
+            }
+            run.Do("wait 6");
             Assert.Equal("PathMap", run.Scene);
             var seen = new List<string>();
             for (int i = 0; i < 300 && WinPopUp.instance.crowns.text != "100"; i++)
@@ -100,15 +105,16 @@ namespace Tests
             }
             Assert.Contains("50", seen);
             Assert.Contains("crowns [Text] \"100\"", Player.Show());
+            Assert.Equal(3, Child(run).stationStars[5]);
             Assert.Equal(100, Child(run).crowns);
             Assert.Equal(100, ChildData.crownsNo);
 
             run.Do("click ClosePopup(true)");
             Assert.Contains("scoreText [Text] \"10/10\"", Player.Show());
             run.Do("wait 9");
-            Assert.Equal(2, Object.FindObjectOfType<PathMapLogic>().curStationNo);
-            Assert.False(StationNo(2).closed);
-            Assert.Contains("contentName [Text] \"Trace numbers\"", Player.Show());
+            Assert.Equal(6, Object.FindObjectOfType<PathMapLogic>().curStationNo);
+            Assert.False(StationNo(6).closed);
+            Assert.Contains("contentName [Text] \"Trace shapes\"", Player.Show());
             run.AssertClean();
         }
 
