@@ -97,6 +97,7 @@ namespace Tests
             run.Do("click ShowSwitch");
             var cards = StatsBar.instance.switchHolder.GetComponentsInChildren<ChildElement>();
             Assert.Equal(new[] { "", "Noa", "Tom" }, cards.Select(c => c.child_name).ToArray());
+            Assert.Contains("whoWillPlay_text [Text] \"Play with Noa\"", Player.Show());
 
             run.Do("click childElement(Clone)[2]");
             run.Do("wait 2");

@@ -81,7 +81,7 @@ namespace Host
             spawn.scroll = Add<ScrollRect>("scroll", spawn);
             spawn.content = Add<RectTransform>("content", spawn.scroll);
             spawn.scroll.content = spawn.content;
-            spawn.content.gameObject.AddComponent<RowLayout>();
+            spawn.content.gameObject.AddComponent<HorizontalLayoutGroup>();
             spawn.childPrefab = Player.AsAsset(() => ChildCard("childElement"));
             spawn.createNew = Player.AsAsset(() => ChildCard("createNewElement"));
             spawn.bt_rect = (RectTransform)Bind(spawn, "SwitchChildButton", spawn.SwitchChildButton).transform;
