@@ -123,7 +123,8 @@ namespace Tests
             run.AssertClean();
         }
 
-        static string Answer()
+        /// <summary>The answer to the grown-up's sum that the open gate shows.</summary>
+        internal static string Answer()
         {
             string[] parts = Find<Text>("hint_text").text.Split(' ');
             int a = int.Parse(parts[0]), b = int.Parse(parts[2]);

@@ -15,11 +15,12 @@ namespace Tests
             return run;
         }
 
-        /// <summary>The pop-up's learn-more, its buy button, then the store panel's buy button.</summary>
-        static void Buy(GameRun run)
+        /// <summary>The pop-up's learn-more, its buy button, then (where it opens) the store panel's buy button.</summary>
+        static void Buy(GameRun run, bool store = true)
         {
-            foreach (string c in new[] { "click LernMore_Open", "wait 2", "click SubscribeLernMore_PopUp_Buy", "click BuySubscription" })
+            foreach (string c in new[] { "click LernMore_Open", "wait 2", "click SubscribeLernMore_PopUp_Buy" })
                 run.Do(c);
+            if (store) run.Do("click BuySubscription");
         }
 
         [Fact]
@@ -82,13 +83,15 @@ namespace Tests
         }
 
         [Fact]
-        public void WindowsSubscribeClosesThePopUpAndOpensTheFrenchPortal()
+        public void GrownUpGateLeadsToTheWindowsSubscribeAndTheFrenchPortal()
         {
             using var run = InLobby(Host.Boot.Languages("french"));
 
-            // What the pop-up's grown-up gate calls once it is answered.
-            Subscribe_PopUp.instance.SubscribeNow();
+            Buy(run, false);
+            Assert.DoesNotContain("goToSotre", Player.Show());
+            foreach (char digit in LobbyTests.Answer()) run.Do("click OnUp" + digit);
             string screen = run.Do("show");
+            Assert.DoesNotContain("subPassword_PopUp", screen);
             Assert.Contains("windowsStartSubscribe/OnPreesShowWindowsStartSubscribe [Button]", screen);
             Assert.DoesNotContain("Close_SubscribePopUp", screen);
 

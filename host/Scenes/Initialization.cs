@@ -233,6 +233,18 @@ namespace Host
             Bind(sub.goToSotre.transform, "BuySubscription", iap.BuySubscription);
             Bind(sub.goToSotre.transform, "SubPassword_PopUp_Show(false)", () => sub.SubPassword_PopUp_Show(false));
             sub.goToSotre.SetActive(false);
+            // The grown-up's sum before the purchase where the store panel is not used (French and Hebrew).
+            var gate = Add<SubPassword>("subPassword_PopUp", sub);
+            sub.subPassword_PopUp = gate.gameObject;
+            gate.hint_text = Label("hint_text", gate);
+            gate.content = Add<RectTransform>("content", gate);
+            gate.dot_prefab = Player.AsAsset(PasswordDot);
+            for (int i = 0; i < 10; i++)
+            {
+                string digit = i.ToString();
+                Bind(gate, "OnUp" + digit, () => gate.OnUp(digit));
+            }
+            gate.gameObject.SetActive(false);
             alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
             Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
             Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);

@@ -68,12 +68,7 @@ namespace Host
             windows.subPassword_PopUp = quit;
             quit.hint_text = Label("hint_text", quit);
             quit.content = Add<RectTransform>("content", quit);
-            quit.dot_prefab = Player.AsAsset(() =>
-            {
-                var dot = Add<Password_Dot>("dot", null, true);
-                Wiring.Wire(dot.gameObject);
-                return dot.gameObject;
-            });
+            quit.dot_prefab = Player.AsAsset(PasswordDot);
             for (int i = 0; i < 10; i++)
             {
                 string digit = i.ToString();
@@ -86,6 +81,14 @@ namespace Host
             });
             quit.gameObject.SetActive(false);
             Wiring.Wire();
+        }
+
+        /// <summary>A dot of a grown-up gate's answer, one per digit.</summary>
+        static GameObject PasswordDot()
+        {
+            var dot = Add<Password_Dot>("dot", null, true);
+            Wiring.Wire(dot.gameObject);
+            return dot.gameObject;
         }
 
         static T[] Many<T>(int count, Func<int, T> make)
