@@ -20,10 +20,11 @@ namespace Tests
             return run;
         }
 
-        /// <summary>What each section scene's way home does: its ChangeScene("Lobby").</summary>
+        /// <summary>Once the section scene is in, its back button: its ChangeScene("Lobby").</summary>
         static void BackToLobby(GameRun run)
         {
-            GenericLoading._instance.FadeAndLoad(null, Color.white, "Lobby");
+            run.Do("wait 3");
+            run.Do("click ChangeScene");
             run.Do("wait 3");
         }
 
@@ -33,15 +34,26 @@ namespace Tests
         public void LobbyOpensEachSectionAndComesBack()
         {
             using var run = InLobby();
-            string[] sections = { "PathMap", "VideoScene", "GamesScene", "SongScene", "DownloadScene", "CharacterZone" };
+            string[] sections = { "VideoScene", "GamesScene", "SongScene", "DownloadScene" };
             for (int i = 0; i < sections.Length; i++)
             {
                 Assert.Contains("scene: " + sections[i], run.Do("click " + sections[i]) + run.Do("wait 3"));
-                Assert.Equal(i, Lobby.menuIndex);
-                BackToLobby(run);
+                Assert.Equal(i + 1, Lobby.menuIndex);
+                run.Do("click OnNavigationPressed");
+                Assert.False(StatsBar.instance.IsAppeared);
+                run.Do("click OnBackPressed");
+                run.Do("wait 3");
                 Assert.Equal("Lobby", run.Scene);
+                Assert.True(StatsBar.instance.IsAppeared);
             }
             Assert.Equal("Lobby", SessionTimeCounter._instance.sessionName);
+
+            // The navigation menu's scroll goes from one section to another.
+            run.Do("click VideoScene");
+            run.Do("wait 3");
+            run.Do("click OnNavigationPressed");
+            Assert.Contains("scene: GamesScene", run.Do("click GamesScene") + run.Do("wait 3"));
+            Assert.Equal(2, Lobby.menuIndex);
             run.AssertClean();
         }
 

@@ -25,7 +25,7 @@ namespace Host
             logic.toDownloadContent = Add<GridLayoutGroup>("ToDownloadContent", logic.scrollContent).GetComponent<RectTransform>();
             logic.loadMore_bt = Bind(logic.scrollContent, "LoadMore", logic.LoadMore).gameObject;
             logic.downloadElement = logic.rtl_downloadElement = Player.AsAsset(DownloadTile);
-            Bind(canvas, "ChangeScene", () => logic.ChangeScene("Lobby"));
+            BackNavigation(canvas, () => logic.ChangeScene("Lobby"));
 
             BuildMediaPlayer(canvas, camera, logic.NotPlayingMedia);
             Wiring.Wire();

@@ -40,6 +40,7 @@ namespace Host
             logic.lifeColor = new Color(0.41f, 0.72f, 0.24f);
             logic.level_prefab = Player.AsAsset(LevelPrefab);
             logic.gamePopUp.SetActive(false);
+            BackNavigation(canvas, () => logic.ChangeScene("Lobby"));
             Wiring.Wire();
         }
 

@@ -83,6 +83,46 @@ namespace Host
             Wiring.Wire();
         }
 
+        /// <summary>
+        /// A section's way back: the back button (the handler's previous button) goes home, and the
+        /// navigation button opens the menu, whose scroll of sections (named after their scenes) opens another and whose back presses the back button.
+        /// </summary>
+        static void BackNavigation(Component parent, UnityEngine.Events.UnityAction home)
+        {
+            var handler = Add<BackNavigationHandler>("BackNavigation", parent);
+            handler.ButtonsGroup = Add<CanvasGroup>("ButtonsGroup", handler);
+            handler.PreviousButton = Bind(handler.ButtonsGroup, "ChangeScene", home);
+            Bind(handler.ButtonsGroup, "OnNavigationPressed", handler.OnNavigationPressed);
+            handler.NavigationGroup = Add<CanvasGroup>("NavigationGroup", handler);
+            Bind(handler.NavigationGroup, "OnBackPressed", handler.OnBackPressed);
+            Bind(handler.NavigationGroup, "OnNavigationClosed", handler.OnNavigationClosed);
+
+            var scroll = Add<NavigationScrollHandler>("NavigationScroll", handler.NavigationGroup);
+            scroll.ScrollRect = scroll.gameObject.AddComponent<ScrollRect>();
+            scroll.ScrollRect.viewport = Add<RectTransform>("Viewport", scroll);
+            scroll.ScrollRect.content = Add<RectTransform>("content", scroll.ScrollRect.viewport);
+            scroll.center = Add<RectTransform>("center", scroll);
+            var colors = ScriptableObject.CreateInstance<Configs.FadeColors>();
+            colors.TransitionColors = new Configs.TransitionColors();
+            string[] titles = { "lobby_path", "lobby_vod", "lobby_games", "lobby_music", "lobby_downloads", "lobby_avatar" };
+            scroll.navigationScrollViews = new System.Collections.Generic.List<NavigationScrollView>(Many(lobbySections.Length, i =>
+            {
+                var button = Add<Button>(lobbySections[i], scroll.ScrollRect.content, true);
+                ((RectTransform)button.transform).sizeDelta = new Vector2(400, 400);
+                ((RectTransform)button.transform).anchoredPosition = new Vector2(400 * i, 0);
+                var view = button.gameObject.AddComponent<NavigationScrollView>();
+                button.onClick.AddListener(view.OnPress);
+                view.Id = i;
+                view.IdForText = titles[i];
+                view.FadeColors = colors;
+                view.Parent = Add<RectTransform>("Parent", view);
+                view.Img = Add<Image>("Img", view.Parent);
+                view.Text = Label("Text", view.Parent);
+                return view;
+            }));
+            handler.NavigationGroup.gameObject.SetActive(false);
+        }
+
         /// <summary>A dot of a grown-up gate's answer, one per digit.</summary>
         static GameObject PasswordDot()
         {

@@ -52,7 +52,7 @@ namespace Host
             logic.seriesElement = Player.AsAsset(SeriesTile);
 
             logic.backNavigationCanvas = Add<RectTransform>("BackNavigationCanvas", canvas).gameObject;
-            Bind(logic.backNavigationCanvas.transform, "ChangeScene", () => logic.ChangeScene("Lobby"));
+            BackNavigation(logic.backNavigationCanvas.transform, () => logic.ChangeScene("Lobby"));
 
             var player = BuildMediaPlayer(canvas, camera);
             logic.preButton = player.preButton;
