@@ -133,6 +133,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePlayersVolumeSliderSetsTheListenerAndThePlayersVolume()
+        {
+            using var run = InLobby();
+            Go(run, "click VideoScene", "wait 3", "click \"ScrollCategory(Clone)/Content/VideoElement(Clone)/PlayVideo\"", "wait 2",
+                "click OpenSlider", "click Player_VolumeSlider/volumeSlider");
+            var slider = Object.FindObjectOfType<Player_VolumeSlider>();
+            Assert.Equal(0.5f, AudioListener.volume);
+            Assert.Equal(0.5f, Media.AudioVolume);
+            Assert.Equal(slider.middleSoundSprite, slider.volumeIcon.sprite);
+
+            Go(run, "click MuteSound", "wait 3");
+            Assert.Equal(0f, AudioListener.volume);
+            Assert.Equal(0f, Media.AudioVolume);
+            Assert.False(slider.volumeSlider.interactable);
+            run.AssertClean();
+        }
+
+        [Fact]
         public void PastTheKidsLimitOfVideosTheStillWatchingScreenAsksAndYesGoesOn()
         {
             using var run = InLobby(site => site.FindAccount("parent@example.com").kids_limit = 1);

@@ -184,6 +184,18 @@ namespace Host
             volume.volumeSlider.value = 1;
             volume.mediaPlayer = av.mediaPlayer;
             volume.volumeSlider.onValueChanged.AddListener(value => volume.OnSliderValueChanged());
+            // The slide-out volume (the listener's), kept in step with the player's own volume slider.
+            var listener = Add<Player_VolumeSlider>("Player_VolumeSlider", controls);
+            listener.volumeSlider = Add<Slider>("volumeSlider", listener);
+            ((RectTransform)listener.volumeSlider.transform).sizeDelta = new Vector2(300, 20);
+            listener.volumeSlider.onValueChanged.AddListener(value => listener.OnSliderValueChanged());
+            Bind(listener, "OpenSlider", listener.OpenSlider);
+            Bind(listener, "MuteSound", listener.MuteSound);
+            var sync = listener.gameObject.AddComponent<SetSliderValue>();
+            sync.sliderOne = listener.volumeSlider;
+            sync.sliderTwo = volume.volumeSlider;
+            sync.sliderOne.onValueChanged.AddListener(value => sync.SetSliderTwo());
+            sync.sliderTwo.onValueChanged.AddListener(value => sync.SetSliderOne());
 
             var fullscreen = Add<MediaPlayerFullScreenCtrlUI>("FullScreenCtrl", screen);
             fullscreen.videoPlayerUI = (RectTransform)screen.transform;
