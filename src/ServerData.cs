@@ -75,6 +75,9 @@ public class ServerData : MonoBehaviour
     public string createChild = "createChild";
     public string changeAvatar = "changeAvatar";
     public string resetPath = "resetPath";
+    public string getStatistics = "getStatistics";
+    public string getTopicStatistics = "getTopicStatistics";
+    public string getPlayedStatistics = "getPlayedStatistics";
 
     [Header("Path and games")]
     public string getStations = "getStations";

@@ -40,6 +40,9 @@ public static partial class StubServer
                 { "createChild", CreateChild },
                 { "changeAvatar", ChangeAvatar },
                 { "resetPath", ResetPath },
+                { "getStatistics", StatisticsAll },
+                { "getTopicStatistics", StatisticsTopic },
+                { "getPlayedStatistics", StatisticsPlayed },
                 // path and games
                 { "getStations", f => Stations(ChildOf(f, "id_child")) },
                 { "getAStationTask", StationTask },
@@ -133,7 +136,7 @@ public static partial class StubServer
 
         static JObject Record(List<Dictionary<string, string>> list, Dictionary<string, string> f)
         {
-            list.Add(new Dictionary<string, string>(f));
+            list.Add(new Dictionary<string, string>(f) { ["recorded"] = DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) });
             return With(Ok(), "status", "");
         }
 

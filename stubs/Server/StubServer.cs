@@ -271,10 +271,12 @@ public static partial class StubServer
                 }
             }
             Task.Run(Loop);
+            OpenSmtp();
         }
 
         internal void Close()
         {
+            smtp.Stop();
             try
             {
                 listener.Stop();
