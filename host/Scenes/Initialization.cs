@@ -31,6 +31,9 @@ namespace Host
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
+            // The parents' zone that StatsCanvas spawns, and the alerts its pages open.
+            stats.parent_zone = stats.rtl_parent_zone = ParentZonePrefab();
+            ParentZoneAlerts(alerts);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
