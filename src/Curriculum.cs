@@ -119,7 +119,7 @@ public class Curriculum : MonoBehaviour
 
 		for (int i = 0; i < AvatarButtons.Length; i++)
 		{
-			AvatarButtons[i].transform.Find("Char").GetComponentInChildren<Image>().sprite = null;
+			AvatarButtons[i].transform.Find("Char").GetComponentInChildren<Image>(true).sprite = null;
 		}
 		#endregion
 
@@ -324,7 +324,7 @@ public class Curriculum : MonoBehaviour
         {
 			for (int i = 0; i < AvatarButtons.Length; i++)
 			{
-				AvatarButtons[i].transform.Find("Char").GetComponentInChildren<Image>().sprite = null;
+				AvatarButtons[i].transform.Find("Char").GetComponentInChildren<Image>(true).sprite = null;
 			}
 		}
 
@@ -366,12 +366,12 @@ public class Curriculum : MonoBehaviour
             lifeToggle[i].GetComponent<Toggle>().interactable = val;
         }
 
-        resetPath.GetComponentInChildren<Button>().interactable = val;
+        resetPath.GetComponentInChildren<Button>(true).interactable = val;
 
         if (val)
         {
-            resetPath.GetComponentInChildren<Button>().GetComponent<Image>().color = new Color32(240, 28, 28, 255);
-            resetPath.GetComponentInChildren<Text>().color = new Color32(240, 28, 28, 255);
+            resetPath.GetComponentInChildren<Button>(true).GetComponent<Image>().color = new Color32(240, 28, 28, 255);
+            resetPath.GetComponentInChildren<Text>(true).color = new Color32(240, 28, 28, 255);
         }
         else
         {
@@ -464,7 +464,7 @@ public class Curriculum : MonoBehaviour
 			if (avatarID != -1)
             {
 				onEdit_Bt[1].GetComponent<Button>().interactable = true;
-				doneEdit.GetComponentInChildren<Button>().interactable = true;
+				doneEdit.GetComponentInChildren<Button>(true).interactable = true;
             }
             else
             {

@@ -761,7 +761,7 @@ public class MyAccount : MonoBehaviour
     /// </summary>
     void CheckDeviceId(DeviceID json)
     {
-        string key = PlayerPrefs.GetString("userDeviceId");
+        string key = PlayerPrefs.GetString("deviceUniqueId");
 
         for(int i = 0; i < json.devices.Length; i ++)
         {

@@ -41,33 +41,25 @@ public class Statistics : MonoBehaviour
         // The kid form opened from this page edits and resets the kid shown here.
         Curriculum.childId = kidId;
 
-        kidName.text = string.Empty;
-        if (!string.IsNullOrEmpty(UserData.childsArr))
-        {
-            GetAllChilds childs = JsonUtility.FromJson<GetAllChilds>(UserData.childsArr);
-            for (int i = 0; i < childs.childs.Length; i++)
-            {
-                if (childs.childs[i].id == kidId)
-                {
-                    kidName.text = TextsHolder._instance.RTL ? FlipText.FlipString(childs.childs[i].name) : childs.childs[i].name;
-                }
-            }
-        }
-
         StopAllCoroutines();
+        StartCoroutine(IGetKid());
         StartCoroutine(IGetStatistics());
         StartCoroutine(IGetPlayed());
     }
 
     /// <summary>
-    /// A request with the kid, the topic and the report interval, and the two extra headers.
+    /// A request with the two extra headers; by default it names the kid, the topic and the report
+    /// interval.
     /// </summary>
-    WWW Request(string endpoint)
+    WWW Request(string endpoint, WWWForm form = null)
     {
-        WWWForm form = new WWWForm();
-        form.AddField("id_child", idKid);
-        form.AddField("topic", currentTopic ?? string.Empty);
-        form.AddField("time", currentTime ?? string.Empty);
+        if (form == null)
+        {
+            form = new WWWForm();
+            form.AddField("id_child", idKid);
+            form.AddField("topic", currentTopic ?? string.Empty);
+            form.AddField("time", currentTime ?? string.Empty);
+        }
 
         Dictionary<string, string> headers = form.headers;
         headers.Add(ServerData.Instance.key1, ServerData.Instance.value1);
@@ -97,6 +89,28 @@ public class Statistics : MonoBehaviour
             Debug.Log("[Statistics] not success");
         }
         return !success;
+    }
+
+    IEnumerator IGetKid()
+    {
+        kidName.text = string.Empty;
+        WWWForm form = new WWWForm();
+        form.AddField("method", "get");
+        form.AddField("parent_id", UserData.userId);
+        form.AddField("child_id", idKid);
+        WWW www = Request(ServerData.Instance.createChild, form);
+        yield return www;
+
+        if (ConnectionFailed(www))
+        {
+            yield break;
+        }
+        CreateChildObj data = JsonUtility.FromJson<CreateChildObj>(www.text);
+        if (NotSuccess(data.success, data.message))
+        {
+            yield break;
+        }
+        kidName.text = TextsHolder._instance.RTL ? FlipText.FlipString(data.child.name) : data.child.name;
     }
 
     /// <summary>

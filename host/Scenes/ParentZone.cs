@@ -11,7 +11,7 @@ namespace Host
         /// The parents' zone prefab that StatsCanvas spawns: the tab that opens it, and in its side
         /// panel the sections parentZones indexes: 0 menu (with the curriculum, contact and help
         /// pages), 1 my kids, 2 my account, 3 kid statistics, 4 the kid form, 5 the grown-ups'
-        /// gate, 6 log-in, 7 sign-up. Buttons with an argument are named after the call
+        /// gate, 6 log-in, 7 sign-up; ChangeSection(0) leads back to the menu. Buttons with an argument are named after the call
         /// (ChangeSection(4)) or sit under a holder named after the method (OnUp/7).
         /// </summary>
         static GameObject ParentZonePrefab()
@@ -30,6 +30,7 @@ namespace Host
                 var close = Add<Button>("close_bt", zone.sidePanel);
                 Player.AddPersistentListener(close.onClick, zone, "ShowHide_ParentZone");
                 zone.close_bt = new[] { close };
+                Call(zone.sidePanel, "ChangeSection(0)", zone, "ChangeSection", 0);
 
                 var menu = Add<MenuPage>("MenuPage", zone.sidePanel);
                 var kids = Add<MyKids>("MyKids", zone.sidePanel);
@@ -376,7 +377,7 @@ namespace Host
             });
         }
 
-        /// <summary>A subject's on/off switch with its animation.</summary>
+        /// <summary>A subject's on/off switch with its animation; a tap (not a change made by the form) calls the setter.</summary>
         static SwitcherAnim Switch(string name, Component parent, Curriculum kid, string method)
         {
             var toggle = Add<Toggle>(name, parent);
@@ -385,12 +386,12 @@ namespace Host
             switcher.isOn = true;
             switcher.fill = Add<Image>("fill", toggle);
             switcher.circle = Add<RectTransform>("circle", toggle);
-            Player.AddPersistentListener(toggle.onValueChanged, kid, method);
             toggle.onValueChanged.AddListener(switcher.ChangeAnimState);
+            Player.AddPersistentListener(toggle.gameObject.AddComponent<Button>().onClick, kid, method);
             return switcher;
         }
 
-        /// <summary>A subject's level toggles 1 to 3 under a holder named after the setter: click SetMathLevel/3.</summary>
+        /// <summary>A subject's level toggles 1 to 3 under a holder named after the setter, which a tap calls: click SetMathLevel/3.</summary>
         static Toggle[] Levels(string method, Component parent, Curriculum kid)
         {
             var group = Add<ToggleGroup>(method, parent);
@@ -399,7 +400,7 @@ namespace Host
             {
                 toggles[level - 1] = Add<Toggle>(level.ToString(), group);
                 toggles[level - 1].group = group;
-                Player.AddPersistentListener(toggles[level - 1].onValueChanged, kid, method, level);
+                Player.AddPersistentListener(toggles[level - 1].gameObject.AddComponent<Button>().onClick, kid, method, level);
             }
             return toggles;
         }
