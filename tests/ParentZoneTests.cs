@@ -204,7 +204,7 @@ namespace Tests
             Assert.Contains("Use of the app", run.Do("show"));
             Do(run, "click Terms_PopUp_Show(false)", "click PrivacyShow", "wait 2");
             Assert.Contains("What we share", run.Do("show"));
-            Do(run, "click Privacy_PopUp_Show(false)", "click LernMore_Open", "wait 3");
+            Do(run, "click Privacy_PopUp_Show(false)", "click subObj/LernMore_Open", "wait 3");
             Assert.Contains("subscribeLernMore_PopUp/HideSubTerms [Button]", run.Do("show"));
             Assert.Contains(StubServer.Get(run.Server).Requests, r => r.path == "servSettings");
             run.AssertClean();
