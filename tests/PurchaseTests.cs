@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class PurchaseTests
+    {
+        /// <summary>Started with the saved log-in of the unpaid parent, on the Lobby with its subscribe pop-up.</summary>
+        static GameRun InLobby(System.Action<Lang_ScriptableObject> language = null)
+        {
+            var run = StartTests.SavedLogIn(new GameRun()).Start(10, language);
+            run.Do("click SwitchChildButton");
+            run.Do("wait 6");
+            Assert.Contains("Subscribe_PopUp/popUp/Close_SubscribePopUp [Button]", Player.Show());
+            return run;
+        }
+
+        /// <summary>The pop-up's learn-more, its buy button, then the store panel's buy button.</summary>
+        static void Buy(GameRun run)
+        {
+            foreach (string c in new[] { "click LernMore_Open", "wait 2", "click SubscribeLernMore_PopUp_Buy", "click BuySubscription" })
+                run.Do(c);
+        }
+
+        [Fact]
+        public void TheStoreOffersTheSubscriptionAndBuyingItFailsUnpaid()
+        {
+            using var run = InLobby();
+            Assert.Contains("OnInitialized: PASS", Player.Log);
+
+            Buy(run);
+            run.Do("wait 30");
+
+            Assert.Contains("OnPurchaseFailed: FAIL. Product: 'kids.subscription.monthly', PurchaseFailureReason: PurchasingUnavailable", Player.Log);
+            Assert.Empty(StubServer.Get(run.Server).FindAccount("parent@example.com").receipts);
+            Assert.DoesNotContain(Player.Log, l => l.StartsWith("[SendReceipt]"));
+            Assert.Contains("Subscribe_PopUp/goToSotre/BuySubscription [Button]", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void APaidPurchaseSendsItsReceiptAndTheRefusedReceiptUnlocksNothing()
+        {
+            using var run = InLobby();
+            Player.SetStorePaid("subscription", "receipt-1");
+
+            Buy(run);
+
+            var receipts = StubServer.Get(run.Server).FindAccount("parent@example.com").receipts;
+            Assert.Equal(new[] { "receipt-1" }, receipts);
+            Assert.Contains("[SendReceipt] not success", Player.Log);
+
+            // The receipt polling sends it once more, then stops.
+            run.Do("wait 60");
+            Assert.Equal(new[] { "receipt-1", "receipt-1" }, receipts);
+            Assert.DoesNotContain("[SendReceipt] success", Player.Log);
+            Assert.False(AlertsSingleton._instance.subscriptionSucceded_PopUp.activeSelf || AlertsSingleton._instance.subscriptionFailed_PopUp.activeSelf);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void SteamIsNotRunningAndItsInventoryIsEmpty()
+        {
+            using var run = new GameRun().Start(6);
+
+            Assert.Contains("Error: Steamworks not initialized!", Player.Log);
+            Assert.Contains("item count: 0", Player.Log);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void AnalyticsStartsAndTheOnboardingEventsAreLogged()
+        {
+            using var run = new GameRun().Start(5);
+            run.Do("click ShowLogIn");
+
+            Assert.Contains("[analytics] GameAnalytics.NewProgressionEvent Start init app", Player.Log);
+            Assert.Contains("[analytics] UnityServices.InitializeAsync com.unity.services.core.environment-name=dev", Player.Log);
+            Assert.Contains("[analytics] AnalyticsService.CheckForRequiredConsents", Player.Log);
+            Assert.Contains("[analytics] GameAnalytics.NewDesignEvent opening_have_account", Player.Log);
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void WindowsSubscribeClosesThePopUpAndOpensTheFrenchPortal()
+        {
+            using var run = InLobby(Host.Boot.Languages("french"));
+
+            // What the pop-up's grown-up gate calls once it is answered.
+            Subscribe_PopUp.instance.SubscribeNow();
+            string screen = run.Do("show");
+            Assert.Contains("windowsStartSubscribe/OnPreesShowWindowsStartSubscribe [Button]", screen);
+            Assert.DoesNotContain("Close_SubscribePopUp", screen);
+
+            run.Do("click OnPreesShowWindowsStartSubscribe");
+            Assert.Equal(new[] { "https://me.portal-fr.example/" }, Player.OpenedUrls);
+            screen = run.Do("show");
+            Assert.Contains("windowsEndSubscribe/OnPreesShowWindowsEndSubscribe [Button]", screen);
+            Assert.DoesNotContain("windowsStartSubscribe", screen);
+            run.AssertClean();
+        }
+    }
+}
