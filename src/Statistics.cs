@@ -135,7 +135,7 @@ public class Statistics : MonoBehaviour
                 yield break;
             }
             levelCompletion.SetLevelCompletion(data.percent_english, data.percent_math, data.percent_facts_of_life);
-            SetCircle(data.station_count, data.total_stations);
+            levelCompletion.SetTexts_BigCircle(data.total_stations > 0 ? data.station_count * 100 / data.total_stations : 0, data.station_count + "/" + data.total_stations);
             SetCounters(data.video_count, data.audio_count, data.game_count, data.video_download);
         }
         else
@@ -148,11 +148,6 @@ public class Statistics : MonoBehaviour
             levelCompletion.SetTexts_BigCircle(data.percent, data.station_count + "/" + data.total_stations);
             SetCounters(data.path.videos_played, data.path.songs_played, data.path.games_played, data.path.videos_downloaded);
         }
-    }
-
-    void SetCircle(int stations, int total)
-    {
-        levelCompletion.SetTexts_BigCircle(total > 0 ? stations * 100 / total : 0, stations + "/" + total);
     }
 
     void SetCounters(int videos, int songs, int games, int downloads)

@@ -84,7 +84,7 @@ namespace Host
             Bind(menu, "FAQ", menu.FAQ);
             Bind(menu, "Support", menu.Support);
             menu.languageData = ScriptableObject.CreateInstance<LanguageData>();
-            menu.languageData._language = Boot.Language.languageId == "hebrew" ? Language.hebrew : Boot.Language.languageId == "french" ? Language.french : Language.english;
+            menu.languageData._language = System.Enum.TryParse(Boot.Language.languageId, out Language language) ? language : Language.english;
 
             var curriculumPage = Add<RectTransform>("curriculumPage", menu);
             texts.curriculum_TextHolder = Add<RectTransform>("curriculum_TextHolder", curriculumPage);
@@ -185,8 +185,8 @@ namespace Host
         {
             var tabs = Add<RENVABEXToggleGroup>("toggleZone", account);
             account.toggleZone = tabs.gameObject;
-            account.subscriptionToggle = Tab("subscriptionToggle", tabs, account, out account.subText);
-            account.detailsToggle = Tab("detailsToggle", tabs, account, out account.detText);
+            account.subscriptionToggle = Tab("subscriptionToggle", "Subscription", tabs, account, out account.subText);
+            account.detailsToggle = Tab("detailsToggle", "Details", tabs, account, out account.detText);
             account.info = Label("info", account);
 
             account.subObj = Add<RectTransform>("subObj", account).gameObject;
@@ -221,11 +221,11 @@ namespace Host
         }
 
         /// <summary>A tab of the account page: a click selects it and shows its page.</summary>
-        static RENVABEXToggle Tab(string name, RENVABEXToggleGroup group, MyAccount account, out Text label)
+        static RENVABEXToggle Tab(string name, string text, RENVABEXToggleGroup group, MyAccount account, out Text label)
         {
             var tab = Add<RENVABEXToggle>(name, group, true);
             tab.gameObject.AddComponent<Button>();
-            label = Label("text", tab, name == "subscriptionToggle" ? "Subscription" : "Details");
+            label = Label("text", tab, text);
             tab.image = Add<Image>("image", tab);
             tab.Event = new UnityEvent();
             Player.AddPersistentListener(tab.Event, account, "SetToggleZone");

@@ -12,7 +12,7 @@ public static partial class StubServer
         static readonly string[] Topics = { "english", "math", "facts of life" };
 
         /// <summary>The child's level for a topic; 0 means the subject is switched off.</summary>
-        static int Level(Child c, string topic)
+        static int SubjectLevel(Child c, string topic)
         {
             return topic == "english" ? c.writing_reading : topic == "math" ? c.math : c.life;
         }
@@ -26,7 +26,7 @@ public static partial class StubServer
         static int Percent(Child c, string topic)
         {
             List<int> stations = TopicStations(topic);
-            return Level(c, topic) == 0 ? -1 : stations.Count(c.stationStars.ContainsKey) * 100 / Math.Max(1, stations.Count);
+            return SubjectLevel(c, topic) == 0 ? -1 : stations.Count(c.stationStars.ContainsKey) * 100 / Math.Max(1, stations.Count);
         }
 
         /// <summary>Records of the report interval ("week", "month" or a number of days; anything else keeps them all).</summary>
@@ -70,6 +70,7 @@ public static partial class StubServer
                 return Fail("Unknown topic");
             }
             List<int> stations = TopicStations(topic);
+            List<Dictionary<string, string>> games = InTime(c.gamesPlayed, f), videos = Watched(c, f, "video"), songs = Watched(c, f, "audio");
             JObject reply = Ok();
             reply["percent"] = Math.Max(0, Percent(c, topic));
             reply["station_count"] = stations.Count(c.stationStars.ContainsKey);
@@ -79,11 +80,11 @@ public static partial class StubServer
                 Func<Dictionary<string, string>, bool> part = r => (S(r, "type") == "path") == path;
                 reply[path ? "path" : "general"] = new JObject
                 {
-                    ["games_played"] = InTime(c.gamesPlayed, f).Count(part),
-                    ["videos_played"] = Watched(c, f, "video").Count(part),
-                    ["songs_played"] = Watched(c, f, "audio").Count(part),
+                    ["games_played"] = games.Count(part),
+                    ["videos_played"] = videos.Count(part),
+                    ["songs_played"] = songs.Count(part),
                     ["videos_downloaded"] = path ? 0 : InTime(c.videosDownloaded, f).Count,
-                    ["subjects_count"] = Topics.Count(t => Level(c, t) != 0),
+                    ["subjects_count"] = Topics.Count(t => SubjectLevel(c, t) != 0),
                 };
             }
             return reply;
@@ -107,7 +108,7 @@ public static partial class StubServer
         {
             Child c = ChildOf(f, "id_child");
             JObject reply = Ok();
-            reply["subjects"] = new JArray(Topics.Where(t => Level(c, t) != 0).Select(t => new JObject { ["name"] = t }));
+            reply["subjects"] = new JArray(Topics.Where(t => SubjectLevel(c, t) != 0).Select(t => new JObject { ["name"] = t }));
             reply["game_played"] = new JArray(InTime(c.gamesPlayed, f).GroupBy(r => S(r, "game")).Select(g => new JObject { ["game"] = g.Key, ["count"] = g.Count() }));
             reply["video_played"] = new JArray(Watched(c, f, "video").Select(PlayedItem));
             reply["song_played"] = new JArray(Watched(c, f, "audio").Select(PlayedItem));
