@@ -68,12 +68,7 @@ namespace Host
             windows.subPassword_PopUp = quit;
             quit.hint_text = Label("hint_text", quit);
             quit.content = Add<RectTransform>("content", quit);
-            quit.dot_prefab = Player.AsAsset(() =>
-            {
-                var dot = Add<Password_Dot>("dot", null, true);
-                Wiring.Wire(dot.gameObject);
-                return dot.gameObject;
-            });
+            quit.dot_prefab = DotPrefab();
             for (int i = 0; i < 10; i++)
             {
                 string digit = i.ToString();

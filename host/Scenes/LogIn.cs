@@ -122,14 +122,7 @@ namespace Host
             subscribe.subPassword_PopUp = gate.gameObject;
             gate.hint_text = Label("hint_text", gate);
             gate.content = Add<RectTransform>("content", gate);
-            gate.dot_prefab = Player.AsAsset(() =>
-            {
-                var dot = Add<Password_Dot>("Dot", null, true);
-                dot.filled = Add<RectTransform>("filled", dot).gameObject;
-                dot.empty = Add<RectTransform>("empty", dot).gameObject;
-                dot.filled.SetActive(false);
-                return dot.gameObject;
-            });
+            gate.dot_prefab = DotPrefab();
             var keys = Add<RectTransform>("OnUp", gate);
             for (int digit = 0; digit <= 9; digit++)
             {

@@ -148,14 +148,7 @@ namespace Host
             {
                 Call(gate.num_holder, digit.ToString(), gate, "OnUp", digit.ToString());
             }
-            gate.dot_prefab = Player.AsAsset(() =>
-            {
-                var dot = Add<Password_Dot>("Dot", null, true);
-                dot.filled = Add<RectTransform>("filled", dot).gameObject;
-                dot.empty = Add<RectTransform>("empty", dot).gameObject;
-                dot.filled.SetActive(false);
-                return dot.gameObject;
-            });
+            gate.dot_prefab = DotPrefab();
         }
 
         /// <summary>Section 1: a row a kid (ViewProgress, and DeleteChild in edit mode), then AddKid.</summary>

@@ -47,6 +47,19 @@ namespace Host
             return b;
         }
 
+        /// <summary>The dot prefab of a grown-ups' gate: one a digit, filled as it is typed.</summary>
+        static GameObject DotPrefab()
+        {
+            return Player.AsAsset(() =>
+            {
+                var dot = Add<Password_Dot>("Dot", null, true);
+                dot.filled = Add<RectTransform>("filled", dot).gameObject;
+                dot.empty = Add<RectTransform>("empty", dot).gameObject;
+                dot.filled.SetActive(false);
+                return dot.gameObject;
+            });
+        }
+
         /// <summary>A UI text under the parent.</summary>
         static Text Label(string name, Component parent, string text = "")
         {
