@@ -11,8 +11,9 @@ namespace Host
         /// The parents' zone prefab that StatsCanvas spawns: the tab that opens it, and in its side
         /// panel the sections parentZones indexes: 0 menu (with the curriculum, contact and help
         /// pages), 1 my kids, 2 my account, 3 kid statistics, 4 the kid form, 5 the grown-ups'
-        /// gate, 6 log-in, 7 sign-up; ChangeSection(0) leads back to the menu. Buttons with an argument are named after the call
-        /// (ChangeSection(4)) or sit under a holder named after the method (OnUp/7).
+        /// gate, 6 log-in, 7 sign-up; ChangeSection(0) leads back to the menu. Buttons with an
+        /// argument are named after the call (ChangeSection(4)) or sit under a holder named after
+        /// the method (OnUp/7).
         /// </summary>
         static GameObject ParentZonePrefab()
         {
@@ -48,7 +49,7 @@ namespace Host
 
                 MenuSection(zone, menu, texts);
                 GateSection(gate);
-                KidsSection(zone, kids);
+                KidsSection(kids);
                 AccountSection(zone.myAccount);
                 StatisticsSection(zone, zone.kidStatistics);
                 KidFormSection(zone.curriculum);
@@ -124,9 +125,7 @@ namespace Host
                 var element = Add<FAQelement>("FAQelement", null, true);
                 element.faq_text = Label("faq_text", element);
                 element.button_gm = Add<RectTransform>("button_gm", element).gameObject;
-                var goTo = Add<Button>("GoTo", element.button_gm.transform);
-                Player.AddPersistentListener(goTo.onClick, element, "GoTo");
-                element.button_text = Label("button_text", goTo);
+                element.button_text = Label("button_text", Bind(element.button_gm.transform, "GoTo", element.GoTo));
                 return element.gameObject;
             });
 
@@ -152,7 +151,7 @@ namespace Host
         }
 
         /// <summary>Section 1: a row a kid (ViewProgress, and DeleteChild in edit mode), then AddKid.</summary>
-        static void KidsSection(ParentZone_Controller zone, MyKids kids)
+        static void KidsSection(MyKids kids)
         {
             kids.viewport = Add<RectTransform>("viewport", kids);
             kids.content = Add<RectTransform>("content", kids.viewport);
@@ -164,10 +163,8 @@ namespace Host
                 row.avatar = Add<Image>("avatar", row);
                 row.child_name = Label("child_name", row);
                 row.activePlayer_img = Add<Image>("activePlayer_img", row).gameObject;
-                row.viewProg = Add<Button>("ViewProgress", row).gameObject;
-                Player.AddPersistentListener(row.viewProg.GetComponent<Button>().onClick, row, "ViewProgress");
-                row.delete = Add<Button>("DeleteChild", row).gameObject;
-                Player.AddPersistentListener(row.delete.GetComponent<Button>().onClick, row, "DeleteChild");
+                row.viewProg = Bind(row, "ViewProgress", row.ViewProgress).gameObject;
+                row.delete = Bind(row, "DeleteChild", row.DeleteChild).gameObject;
                 row.delete.SetActive(false);
                 return row.gameObject;
             });
