@@ -619,6 +619,7 @@ namespace UnityEngine
             lock (tracked) tracked.Clear();
             Log.Clear();
             Exceptions.Clear();
+            OpenedUrls.Clear();
             QuitRequested = false;
             SceneManager.ClearEvents();
             Time.Reset();
