@@ -89,7 +89,7 @@ namespace Tests
 
             Buy(run, false);
             Assert.DoesNotContain("goToSotre", Player.Show());
-            foreach (char digit in LobbyTests.Answer()) run.Do("click OnUp" + digit);
+            foreach (char digit in LobbyTests.Answer()) run.Do("click OnUp/" + digit);
             string screen = run.Do("show");
             Assert.DoesNotContain("subPassword_PopUp", screen);
             Assert.Contains("windowsStartSubscribe/OnPreesShowWindowsStartSubscribe [Button]", screen);
@@ -100,6 +100,14 @@ namespace Tests
             screen = run.Do("show");
             Assert.Contains("windowsEndSubscribe/OnPreesShowWindowsEndSubscribe [Button]", screen);
             Assert.DoesNotContain("windowsStartSubscribe", screen);
+            Assert.DoesNotContain("Abonnez-vous", screen);
+
+            // Back from the browser, the Lobby reloads and, still unpaid, offers the subscription again.
+            run.Do("click OnPreesShowWindowsEndSubscribe");
+            run.Do("wait 3");
+            screen = run.Do("show");
+            Assert.DoesNotContain("windowsEndSubscribe", screen);
+            Assert.Contains("french_title/title [Text] \"Abonnez-vous\"", screen);
             run.AssertClean();
         }
     }

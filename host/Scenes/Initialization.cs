@@ -35,6 +35,9 @@ namespace Host
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
             Purchases(alerts, stats);
+            // The parents' zone that StatsCanvas spawns, and the alerts its pages open.
+            stats.parent_zone = stats.rtl_parent_zone = ParentZonePrefab();
+            ParentZoneAlerts(alerts);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -87,16 +90,6 @@ namespace Host
             spawn.bt_rect = (RectTransform)Bind(spawn, "SwitchChildButton", spawn.SwitchChildButton).transform;
             spawn.whoWillPlay_text = Label("whoWillPlay_text", spawn.bt_rect);
             bar.switchHolder.SetActive(false);
-
-            // Stands in for the parents' zone until its own prefab is built.
-            stats.parent_zone = Player.AsAsset(() =>
-            {
-                var zone = Add<ParentZone_Controller>("ParentZone", null, true);
-                zone.close_bt = new[] { Add<Button>("close_bt", zone) };
-                Wiring.Wire(zone.gameObject);
-                return zone.gameObject;
-            });
-            stats.rtl_parent_zone = stats.parent_zone;
 
             BuildSubscribePopUp(stats);
             // The banner's buttons carry their own labels, found even while a banner without buttons hides them.
@@ -238,11 +231,12 @@ namespace Host
             sub.subPassword_PopUp = gate.gameObject;
             gate.hint_text = Label("hint_text", gate);
             gate.content = Add<RectTransform>("content", gate);
-            gate.dot_prefab = Player.AsAsset(PasswordDot);
+            gate.dot_prefab = DotPrefab();
+            var keys = Add<RectTransform>("OnUp", gate);
             for (int i = 0; i < 10; i++)
             {
                 string digit = i.ToString();
-                Bind(gate, "OnUp" + digit, () => gate.OnUp(digit));
+                Bind(keys, digit, () => gate.OnUp(digit));
             }
             gate.gameObject.SetActive(false);
             alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
