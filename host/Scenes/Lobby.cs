@@ -84,8 +84,9 @@ namespace Host
         }
 
         /// <summary>
-        /// A section's way back: the back button (the handler's previous button) goes home, and the
-        /// navigation button opens the menu, whose scroll of sections (named after their scenes) opens another and whose back presses the back button.
+        /// A section's way back: the back button (the handler's previous button) goes home; the
+        /// navigation button opens the menu, whose scroll of sections (named after their scenes)
+        /// opens another and whose back presses the back button.
         /// </summary>
         static void BackNavigation(Component parent, UnityEngine.Events.UnityAction home)
         {
