@@ -32,8 +32,10 @@ namespace Host
         {
             Player.Reset();
             ServerUrl = serverUrl;
-            // The reachability check's site answers from the server, so "connected" means the server is up.
-            Environment.SetEnvironmentVariable("GAME_HOST_MAP", "www.google.com=" + serverUrl + (string.IsNullOrEmpty(userHostMap) ? "" : "," + userHostMap));
+            // The reachability check's site answers from the server, so "connected" means the server is up;
+            // the code's mail host is the mail stand-in beside the server stand-in.
+            string mail = StubServer.Get(serverUrl)?.SmtpUrl;
+            Environment.SetEnvironmentVariable("GAME_HOST_MAP", "www.google.com=" + serverUrl + (mail == null ? "" : ",smtpout.secureserver.net=" + mail) + (string.IsNullOrEmpty(userHostMap) ? "" : "," + userHostMap));
             Language = ScriptableObject.CreateInstance<Lang_ScriptableObject>();
             Language.name = "Lang_ScriptableObject";
             Language.languageId = "english";
