@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -151,6 +152,33 @@ namespace Tests
 
             run.Do("click CloseItemsPopup");
             Assert.Contains("ShowUnlockedItems [Button]", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void ResetPathFromTheParentsZoneStartsTheMapAgain()
+        {
+            using var run = OnMap(child => { Done(child, 3); child.crowns = 100; });
+            Assert.Equal(4, Object.FindObjectOfType<PathMapLogic>().curStationNo);
+            run.Do("click GoLobby");
+            run.Do("wait 3");
+            run.Do("click ShowHide_ParentZone");
+            var sum = Regex.Match(Player.Show(), @"hint_text \[Text\] ""(\d+) ([-+*]) (\d+) = \?""");
+            int a = int.Parse(sum.Groups[1].Value), b = int.Parse(sum.Groups[3].Value), op = "+-*".IndexOf(sum.Groups[2].Value);
+            foreach (char digit in (op == 0 ? a + b : op == 1 ? a - b : a * b).ToString()) run.Do("click OnUp/" + digit);
+            foreach (string c in new[] { "wait 2", "click OpenMyKids", "wait 2", "click ViewProgress", "wait 2", "click ChangeSection(4)", "wait 2",
+                "click ShowReset_PopUp", "click ResetPath", "wait 3", "click close_bt", "wait 2", "click PathMap", "wait 7" })
+            {
+                run.Do(c);
+            }
+
+            Assert.Equal("PathMap", run.Scene);
+            Assert.Equal(1, Object.FindObjectOfType<PathMapLogic>().curStationNo);
+            Assert.Equal(0, StationNo(1).stars.Count(s => s.activeSelf));
+            Assert.True(StationNo(2).closed);
+            Assert.Equal(new Vector3(1, 0, -1), AvatarMarker._instance.transform.position);
+            Assert.Equal(0, Child(run).crowns);
+            Assert.Contains("crownsAmount [Text] \"0\"", Player.Show());
             run.AssertClean();
         }
 

@@ -38,7 +38,7 @@ namespace Host
                 check.gameObject.SetActive(false);
                 logic.check[id] = check.gameObject;
             }
-            Bind(canvas, "ChangeScene(Lobby)", () => logic.ChangeScene("Lobby"));
+            BackNavigation(canvas, () => logic.ChangeScene("Lobby"));
             Wiring.Wire();
         }
     }

@@ -57,7 +57,8 @@ namespace Host
 
             var canvas = Add<Canvas>("Canvas", null, true);
             logic.curStationText = Label("curStationText", canvas);
-            Bind(canvas, "GoLobby", logic.GoLobby);
+            BackNavigation(canvas, logic.GoLobby);
+            canvas.GetComponentInChildren<BackNavigationHandler>().PreviousButton.name = "GoLobby";
             moving.zoomButton = Add<Button>("zoomButton", canvas);
             MapPlayPopUp(canvas);
             MapWinPopUp(canvas);
