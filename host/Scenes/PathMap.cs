@@ -222,6 +222,7 @@ namespace Host
             video.curTimeText = Label("curTimeText", video.movieControls.transform);
             video.allTimeText = Label("allTimeText", video.movieControls.transform);
             video.videoSlider = Add<Slider>("videoSlider", video.movieControls.transform);
+            video._sliderVolume = Add<Slider>("sliderVolume", video.movieControls.transform);
             video.movieControls.SetActive(false);
             video.showControlsButton = Bind(video.videoPlayer.transform, "ShowControls", video.ShowControls).gameObject;
             video.showControlsButton.SetActive(false);
