@@ -183,7 +183,8 @@ namespace UnityEngine
         }
 
         // The screen as text: the active scene, then each active object that shows text or takes
-        // input, indented two spaces a level, with its path and what it shows.
+        // input, indented two spaces a level, with its path and what it shows (a world-space
+        // TextMesh also with its world position).
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -235,6 +236,12 @@ namespace UnityEngine
             if (button != null && button.isActiveAndEnabled)
             {
                 lines.Add("[Button" + Disabled(button) + "]");
+            }
+            TextMesh mesh = go.GetComponent<TextMesh>();
+            if (mesh != null && !string.IsNullOrEmpty(mesh.text))
+            {
+                Vector3 p = go.transform.position;
+                lines.Add("[TextMesh] " + Quote(mesh.text) + " at " + p.x.ToString("0.##", CultureInfo.InvariantCulture) + " " + p.y.ToString("0.##", CultureInfo.InvariantCulture));
             }
             Text text = go.GetComponent<Text>();
             if (text != null && text.isActiveAndEnabled && !IsFieldLabel(text))

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void BuildABCTrace()
+        {
+            var canvas = TraceGameCanvas();
+            var logic = Add<ABCTraceLogic>("ABCTraceLogic");
+            logic.letterHandler = TraceLetterHandler(false);
+            logic.canvasUI = Add<RectTransform>("canvasUI", canvas).gameObject;
+            logic.animalImage = Add<Image>("animalImage", logic.canvasUI.transform);
+            logic.animalName = Label("animalName", logic.canvasUI.transform);
+            logic.song_bt = Bind(logic.canvasUI.transform, "PlayAudio", logic.PlayAudio).gameObject;
+            logic.hintImg = Bind(logic.canvasUI.transform, "ShowHint", logic.ShowHint).gameObject.AddComponent<Image>();
+            Bind(logic.canvasUI.transform, "HideHint", logic.HideHint);
+            Bind(logic.canvasUI.transform, "ChangeScene", () => logic.ChangeScene("GamesScene"));
+            logic.popUpAnim = TraceFinalPopUp(canvas, () => logic.ChangeScene("GamesScene"));
+            Wiring.Wire();
+            TraceWired(logic.letterHandler);
+        }
+
+        /// <summary>The camera, the progress balls, the score, the sounds and the canvas every tracing game and Snow words share.</summary>
+        static Canvas TraceGameCanvas()
+        {
+            var camera = Add<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+            camera.orthographic = true;
+            camera.orthographicSize = 5f;
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            var canvas = Add<Canvas>("Canvas", null, true);
+            var bar = Add<ProgressBar>("ProgressBar", canvas);
+            // Each child of the bar is a task ball, so its marks live beside it.
+            bar.star = Add<RectTransform>("star", canvas);
+            bar.startPos = Add<RectTransform>("startPos", canvas);
+            bar.endPos = Add<RectTransform>("endPos", canvas);
+            bar.taskBallPrefab = Player.AsAsset(() =>
+            {
+                var ball = Add<TaskBall>("TaskBall", null, true);
+                Wiring.Wire(ball.gameObject);
+                return ball.gameObject;
+            });
+            Add<TaskScoreLogic>("TaskScoreLogic");
+            Add<SoundManager>("SoundManager");
+            return canvas;
+        }
+
+        /// <summary>The letter, number or shape: handler, pencil, avatar, colliders, dots and five stroke slots (front and back).</summary>
+        static LetterHandler TraceLetterHandler(bool isShape)
+        {
+            var root = Add<Transform>("Letter");
+            var handler = Add<LetterHandler>("LetterHandler", root);
+            handler.isShape = isShape;
+            handler.config = Add<LetterPointsConfig>("LetterPointsConfig", root);
+            handler.config.text = Resources.Load<TextAsset>("ConfigLetters");
+            handler.finger = Add<RealisticPencil>("RealisticPencil", root);
+            handler.finger.realisticFinger = Add<LineRenderer>("line", handler.finger);
+            handler.image = Add<SpriteRenderer>("Avatar", root).gameObject.AddComponent<ImageOnLetter>();
+            handler.colliderHelper = Add<ColliderHelper>("ColliderHelper", root);
+            handler.colliderHelper._collider = Add<PolygonCollider2D>("PathCollider", root);
+            handler.letterDot = Add<LetterDot>("LetterDot", root);
+            handler.letterDot.exampleDots = Player.AsAsset(() => Add<SpriteRenderer>("Dot").gameObject);
+            Add<SoundSystem>("SoundSystem", root);
+            handler.textMesh1 = Add<TextMesh>("Text1", root);
+            handler.textMesh2 = Add<TextMesh>("Text2", root);
+            handler.segments = new List<SegmentLetterRenderer>();
+            handler.backSegments = new List<SegmentLetterRenderer>();
+            for (int i = 0; i < 5; i++)
+            {
+                handler.segments.Add(TraceSegment("Segment" + i, root, 0f));
+                handler.segments[i].gameObject.SetActive(false);
+                handler.backSegments.Add(TraceSegment("BackSegment" + i, root, 0.1f));
+            }
+            var shapes = new List<GameObject>();
+            string[] names = { "circle", "ellipse", "hexagon", "octagon", "pentagon", "rectangle", "rhombus", "square", "star", "trapezium", "triangle" };
+            foreach (string name in isShape ? names : new string[0])
+            {
+                shapes.Add(Add<SpriteRenderer>(name, root).gameObject);
+            }
+            handler.shapes = shapes.ToArray();
+            return handler;
+        }
+
+        static SegmentLetterRenderer TraceSegment(string name, Transform parent, float z)
+        {
+            var segment = Add<SegmentLetterRenderer>(name, parent);
+            segment.transform.position = new Vector3(0f, 0f, z);
+            segment.gameObject.AddComponent<LineRenderer>();
+            segment.controlPoints = new Transform[13];
+            for (int i = 0; i < segment.controlPoints.Length; i++)
+            {
+                segment.controlPoints[i] = Add<Transform>("Control" + i, segment);
+            }
+            return segment;
+        }
+
+        /// <summary>The final pop-up, shown by its animator's "final" trigger, with its way back.</summary>
+        static Animator TraceFinalPopUp(Canvas canvas, UnityEngine.Events.UnityAction back)
+        {
+            var popUp = Add<Animator>("FinalPopUp", canvas);
+            Bind(popUp, "ChangeScene", back);
+            return popUp;
+        }
+
+        /// <summary>ColliderHelper makes its own start and end circles when enabled; the blank ones wiring gave it take no hits.</summary>
+        static void TraceWired(LetterHandler handler)
+        {
+            handler.colliderHelper.start.gameObject.SetActive(false);
+            handler.colliderHelper.end.gameObject.SetActive(false);
+        }
+    }
+}
