@@ -11,16 +11,17 @@ namespace Tests
 {
     public class TracingTests
     {
-        /// <summary>The start with parent@example.com's saved log-in, then the level opened as the games screen opens it.</summary>
+        /// <summary>The start with parent@example.com's saved log-in, then the level opened as the games screen opens it (the server gone first, if asked).</summary>
         internal static GameRun OpenGame(string scene, int level, bool serverUp = true)
         {
-            var run = new GameRun(serverUp);
+            var run = new GameRun();
             UserData.rememberMe = 1;
             UserData.email = "parent@example.com";
             UserData.pass = "secret1";
             UserData.Instance.SaveUserOnDrive();
             run.Start(8);
             GameSceneLogic.task_id = level;
+            if (!serverUp) StubServer.Stop(run.Server);
             SceneManager.LoadScene(scene);
             Player.Wait(3);
             return run;

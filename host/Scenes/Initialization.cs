@@ -27,7 +27,9 @@ namespace Host
             loading.fadeBack = Add<RectTransform>("fadeBack", loading.fadeScreen.transform).gameObject;
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
-            Add<AlertsSingleton>("AlertsSingleton", null, true);
+            var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
+            // The connection check has no DontDestroyOnLoad of its own: it lives on the alerts' object.
+            Add<CheckConnection>("CheckConnection", alerts);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
 

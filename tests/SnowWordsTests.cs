@@ -1,0 +1,65 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SnowWordsTests
+    {
+        /// <summary>A touch through the letter bubbles of the word, at the places show gives them.</summary>
+        static string Spell(GameRun run, string word)
+        {
+            string screen = run.Do("show");
+            var points = word.Select(c => Regex.Match(screen, "\\[TextMesh\\] \"" + c + "\" at (\\S+ \\S+)").Groups[1].Value);
+            return run.Do("touch " + string.Join(" ", points));
+        }
+
+        [Fact]
+        public void SpellingEveryWordSendsTheStars()
+        {
+            using var run = TracingTests.OpenGame("SnowWords", 1);
+            Assert.Contains("[Text] \"sun\"", run.Do("show"));
+            run.Do("click PlayAudio");
+            Assert.True(SoundManager.instance.channel4.isPlaying);
+            Spell(run, "sun");
+            Assert.Contains("[Text] \"hat\"", run.Do("show"));
+            Spell(run, "hat");
+            run.Do("wait 2");
+            var noa = StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+            Assert.Equal(3, noa.levelStars["snow-word/1"]);
+            Assert.Contains(noa.gamesPlayed, g => g["game"] == "snow-word" && g["type"] == "game");
+            Assert.True(File.Exists(Path.Combine(run.DataDir, "CachedImages", "sun.png")));
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void AWrongWordResetsAndTheHintShowsTheRightLetters()
+        {
+            using var run = TracingTests.OpenGame("SnowWords", 1);
+            run.Do("click ShowHint");
+            Assert.DoesNotContain("word_text [Text]", run.Do("show"));
+            Spell(run, "nus");
+            string screen = run.Do("show");
+            Assert.Contains("[Text] \"sun\"", screen);
+            Assert.DoesNotContain("word_text [Text]", screen);
+            run.Do("click ShowHint");
+            Assert.Matches("word_text \\[Text\\] \"s\"(.|\n)*word_text \\[Text\\] \"u\"(.|\n)*word_text \\[Text\\] \"n\"", run.Do("show"));
+            run.Do("click HideHint");
+            Spell(run, "sun");
+            Assert.Contains("[Text] \"hat\"", run.Do("show"));
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void WithNoServerAndNoCachedTasksTheGameStartsNothing()
+        {
+            using var run = TracingTests.OpenGame("SnowWords", 1, false);
+            Assert.Equal("SnowWords", run.Scene);
+            Assert.DoesNotContain("[TextMesh]", run.Do("show"));
+            run.AssertClean();
+        }
+    }
+}
