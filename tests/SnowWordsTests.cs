@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -10,11 +9,11 @@ namespace Tests
     public class SnowWordsTests
     {
         /// <summary>A touch through the letter bubbles of the word, at the places show gives them.</summary>
-        static string Spell(GameRun run, string word)
+        static void Spell(GameRun run, string word)
         {
             string screen = run.Do("show");
             var points = word.Select(c => Regex.Match(screen, "\\[TextMesh\\] \"" + c + "\" at (\\S+ \\S+)").Groups[1].Value);
-            return run.Do("touch " + string.Join(" ", points));
+            run.Do("touch " + string.Join(" ", points));
         }
 
         [Fact]
@@ -28,7 +27,7 @@ namespace Tests
             Assert.Contains("[Text] \"hat\"", run.Do("show"));
             Spell(run, "hat");
             run.Do("wait 2");
-            var noa = StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+            var noa = TracingTests.Noa(run);
             Assert.Equal(3, noa.levelStars["snow-word/1"]);
             Assert.Contains(noa.gamesPlayed, g => g["game"] == "snow-word" && g["type"] == "game");
             Assert.True(File.Exists(Path.Combine(run.DataDir, "CachedImages", "sun.png")));

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -57,12 +56,12 @@ namespace Tests
         {
             foreach (string stroke in Strokes(id, dx))
             {
-                string result = run.Do(stroke);
+                run.Do(stroke);
                 run.Do("wait 10");
             }
         }
 
-        static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+        internal static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
 
         [Fact]
         public void TracingEveryLetterOfALevelSendsItsStars()
