@@ -32,6 +32,7 @@ namespace Host
             Add<CheckConnection>("CheckConnection", alerts);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
+            AccountPopUps(alerts, stats);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
