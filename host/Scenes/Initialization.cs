@@ -28,8 +28,11 @@ namespace Host
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
             var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
-            // The connection check has no DontDestroyOnLoad of its own: it lives on the alerts' object.
+            // The connection check has no DontDestroyOnLoad of its own: it lives on the alerts' object,
+            // whose banner buttons carry their own labels (read while they are hidden).
             Add<CheckConnection>("CheckConnection", alerts);
+            alerts.dismissButton = Label("dismissButton", alerts).gameObject.AddComponent<Button>();
+            alerts.tryAgainButton = Label("tryAgainButton", alerts).gameObject.AddComponent<Button>();
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);

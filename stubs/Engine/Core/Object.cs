@@ -325,7 +325,12 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        /// <summary>The object itself is searched whatever its state, its children only while active (unless asked).</summary>
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T own = GetComponent<T>();
+            return own != null ? own : GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
