@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -74,13 +75,9 @@ namespace Host
                 handler.segments[i].gameObject.SetActive(false);
                 handler.backSegments.Add(TraceSegment("BackSegment" + i, root, 0.1f));
             }
-            var shapes = new List<GameObject>();
-            string[] names = { "circle", "ellipse", "hexagon", "octagon", "pentagon", "rectangle", "rhombus", "square", "star", "trapezium", "triangle" };
-            foreach (string name in isShape ? names : new string[0])
-            {
-                shapes.Add(Add<SpriteRenderer>(name, root).gameObject);
-            }
-            handler.shapes = shapes.ToArray();
+            // The shape pictures, in the order ShowShape indexes them.
+            string[] shapes = isShape ? new[] { "circle", "ellipse", "hexagon", "octagon", "pentagon", "rectangle", "rhombus", "square", "star", "trapezium", "triangle" } : new string[0];
+            handler.shapes = shapes.Select(shape => Add<SpriteRenderer>(shape, root).gameObject).ToArray();
             return handler;
         }
 
