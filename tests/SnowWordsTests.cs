@@ -16,6 +16,9 @@ namespace Tests
             run.Do("touch " + string.Join(" ", points));
         }
 
+        /// <summary>The answer circles showing the word's letters, in order.</summary>
+        static string Filled(string word) => string.Join("(.|\\n)*", word.Select(c => "word_text \\[Text\\] \"" + c + "\""));
+
         [Fact]
         public void SpellingEveryWordSendsTheStars()
         {
@@ -26,6 +29,7 @@ namespace Tests
             Spell(run, "sun");
             Assert.Contains("[Text] \"hat\"", run.Do("show"));
             Spell(run, "hat");
+            Assert.Matches(Filled("hat"), run.Do("show"));
             run.Do("wait 2");
             var noa = TracingTests.Noa(run);
             Assert.Equal(3, noa.levelStars["snow-word/1"]);
@@ -45,7 +49,7 @@ namespace Tests
             Assert.Contains("[Text] \"sun\"", screen);
             Assert.DoesNotContain("word_text [Text]", screen);
             run.Do("click ShowHint");
-            Assert.Matches("word_text \\[Text\\] \"s\"(.|\n)*word_text \\[Text\\] \"u\"(.|\n)*word_text \\[Text\\] \"n\"", run.Do("show"));
+            Assert.Matches(Filled("sun"), run.Do("show"));
             run.Do("click HideHint");
             Spell(run, "sun");
             Assert.Contains("[Text] \"hat\"", run.Do("show"));
