@@ -325,12 +325,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        /// <summary>The object itself is searched whatever its state, its children only while active (unless asked).</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T own = GetComponent<T>();
-            return own != null ? own : GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
+        // The object it is called on is always searched, even when inactive; its children only while active, unless asked.
+        public T GetComponentInChildren<T>(bool includeInactive) => includeInactive || activeInHierarchy ? GetComponentsInChildren<T>(includeInactive).FirstOrDefault() : GetComponent<T>();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
