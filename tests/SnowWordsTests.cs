@@ -30,12 +30,8 @@ namespace Tests
             Assert.Contains("[Text] \"hat\"", run.Do("show"));
             Spell(run, "hat");
             Assert.Matches(Filled("hat"), run.Do("show"));
-            run.Do("wait 2");
-            var noa = TracingTests.Noa(run);
-            Assert.Equal(3, noa.levelStars["snow-word/1"]);
-            Assert.Contains(noa.gamesPlayed, g => g["game"] == "snow-word" && g["type"] == "game");
             Assert.True(File.Exists(Path.Combine(run.DataDir, "CachedImages", "sun.png")));
-            run.AssertClean();
+            TracingTests.AssertFinished(run, "snow-word");
         }
 
         [Fact]

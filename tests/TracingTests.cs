@@ -61,7 +61,15 @@ namespace Tests
             }
         }
 
-        internal static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+        /// <summary>After the last question: the level's three stars and the played game on the server, and no error.</summary>
+        internal static void AssertFinished(GameRun run, string game)
+        {
+            run.Do("wait 3");
+            var noa = StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+            Assert.Equal(3, noa.levelStars[game + "/1"]);
+            Assert.Contains(noa.gamesPlayed, g => g["game"] == game && g["type"] == "game");
+            run.AssertClean();
+        }
 
         [Fact]
         public void TracingEveryLetterOfALevelSendsItsStars()
@@ -73,10 +81,7 @@ namespace Tests
             Assert.Contains("\"ball\"", run.Do("show"));
             Trace(run, "b");
             Trace(run, "c");
-            run.Do("wait 3");
-            Assert.Equal(3, Noa(run).levelStars["abc-trace/1"]);
-            Assert.Contains(Noa(run).gamesPlayed, g => g["game"] == "abc-trace" && g["type"] == "game");
-            run.AssertClean();
+            AssertFinished(run, "abc-trace");
         }
 
         [Fact]
@@ -88,10 +93,7 @@ namespace Tests
             Assert.Contains("[TextMesh] \"2\"", run.Do("show"));
             Trace(run, "2");
             Trace(run, "3");
-            run.Do("wait 3");
-            Assert.Equal(3, Noa(run).levelStars["123-trace/1"]);
-            Assert.Contains(Noa(run).gamesPlayed, g => g["game"] == "123-trace");
-            run.AssertClean();
+            AssertFinished(run, "123-trace");
         }
 
         [Fact]
@@ -111,10 +113,7 @@ namespace Tests
             using var run = OpenGame("ShapeTrace", 1);
             Trace(run, "circle");
             Trace(run, "ellipse");
-            run.Do("wait 3");
-            Assert.Equal(3, Noa(run).levelStars["shape/1"]);
-            Assert.Contains(Noa(run).gamesPlayed, g => g["game"] == "shape");
-            run.AssertClean();
+            AssertFinished(run, "shape");
         }
 
         [Fact]

@@ -13,9 +13,6 @@ namespace Host
             var logic = Add<NumberTraceLogic>("NumberTraceLogic");
             logic.letterHandler = TraceLetterHandler(false);
             logic.canvasUI = Add<RectTransform>("canvasUI", canvas).gameObject;
-            logic.hintImg = Bind(logic.canvasUI.transform, "ShowHint", logic.ShowHint).gameObject.AddComponent<Image>();
-            Bind(logic.canvasUI.transform, "HideHint", logic.HideHint);
-            Bind(logic.canvasUI.transform, "ChangeScene", () => logic.ChangeScene("GamesScene"));
             logic.downPanel = Add<RectTransform>("downPanel", canvas).gameObject;
             logic.downBoxes = new List<RectTransform>();
             for (int i = 0; i < 20; i++)
@@ -31,7 +28,7 @@ namespace Host
                 return ball.gameObject;
             });
             logic.colors = new[] { Color.red, Color.green, Color.blue, Color.yellow };
-            logic.popUpAnim = TraceFinalPopUp(canvas, () => logic.ChangeScene("GamesScene"));
+            TraceGameButtons(logic.canvasUI.transform, canvas, logic.ShowHint, logic.HideHint, logic.ChangeScene, out logic.hintImg, out logic.popUpAnim);
             Wiring.Wire();
             TraceWired(logic.letterHandler);
         }

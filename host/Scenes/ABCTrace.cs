@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Host
@@ -16,10 +17,7 @@ namespace Host
             logic.animalImage = Add<Image>("animalImage", logic.canvasUI.transform);
             logic.animalName = Label("animalName", logic.canvasUI.transform);
             logic.song_bt = Bind(logic.canvasUI.transform, "PlayAudio", logic.PlayAudio).gameObject;
-            logic.hintImg = Bind(logic.canvasUI.transform, "ShowHint", logic.ShowHint).gameObject.AddComponent<Image>();
-            Bind(logic.canvasUI.transform, "HideHint", logic.HideHint);
-            Bind(logic.canvasUI.transform, "ChangeScene", () => logic.ChangeScene("GamesScene"));
-            logic.popUpAnim = TraceFinalPopUp(canvas, () => logic.ChangeScene("GamesScene"));
+            TraceGameButtons(logic.canvasUI.transform, canvas, logic.ShowHint, logic.HideHint, logic.ChangeScene, out logic.hintImg, out logic.popUpAnim);
             Wiring.Wire();
             TraceWired(logic.letterHandler);
         }
@@ -94,12 +92,17 @@ namespace Host
             return segment;
         }
 
-        /// <summary>The final pop-up, shown by its animator's "final" trigger, with its way back.</summary>
-        static Animator TraceFinalPopUp(Canvas canvas, UnityEngine.Events.UnityAction back)
+        /// <summary>
+        /// The hint button (its image turns red once the hint is ready), the way back to the games
+        /// screen, and the final pop-up (shown by its animator's "final" trigger) with its own way back.
+        /// </summary>
+        static void TraceGameButtons(Transform ui, Canvas canvas, UnityAction showHint, UnityAction hideHint, UnityAction<string> changeScene, out Image hintImg, out Animator popUpAnim)
         {
-            var popUp = Add<Animator>("FinalPopUp", canvas);
-            Bind(popUp, "ChangeScene", back);
-            return popUp;
+            hintImg = Bind(ui, "ShowHint", showHint).gameObject.AddComponent<Image>();
+            Bind(ui, "HideHint", hideHint);
+            Bind(ui, "ChangeScene", () => changeScene("GamesScene"));
+            popUpAnim = Add<Animator>("FinalPopUp", canvas);
+            Bind(popUpAnim, "ChangeScene", () => changeScene("GamesScene"));
         }
 
         /// <summary>ColliderHelper makes its own start and end circles when enabled; the blank ones wiring gave it take no hits.</summary>

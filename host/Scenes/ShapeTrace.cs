@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -11,10 +10,7 @@ namespace Host
             var logic = Add<ShapeTraceLogic>("ShapeTraceLogic");
             logic.shapeHandler = TraceLetterHandler(true);
             logic.canvasUI = Add<RectTransform>("canvasUI", canvas).gameObject;
-            logic.hintImg = Bind(logic.canvasUI.transform, "ShowHint", logic.ShowHint).gameObject.AddComponent<Image>();
-            Bind(logic.canvasUI.transform, "HideHint", logic.HideHint);
-            Bind(logic.canvasUI.transform, "ChangeScene", () => logic.ChangeScene("GamesScene"));
-            logic.popUpAnim = TraceFinalPopUp(canvas, () => logic.ChangeScene("GamesScene"));
+            TraceGameButtons(logic.canvasUI.transform, canvas, logic.ShowHint, logic.HideHint, logic.ChangeScene, out logic.hintImg, out logic.popUpAnim);
             Wiring.Wire();
             TraceWired(logic.shapeHandler);
         }

@@ -40,10 +40,7 @@ namespace Host
             logic.trace_particle = Player.AsAsset(() => Add<ParticleSystem>("TraceParticle").gameObject.AddComponent<SnowWord_Particle>().gameObject);
             logic.explosion_particle = Player.AsAsset(() => Add<ParticleSystem>("ExplosionParticle").gameObject.AddComponent<SnowWord_Explosion>().gameObject);
             logic.song_bt = Bind(ui, "PlayAudio", logic.PlayAudio).gameObject;
-            logic.hintImg = Bind(ui, "ShowHint", logic.ShowHint).gameObject.AddComponent<Image>();
-            Bind(ui, "HideHint", logic.HideHint);
-            Bind(ui, "ChangeScene", () => logic.ChangeScene("GamesScene"));
-            logic.popUpAnim = TraceFinalPopUp(canvas, () => logic.ChangeScene("GamesScene"));
+            TraceGameButtons(ui, canvas, logic.ShowHint, logic.HideHint, logic.ChangeScene, out logic.hintImg, out logic.popUpAnim);
             Wiring.Wire();
         }
     }
