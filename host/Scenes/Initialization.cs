@@ -29,10 +29,12 @@ namespace Host
             loading.fadeBackImage = Add<Image>("fadeBackImage", loading.fadeBack.transform);
             loading.fadeScreen.SetActive(false);
             var alerts = Add<AlertsSingleton>("AlertsSingleton", null, true);
+            BuildMediaSingletons(alerts);
             var stats = Add<StatsCanvas>("StatsCanvas", null, true);
             var bar = Add<StatsBar>("StatsBar", stats);
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
+            Purchases(alerts, stats);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -97,10 +99,9 @@ namespace Host
             stats.rtl_parent_zone = stats.parent_zone;
 
             BuildSubscribePopUp(stats);
-            alerts.dismissButton = Add<Button>("dismissButton", alerts, true);
-            Label("Text", alerts.dismissButton);
-            alerts.tryAgainButton = Add<Button>("tryAgainButton", alerts, true);
-            Label("Text", alerts.tryAgainButton);
+            // The banner's buttons carry their own labels, found even while a banner without buttons hides them.
+            alerts.dismissButton = Label("dismissButton", alerts).gameObject.AddComponent<Button>();
+            alerts.tryAgainButton = Label("tryAgainButton", alerts).gameObject.AddComponent<Button>();
             alerts.noInternet_PopUp = Add<RectTransform>("noInternet_PopUp", alerts, true).gameObject;
             Label("dwl_status_no_connection", alerts.noInternet_PopUp.transform).gameObject.AddComponent<TextSetter>();
             alerts.noInternet_PopUp.SetActive(false);
@@ -178,6 +179,36 @@ namespace Host
             sub.subscribeLernMore_PopUp.SetActive(false);
         }
 
+        /// <summary>The downloads manager (one download at a time), and the alerts' parts that the media screens show.</summary>
+        static void BuildMediaSingletons(AlertsSingleton alerts)
+        {
+            var downloads = Add<DownloadsSingleton>("DownloadsSingleton");
+            downloads.fastDownload = downloads.gameObject.AddComponent<FastDownloader>();
+
+            alerts.notAvailable_PopUp = PopUp(alerts, "notAvailable_PopUp", "This is not available yet.");
+            Bind(alerts.notAvailable_PopUp.transform, "NotAvailable_PopUp_Show", () => alerts.NotAvailable_PopUp_Show(false));
+            alerts.noticeAvailability_PopUp = PopUp(alerts, "noticeAvailability_PopUp", "");
+            alerts.availabilityTime = Label("availabilityTime", alerts.noticeAvailability_PopUp.transform);
+            Bind(alerts.noticeAvailability_PopUp.transform, "AvailabilityTime_PopUp_Hide", alerts.AvailabilityTime_PopUp_Hide);
+            alerts.limitExceeded_PopUp = PopUp(alerts, "limitExceeded_PopUp", "");
+            alerts.limitText = Label("limitText", alerts.limitExceeded_PopUp.transform);
+            Bind(alerts.limitExceeded_PopUp.transform, "LimitExceeded_PopUp_Show", () => alerts.LimitExceeded_PopUp_Show(false));
+            alerts.deleteMedia_PopUp = PopUp(alerts, "deleteMedia_PopUp", "Delete this download?");
+            Bind(alerts.deleteMedia_PopUp.transform, "DeleteMedia_PopUp_Delete", alerts.DeleteMedia_PopUp_Delete);
+            Bind(alerts.deleteMedia_PopUp.transform, "DeleteMedia_PopUp_Hide", alerts.DeleteMedia_PopUp_Hide);
+            alerts.downloadsActive_PopUp = PopUp(alerts, "downloadsActive_PopUp", "Downloads are off. Turn them on in the parents' zone.");
+            Bind(alerts.downloadsActive_PopUp.transform, "DownloadsActive_PopUp_Show", () => alerts.DownloadsActive_PopUp_Show(false));
+        }
+
+        /// <summary>A hidden pop-up with its text.</summary>
+        static GameObject PopUp(Component parent, string name, string text)
+        {
+            var popUp = Add<RectTransform>(name, parent).gameObject;
+            if (text.Length > 0) Label("text", popUp.transform, text);
+            popUp.SetActive(false);
+            return popUp;
+        }
+
         /// <summary>A card of the switch-child carousel; a tap centres it.</summary>
         static GameObject ChildCard(string name)
         {
@@ -188,6 +219,36 @@ namespace Host
             card.childStatus = Label("childStatus", card);
             Wiring.Wire(card.gameObject);
             return card.gameObject;
+        }
+
+        /// <summary>In-app purchase, the Windows browser subscription, Steam and the analytics start-up.</summary>
+        static void Purchases(AlertsSingleton alerts, StatsCanvas stats)
+        {
+            Player.AddResource("LanguageData_ScripableObject", Boot.Language);
+            var iap = alerts.gameObject.AddComponent<IAPHolder>();
+            // The subscribe pop-up's buy button, and the store panel it opens where purchase goes through the store.
+            var sub = stats.GetComponentInChildren<Subscribe_PopUp>(true);
+            Bind(sub.subscribeLernMore_PopUp.transform, "SubscribeLernMore_PopUp_Buy", sub.SubscribeLernMore_PopUp_Buy);
+            sub.goToSotre = Add<RectTransform>("goToSotre", sub).gameObject;
+            Bind(sub.goToSotre.transform, "BuySubscription", iap.BuySubscription);
+            Bind(sub.goToSotre.transform, "SubPassword_PopUp_Show(false)", () => sub.SubPassword_PopUp_Show(false));
+            sub.goToSotre.SetActive(false);
+            alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
+            Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);
+            alerts.windowsStartSubscribe.SetActive(false);
+            alerts.windowsEndSubscribe = Add<RectTransform>("windowsEndSubscribe", alerts).gameObject;
+            Label("text", alerts.windowsEndSubscribe.transform, "Finished subscribing?");
+            Bind(alerts.windowsEndSubscribe.transform, "OnPreesShowWindowsEndSubscribe", alerts.OnPreesShowWindowsEndSubscribe);
+            alerts.windowsEndSubscribe.SetActive(false);
+            var steam = Add<SteamManager>("SteamManager");
+            foreach (var type in new[] { typeof(SteamAccountLink), typeof(SteamPurchaseManager), typeof(SteamSubscriptionManager), typeof(MicrotransactionManager), typeof(InventoryManager) })
+                steam.gameObject.AddComponent(type);
+            var analytics = Add<InitWithDefault>("Analytics");
+            analytics.gameObject.AddComponent(typeof(InitWithDefault).Assembly.GetType("InitWithEnvironment"));
+            analytics.gameObject.AddComponent<FirebaseInit>();
+            analytics.gameObject.AddComponent<OneSignalMain>();
+            analytics.gameObject.AddComponent<GAHyperBidIntegration>();
         }
     }
 }
