@@ -10,7 +10,7 @@ namespace Tests
     public class GamesTests
     {
         /// <summary>The game started with Noa's parent's saved log-in, on the games screen.</summary>
-        static GameRun Games(Action<StubServer.Child> seed = null)
+        internal static GameRun Games(Action<StubServer.Child> seed = null)
         {
             var run = new GameRun();
             seed?.Invoke(Noa(run));
@@ -25,7 +25,7 @@ namespace Tests
         }
 
         /// <summary>Opens a game's level pop-up, picks a level (the highlighted one when 0) and starts it.</summary>
-        static void Play(GameRun run, string game, int level = 0)
+        internal static void Play(GameRun run, string game, int level = 0)
         {
             run.Do("click " + game);
             run.Do("wait 2");

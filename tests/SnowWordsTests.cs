@@ -22,7 +22,7 @@ namespace Tests
         [Fact]
         public void SpellingEveryWordSendsTheStars()
         {
-            using var run = TracingTests.OpenGame("SnowWords", 1);
+            using var run = TracingTests.OpenGame("snow-word", 1);
             Assert.Contains("[Text] \"sun\"", run.Do("show"));
             run.Do("click PlayAudio");
             Assert.True(SoundManager.instance.channel4.isPlaying);
@@ -37,7 +37,7 @@ namespace Tests
         [Fact]
         public void AWrongWordResetsAndTheHintShowsTheRightLetters()
         {
-            using var run = TracingTests.OpenGame("SnowWords", 1);
+            using var run = TracingTests.OpenGame("snow-word", 1);
             run.Do("click ShowHint");
             Assert.DoesNotContain("word_text [Text]", run.Do("show"));
             Spell(run, "nus");
@@ -55,7 +55,12 @@ namespace Tests
         [Fact]
         public void WithNoServerAndNoCachedTasksTheGameStartsNothing()
         {
-            using var run = TracingTests.OpenGame("SnowWords", 1, false);
+            using var run = GamesTests.Games();
+            run.Do("click snow-word");
+            run.Do("wait 2");
+            StubServer.Stop(run.Server);
+            run.Do("click StartLevel");
+            run.Do("wait 3");
             Assert.Equal("SnowWords", run.Scene);
             Assert.DoesNotContain("[TextMesh]", run.Do("show"));
             run.AssertClean();

@@ -1,28 +1,20 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
     public class TracingTests
     {
-        /// <summary>The start with parent@example.com's saved log-in, then the level opened as the games screen opens it (the server gone first, if asked).</summary>
-        internal static GameRun OpenGame(string scene, int level, bool serverUp = true)
+        /// <summary>The start with parent@example.com's saved log-in, then the game's level started from the games screen.</summary>
+        internal static GameRun OpenGame(string game, int level, Action<StubServer.Child> seed = null)
         {
-            var run = new GameRun();
-            UserData.rememberMe = 1;
-            UserData.email = "parent@example.com";
-            UserData.pass = "secret1";
-            UserData.Instance.SaveUserOnDrive();
-            run.Start(8);
-            GameSceneLogic.task_id = level;
-            if (!serverUp) StubServer.Stop(run.Server);
-            SceneManager.LoadScene(scene);
-            Player.Wait(3);
+            var run = GamesTests.Games(seed);
+            GamesTests.Play(run, game, level);
             return run;
         }
 
@@ -74,7 +66,7 @@ namespace Tests
         [Fact]
         public void TracingEveryLetterOfALevelSendsItsStars()
         {
-            using var run = OpenGame("ABCTrace", 1);
+            using var run = OpenGame("abc-trace", 1);
             Assert.Contains("[TextMesh] \"a\"", run.Do("show"));
             Assert.Contains("\"apple\"", run.Do("show"));
             Trace(run, "a");
@@ -87,7 +79,7 @@ namespace Tests
         [Fact]
         public void TracingEveryNumberOfALevelSendsItsStars()
         {
-            using var run = OpenGame("123Trace", 1);
+            using var run = OpenGame("123-trace", 1);
             Assert.Contains("[TextMesh] \"1\"", run.Do("show"));
             Trace(run, "1");
             Assert.Contains("[TextMesh] \"2\"", run.Do("show"));
@@ -99,7 +91,7 @@ namespace Tests
         [Fact]
         public void TwoDigitNumbersAreTracedFirstDigitThenSecond()
         {
-            using var run = OpenGame("123Trace", 3);
+            using var run = OpenGame("123-trace", 3, noa => noa.levelStars["123-trace/3"] = 1);
             Trace(run, "1", -3.4f);
             Assert.Contains("[TextMesh] \"0\" at 3.4", run.Do("show"));
             Trace(run, "0", 3.4f);
@@ -110,7 +102,7 @@ namespace Tests
         [Fact]
         public void TracingEveryShapeOfALevelSendsItsStars()
         {
-            using var run = OpenGame("ShapeTrace", 1);
+            using var run = OpenGame("shape", 1);
             Trace(run, "circle");
             Trace(run, "ellipse");
             AssertFinished(run, "shape");
@@ -119,7 +111,7 @@ namespace Tests
         [Fact]
         public void AStrokeOffThePathFailsAndRestartsAndItsBallGetsTheClueMark()
         {
-            using var run = OpenGame("ABCTrace", 1);
+            using var run = OpenGame("abc-trace", 1);
             run.Do("click ShowHint");
             Assert.Null(Player.FindActive("hint"));
             run.Do(string.Join(" ", Strokes("a")[0].Split(' ').Take(7)) + " 7 4");
