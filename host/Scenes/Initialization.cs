@@ -35,6 +35,9 @@ namespace Host
             AccountPopUps(alerts, stats);
             BuildLobbySingletons(alerts, stats, bar);
             Purchases(alerts, stats);
+            // The parents' zone that StatsCanvas spawns, and the alerts its pages open.
+            stats.parent_zone = stats.rtl_parent_zone = ParentZonePrefab();
+            ParentZoneAlerts(alerts);
 
             var canvas = Add<Canvas>("Canvas", null, true);
             var init = Add<Initialization>("Initialization", canvas);
@@ -81,22 +84,12 @@ namespace Host
             spawn.scroll = Add<ScrollRect>("scroll", spawn);
             spawn.content = Add<RectTransform>("content", spawn.scroll);
             spawn.scroll.content = spawn.content;
-            spawn.content.gameObject.AddComponent<RowLayout>();
+            spawn.content.gameObject.AddComponent<HorizontalLayoutGroup>();
             spawn.childPrefab = Player.AsAsset(() => ChildCard("childElement"));
             spawn.createNew = Player.AsAsset(() => ChildCard("createNewElement"));
             spawn.bt_rect = (RectTransform)Bind(spawn, "SwitchChildButton", spawn.SwitchChildButton).transform;
             spawn.whoWillPlay_text = Label("whoWillPlay_text", spawn.bt_rect);
             bar.switchHolder.SetActive(false);
-
-            // Stands in for the parents' zone until its own prefab is built.
-            stats.parent_zone = Player.AsAsset(() =>
-            {
-                var zone = Add<ParentZone_Controller>("ParentZone", null, true);
-                zone.close_bt = new[] { Add<Button>("close_bt", zone) };
-                Wiring.Wire(zone.gameObject);
-                return zone.gameObject;
-            });
-            stats.rtl_parent_zone = stats.parent_zone;
 
             BuildSubscribePopUp(stats);
             // The banner's buttons carry their own labels, found even while a banner without buttons hides them.
@@ -233,6 +226,19 @@ namespace Host
             Bind(sub.goToSotre.transform, "BuySubscription", iap.BuySubscription);
             Bind(sub.goToSotre.transform, "SubPassword_PopUp_Show(false)", () => sub.SubPassword_PopUp_Show(false));
             sub.goToSotre.SetActive(false);
+            // The grown-up's sum before the purchase where the store panel is not used (French and Hebrew).
+            var gate = Add<SubPassword>("subPassword_PopUp", sub);
+            sub.subPassword_PopUp = gate.gameObject;
+            gate.hint_text = Label("hint_text", gate);
+            gate.content = Add<RectTransform>("content", gate);
+            gate.dot_prefab = DotPrefab();
+            var keys = Add<RectTransform>("OnUp", gate);
+            for (int i = 0; i < 10; i++)
+            {
+                string digit = i.ToString();
+                Bind(keys, digit, () => gate.OnUp(digit));
+            }
+            gate.gameObject.SetActive(false);
             alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
             Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
             Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);

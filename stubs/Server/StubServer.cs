@@ -273,10 +273,12 @@ public static partial class StubServer
                 }
             }
             Task.Run(Loop);
+            OpenSmtp();
         }
 
         internal void Close()
         {
+            smtp.Stop();
             try
             {
                 listener.Stop();
