@@ -22,7 +22,7 @@ namespace Host
             TraceWired(logic.letterHandler);
         }
 
-        /// <summary>The camera, the progress balls, the score, the sounds and the canvas every tracing game and Snow words share.</summary>
+        /// <summary>The camera the strokes and bubbles are touched through, and the canvas with the mini-game parts.</summary>
         static Canvas TraceGameCanvas()
         {
             var camera = Add<Camera>("Main Camera");
@@ -31,19 +31,7 @@ namespace Host
             camera.orthographicSize = 5f;
             camera.transform.position = new Vector3(0f, 0f, -10f);
             var canvas = Add<Canvas>("Canvas", null, true);
-            var bar = Add<ProgressBar>("ProgressBar", canvas);
-            // Each child of the bar is a task ball, so its marks live beside it.
-            bar.star = Add<RectTransform>("star", canvas);
-            bar.startPos = Add<RectTransform>("startPos", canvas);
-            bar.endPos = Add<RectTransform>("endPos", canvas);
-            bar.taskBallPrefab = Player.AsAsset(() =>
-            {
-                var ball = Add<TaskBall>("TaskBall", null, true);
-                Wiring.Wire(ball.gameObject);
-                return ball.gameObject;
-            });
-            Add<TaskScoreLogic>("TaskScoreLogic");
-            Add<SoundManager>("SoundManager");
+            GameParts(canvas);
             return canvas;
         }
 
