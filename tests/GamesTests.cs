@@ -65,7 +65,7 @@ namespace Tests
         static string Screen => Player.Show();
 
         /// <summary>The server's record of the child who plays.</summary>
-        static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.name == "Noa");
+        internal static StubServer.Child Noa(GameRun run) => StubServer.Get(run.Server).Accounts.SelectMany(a => a.children).First(c => c.name == "Noa");
 
         static int Stars(GameRun run, string level) => Noa(run).levelStars.TryGetValue(level, out int s) ? s : -1;
 

@@ -57,7 +57,7 @@ namespace Tests
         internal static void AssertFinished(GameRun run, string game)
         {
             run.Do("wait 3");
-            var noa = StubServer.Get(run.Server).Accounts.First(a => a.email == "parent@example.com").children[0];
+            var noa = GamesTests.Noa(run);
             Assert.Equal(3, noa.levelStars[game + "/1"]);
             Assert.Contains(noa.gamesPlayed, g => g["game"] == game && g["type"] == "game");
             run.AssertClean();
