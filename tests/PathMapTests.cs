@@ -36,16 +36,6 @@ namespace Tests
         /// <summary>Taps the station, then its pop-up's play button.</summary>
         static string PlayStation(GameRun run, int n) => run.Do("touch " + n + " 0") + run.Do("wait 5") + run.Do("click PlayLevel") + run.Do("wait 3");
 
-        /// <summary>What a game does at its end: scores its tasks with TaskScoreLogic and hands the result to StationTask.</summary>
-        static void FinishGame(GameRun run)
-        {
-            var score = new GameObject("TaskScoreLogic").AddComponent<TaskScoreLogic>();
-            run.Do("wait 1");
-            score.AddDoneTask(1, 5000, false, 0, 1);
-            StationTask._instance.TaskFinished(0, score.GetTimeOfComplection());
-            run.Do("wait 6");
-        }
-
         [Fact]
         public void MapShowsTheChildsStationsAndATapZoomsToAStationAndOpensItsPopUp()
         {
@@ -187,8 +177,9 @@ namespace Tests
         {
             using var run = OnMap(child => { Done(child, 5); child.crowns = 100; });
             Assert.Contains("scene: ShapeTrace", PlayStation(run, 6));
-            FinishGame(run);
-            run.Do("wait 4");
+            TracingTests.Trace(run, "circle");
+            TracingTests.Trace(run, "ellipse");
+            run.Do("wait 10");
             run.Do("click ClosePopup(true)");
             run.Do("wait 9");
             var lockControl = Object.FindObjectsOfType<LockAnimationController>().Single(l => l.stationNo == 6);

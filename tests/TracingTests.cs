@@ -44,7 +44,7 @@ namespace Tests
         static string F(float v) => v.ToString("0.###", CultureInfo.InvariantCulture);
 
         /// <summary>Traces every stroke, waiting out the avatar's run along each.</summary>
-        static void Trace(GameRun run, string id, float dx = 0f)
+        internal static void Trace(GameRun run, string id, float dx = 0f)
         {
             foreach (string stroke in Strokes(id, dx))
             {

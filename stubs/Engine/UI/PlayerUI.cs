@@ -206,7 +206,7 @@ namespace UnityEngine
 
         // The screen as text: the active scene, then each active object that shows text or takes
         // input, indented two spaces a level, with its path and what it shows (a world-space
-        // TextMesh also with its world position).
+        // TextMesh in a camera's view also with its world position).
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
@@ -260,7 +260,7 @@ namespace UnityEngine
                 lines.Add("[Button" + Disabled(button) + "]");
             }
             TextMesh mesh = go.GetComponent<TextMesh>();
-            if (mesh != null && !string.IsNullOrEmpty(mesh.text))
+            if (mesh != null && !string.IsNullOrEmpty(mesh.text) && InView(go.transform.position))
             {
                 Vector3 p = go.transform.position;
                 lines.Add("[TextMesh] " + Quote(mesh.text) + " at " + p.x.ToString("0.##", CultureInfo.InvariantCulture) + " " + p.y.ToString("0.##", CultureInfo.InvariantCulture));
@@ -275,6 +275,21 @@ namespace UnityEngine
                 }
             }
             return lines;
+        }
+
+        // A world point some camera sees (any point when no camera is on).
+        private static bool InView(Vector3 p)
+        {
+            Camera[] cameras = Camera.allCameras;
+            foreach (Camera cam in cameras)
+            {
+                Vector3 v = cam.WorldToViewportPoint(p);
+                if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
+                {
+                    return true;
+                }
+            }
+            return cameras.Length == 0;
         }
 
         private static string Disabled(Selectable selectable)
