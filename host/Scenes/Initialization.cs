@@ -241,14 +241,8 @@ namespace Host
                 Bind(keys, digit, () => gate.OnUp(digit));
             }
             gate.gameObject.SetActive(false);
-            alerts.windowsStartSubscribe = Add<RectTransform>("windowsStartSubscribe", alerts).gameObject;
-            Label("text", alerts.windowsStartSubscribe.transform, "Subscribe on our website, then come back here.");
-            Bind(alerts.windowsStartSubscribe.transform, "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe);
-            alerts.windowsStartSubscribe.SetActive(false);
-            alerts.windowsEndSubscribe = Add<RectTransform>("windowsEndSubscribe", alerts).gameObject;
-            Label("text", alerts.windowsEndSubscribe.transform, "Finished subscribing?");
-            Bind(alerts.windowsEndSubscribe.transform, "OnPreesShowWindowsEndSubscribe", alerts.OnPreesShowWindowsEndSubscribe);
-            alerts.windowsEndSubscribe.SetActive(false);
+            alerts.windowsStartSubscribe = TextPopUp(alerts, "windowsStartSubscribe", "text", "OnPreesShowWindowsStartSubscribe", alerts.OnPreesShowWindowsStartSubscribe, out _, "Subscribe on our website, then come back here.");
+            alerts.windowsEndSubscribe = TextPopUp(alerts, "windowsEndSubscribe", "text", "OnPreesShowWindowsEndSubscribe", alerts.OnPreesShowWindowsEndSubscribe, out _, "Finished subscribing?");
             var steam = Add<SteamManager>("SteamManager");
             foreach (var type in new[] { typeof(SteamAccountLink), typeof(SteamPurchaseManager), typeof(SteamSubscriptionManager), typeof(MicrotransactionManager), typeof(InventoryManager) })
                 steam.gameObject.AddComponent(type);

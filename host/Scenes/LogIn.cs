@@ -227,15 +227,9 @@ namespace Host
                 Player.AddPersistentListener(device.disconnect_bt.onClick, device, "DisconnectDevice");
                 return device.gameObject;
             });
-            alerts.serverMessage_PopUp = Add<RectTransform>("serverMessage_PopUp", alerts).gameObject;
-            alerts.serverMessage_text = Label("serverMessage_text", alerts.serverMessage_PopUp.transform);
-            Bind(alerts.serverMessage_PopUp.transform, "ServerMessage_PopUp_Hide", alerts.ServerMessage_PopUp_Hide);
-            alerts.serverMessage_PopUp.SetActive(false);
-            alerts.resetPassword_PopUp = Add<RectTransform>("resetPassword_PopUp", alerts).gameObject;
-            alerts.resetPassword_text = Label("resetPassword_text", alerts.resetPassword_PopUp.transform);
+            alerts.serverMessage_PopUp = TextPopUp(alerts, "serverMessage_PopUp", "serverMessage_text", "ServerMessage_PopUp_Hide", alerts.ServerMessage_PopUp_Hide, out alerts.serverMessage_text);
+            alerts.resetPassword_PopUp = TextPopUp(alerts, "resetPassword_PopUp", "resetPassword_text", "ResetPassword_PopUp_Hide", alerts.ResetPassword_PopUp_Hide, out alerts.resetPassword_text);
             alerts.resetPassword_text.gameObject.AddComponent<DescriptionAlignment>();
-            Bind(alerts.resetPassword_PopUp.transform, "ResetPassword_PopUp_Hide", alerts.ResetPassword_PopUp_Hide);
-            alerts.resetPassword_PopUp.SetActive(false);
         }
     }
 }

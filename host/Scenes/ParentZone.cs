@@ -437,10 +437,7 @@ namespace Host
         /// </summary>
         static void ParentZoneAlerts(AlertsSingleton alerts)
         {
-            alerts.kidsLimit_PopUp = Add<RectTransform>("kidsLimit_PopUp", alerts).gameObject;
-            alerts.kidsLimit_text = Label("kidsLimit_text", alerts.kidsLimit_PopUp.transform);
-            Bind(alerts.kidsLimit_PopUp.transform, "KidsLimit_PopUp_Hide", alerts.KidsLimit_PopUp_Hide);
-            alerts.kidsLimit_PopUp.SetActive(false);
+            alerts.kidsLimit_PopUp = TextPopUp(alerts, "kidsLimit_PopUp", "kidsLimit_text", "KidsLimit_PopUp_Hide", alerts.KidsLimit_PopUp_Hide, out alerts.kidsLimit_text);
 
             alerts.resetPath_PopUp = Add<RectTransform>("resetPath_PopUp", alerts).gameObject;
             alerts.resetPath_text = Label("resetPath_text", alerts.resetPath_PopUp.transform);

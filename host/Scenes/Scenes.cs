@@ -47,6 +47,16 @@ namespace Host
             return b;
         }
 
+        /// <summary>A hidden pop-up under the parent: its text, and the button bound to the method that hides it.</summary>
+        static GameObject TextPopUp(Component parent, string name, string textName, string hide, UnityEngine.Events.UnityAction action, out Text text, string content = "")
+        {
+            var popUp = Add<RectTransform>(name, parent).gameObject;
+            text = Label(textName, popUp.transform, content);
+            Bind(popUp.transform, hide, action);
+            popUp.SetActive(false);
+            return popUp;
+        }
+
         /// <summary>The dot prefab of a grown-ups' gate: one a digit, filled as it is typed.</summary>
         static GameObject DotPrefab()
         {
