@@ -37,6 +37,31 @@ namespace Tests
         static string PlayStation(GameRun run, int n) => run.Do("touch " + n + " 0") + run.Do("wait 5") + run.Do("click PlayLevel") + run.Do("wait 3");
 
         [Fact]
+        public void MapTutorialStepShowsOnTheZoomEndsOnTheStationTapAndShowsOnce()
+        {
+            using var run = StartTests.SavedLogIn(new GameRun());
+            UserData.tutorialStepReady = 1;
+            UserData.Instance.SaveTutorialData();
+            run.Start(10);
+            run.Do("click PathMap");
+            run.Do("wait 7");
+            Assert.Contains("tutorialText [Text] \"Choose your avatar\"", Player.Show());
+            Assert.Equal(4, PlayerPrefs.GetInt("tutorialStepReady"));
+
+            run.Do("touch 1 0");
+            run.Do("wait 5");
+            Assert.Equal(1, PlayPopUp.instance.canGroup.alpha);
+            Assert.Equal(5, PlayerPrefs.GetInt("tutorialStepReady"));
+            run.Do("click ClosePopup");
+            run.Do("click GoLobby");
+            run.Do("wait 5");
+            run.Do("click PathMap");
+            run.Do("wait 7");
+            Assert.DoesNotContain("Choose your avatar", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
         public void MapShowsTheChildsStationsAndATapZoomsToAStationAndOpensItsPopUp()
         {
             using var run = OnMap(child => { child.stationStars[1] = 3; child.stationStars[2] = 2; });

@@ -21,6 +21,8 @@ namespace Host
             cam.transform.position = new Vector3(3, 0, -10);
             var pan = cam.gameObject.AddComponent<LeanSideCamera2D>();
             pan.Camera = cam;
+            // A station zoom ends at Minimum + 2 (or + 1), the sizes the tutorial waits for.
+            pan.Minimum = 3;
             pan.RefXMin = 0;
             pan.RefXMax = MapStations + 1;
             var camAnchor = Add<Transform>("camAnchor", cam);
@@ -60,6 +62,8 @@ namespace Host
             BackNavigation(canvas, logic.GoLobby);
             canvas.GetComponentInChildren<BackNavigationHandler>().PreviousButton.name = "GoLobby";
             moving.zoomButton = Add<Button>("zoomButton", canvas);
+            // The tutorial locks this button while its map step runs.
+            Add<Button>("LobbyButton", canvas);
             MapPlayPopUp(canvas);
             MapWinPopUp(canvas);
             MapUnlockPopUp(canvas);
