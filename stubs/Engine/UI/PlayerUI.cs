@@ -84,18 +84,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            PointerEventData data = NewPointer(go);
-            data.eligibleForClick = true;
-            data.pressPosition = data.position;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            data.clickCount = 1;
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            if (pressed == null)
-            {
-                pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            }
-            data.pointerPress = pressed;
-            data.rawPointerPress = go;
+            PointerEventData data = Press(go);
 
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
             GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
@@ -131,6 +120,21 @@ namespace UnityEngine
             return field.TypeText(text);
         }
 
+        // Pointer down on the object, as Unity's input module sends it: up the parents, else the click
+        // handler takes the press.
+        private static PointerEventData Press(GameObject go)
+        {
+            PointerEventData data = NewPointer(go);
+            data.eligibleForClick = true;
+            data.pressPosition = data.position;
+            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            data.clickCount = 1;
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            data.rawPointerPress = go;
+            return data;
+        }
+
         // A UI drag from one object onto another, in the order Unity's input module sends it:
         // pointer down, initialize-potential-drag, begin drag (at the source), drag (with the pointer
         // at the target), pointer up, drop on the target (up its parents), end drag. The pointer
@@ -144,21 +148,9 @@ namespace UnityEngine
             {
                 return false;
             }
-            PointerEventData data = NewPointer(source);
+            PointerEventData data = Press(source);
             Vector2 from = data.position;
             Vector2 to = ScreenPoint(target);
-            data.eligibleForClick = true;
-            data.pressPosition = from;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            data.clickCount = 1;
-
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(source, data, ExecuteEvents.pointerDownHandler);
-            if (pressed == null)
-            {
-                pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(source);
-            }
-            data.pointerPress = pressed;
-            data.rawPointerPress = source;
             Input.SetTouch(from, TouchPhase.Began);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             if (data.pointerDrag != null)
