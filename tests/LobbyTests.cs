@@ -163,6 +163,7 @@ namespace Tests
             Assert.Equal("סרטונים", TextsHolder._instance.GetTextForKey("lobby_vod", false));
             Assert.Contains("rtl_title_tex [Text] \"" + FlipText.FlipString("נסו שוב!") + " " + FlipText.FlipString("כל הכבוד!") + "\"", Player.Show());
             Assert.DoesNotContain("\"Subscribe\"", Player.Show());
+            Assert.DoesNotContain("Abonnez-vous", Player.Show());
             Assert.Equal(TextAnchor.MiddleRight, StatsBar.instance.lobbyTitle_text.alignment);
             run.AssertClean();
         }

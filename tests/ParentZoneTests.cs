@@ -11,11 +11,11 @@ namespace Tests
     public class ParentZoneTests
     {
         /// <summary>Started with a saved log-in, in the Lobby with its child chosen; the parents' zone is the Lobby's.</summary>
-        static GameRun InLobby(string email = "parent@example.com", string password = "secret1", Action<StubServer.Site> seed = null)
+        static GameRun InLobby(string email = "parent@example.com", string password = "secret1", Action<StubServer.Site> seed = null, Action<Lang_ScriptableObject> language = null)
         {
             var run = StartTests.SavedLogIn(new GameRun(), email, password);
             seed?.Invoke(StubServer.Get(run.Server));
-            run.Start(10);
+            run.Start(10, language);
             return Do(run, "click SwitchChildButton", "wait 6");
         }
 
@@ -136,6 +136,21 @@ namespace Tests
             run.Do("click OpenConactUsPage");
             Assert.Contains("open url: https://kidslearning-tv.example/", run.Do("click helpButton"));
             Assert.Contains("open url: mailto:support@learnhub-tv.example?subject=Support", run.Do("click Support"));
+            run.AssertClean();
+        }
+
+        [Fact]
+        public void HebrewZoneShowsItsPagesRightToLeftAndAKidsForm()
+        {
+            using var run = Open(InLobby(language: Host.Boot.Languages("hebrew")), "click OpenCurriculumPage");
+            var curriculumText = ParentZone_Controller._instance.GetComponent<CurriculumText>().curriculumText;
+            Assert.Equal(TextAnchor.UpperRight, curriculumText.alignment);
+            Assert.EndsWith(".life", curriculumText.text);
+
+            Do(run, "click ChangeSection(0)", "click OpenMyKids", "wait 2", "click ViewProgress", "wait 2", "click ChangeSection(4)", "wait 2");
+            string screen = run.Do("show");
+            Assert.Contains("child_name [InputField] \"Noa\"", screen);
+            Assert.Contains("ContentCurriculum/age [Text] \"1.5.2018\"", screen);
             run.AssertClean();
         }
 

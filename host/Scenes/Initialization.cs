@@ -135,6 +135,7 @@ namespace Host
             Label("title", sub.eng_title.transform, "Subscribe");
             sub.french_title = Add<RectTransform>("french_title", body).gameObject;
             Label("title", sub.french_title.transform, "Abonnez-vous");
+            sub.french_title.SetActive(false);
             sub.rtl_title = Add<RectTransform>("rtl_title", body).gameObject;
             sub.rtl_title_tex = Label("rtl_title_tex", sub.rtl_title.transform);
             sub.lernMore_text = Label("lernMore_text", body);

@@ -117,6 +117,10 @@ namespace Host
             texts.help = Label("help", texts.Help_TextHolder);
             texts.helpText1 = Label("helpText1", texts.Help_TextHolder);
             texts.helpText2 = Label("helpText2", texts.Help_TextHolder);
+            foreach (var body in new[] { texts.curriculumText, texts.englishText, texts.mathText, texts.factsoflifeText, texts.helpText1, texts.contactusText1, texts.contactusText3 })
+            {
+                body.gameObject.AddComponent<DescriptionAlignment>();
+            }
             var faq = Add<RectTransform>("faq", helpPage);
             menu.spaceElement = Add<RectTransform>("spaceElement", faq).gameObject;
             menu.helpScrolls = new[] { curriculumPage, contactUsPage, faq };
