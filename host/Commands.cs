@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    /// <summary>The host's typed commands: show, click, type, drag, touch, wait, quit.</summary>
+    /// <summary>The host's typed commands: show, click, type, drag, touch, wait, pause, quit.</summary>
     public static class Commands
     {
         /// <summary>Runs one command line and returns what changed (or the screen, for show).</summary>
@@ -53,6 +53,19 @@ namespace Host
                 case "wait":
                     if (args.Count < 2) return "usage: wait SECONDS";
                     Player.Wait(float.Parse(args[1], CultureInfo.InvariantCulture));
+                    break;
+                case "pause":
+                case "quit":
+                    // The app goes to the background, as a phone sends it before closing it, and runs
+                    // the frames its scripts start there; pause comes back after that many real seconds.
+                    bool quit = args[0].ToLowerInvariant() == "quit";
+                    if (!quit && args.Count < 2) return "usage: pause SECONDS";
+                    Player.Pause(true);
+                    Player.Wait(0.5f);
+                    if (quit) break;
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(float.Parse(args[1], CultureInfo.InvariantCulture)));
+                    Player.Pause(false);
+                    Player.Wait(1);
                     break;
                 default:
                     return "unknown command: " + args[0];

@@ -26,9 +26,9 @@ namespace Host
             string line;
             while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
             {
-                if (line.Trim() == "quit") break;
                 string result = Commands.Run(line);
                 if (result.Length > 0) Console.WriteLine(result);
+                if (line.Trim().ToLowerInvariant() == "quit") break;
             }
             return 0;
         }

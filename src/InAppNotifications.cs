@@ -537,10 +537,12 @@ public class InAppNotifications : MonoBehaviour
 
     void I_GetNotification_True()
     {
+        GetNotification(true);
     }
 
     void I_GetNotification_False()
     {
+        GetNotification(false);
     }
 
     /// <summary>

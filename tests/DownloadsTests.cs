@@ -21,7 +21,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ADownloadedItemIsListedReadyAndPlaysOffline()
+        public void DownloadedItemsAreListedReadyKeptAcrossAQuitAndPlayOffline()
         {
             using var run = MediaTests.InLobby();
             // What an earlier, broken-off download left behind is not kept.
@@ -34,11 +34,14 @@ namespace Tests
             var account = StubServer.Get(run.Server).FindAccount("parent@example.com");
             Assert.Equal("1", Assert.Single(account.downloads)["video_id"]);
             Assert.Equal("1", Assert.Single(account.children[0].videosDownloaded)["id"]);
+            MediaTests.Go(run, "click DownloadMedia[2]", "wait 4");
 
-            Player.Pause(true);
-            var saved = Assert.Single(SavedList(run).downloads);
-            Assert.True(saved.completed);
-            Assert.Equal(48, saved.offlineAvailable);
+            run.Restart();
+            Assert.Equal(2, SavedList(run).downloads.Count(saved => saved.completed && saved.offlineAvailable == 48));
+            MediaTests.Go(run, "click SwitchChildButton", "click DownloadScene", "wait 2");
+            screen = Player.Show();
+            Assert.Contains("ReadyContent/DownloadsElement(Clone)/episodeName [Text] \"Morning on the farm\"", screen);
+            Assert.Contains("ReadyContent/DownloadsElement(Clone)/episodeName [Text] \"The letter A\"", screen);
 
             StubServer.Stop(run.Server);
             MediaTests.Go(run, "click \"ReadyContent/DownloadsElement(Clone)/PlayVideo\"", "wait 2");
@@ -66,7 +69,7 @@ namespace Tests
         public void PastItsExpiryADownloadIsRemovedAtTheNextStart()
         {
             using var run = Downloaded();
-            Player.Pause(true);
+            run.Do("quit");
             var list = SavedList(run);
             list.downloads[0].downloadDate = System.DateTime.Now.AddMinutes(-1).ToString("O", System.Globalization.CultureInfo.InvariantCulture);
             File.WriteAllText(Path.Combine(run.DataDir, "downloads.json"), JsonUtility.ToJson(list) + "\n");

@@ -58,6 +58,15 @@ namespace Tests
             return this;
         }
 
+        /// <summary>The host's quit, then the game started again on the same data folder and server.</summary>
+        public GameRun Restart(float seconds = 10)
+        {
+            Do("quit");
+            Player.Reset();
+            Statics.Restore();
+            return Start(seconds);
+        }
+
         public string Scene => SceneManager.GetActiveScene().name;
 
         public string Do(string command) => Commands.Run(command);

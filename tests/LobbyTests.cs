@@ -264,6 +264,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ANotificationsShowLimitHoldsFromOneStartToTheNext()
+        {
+            using var run = StartTests.SavedLogIn(new GameRun()).Start(10);
+            var shown = new System.Collections.Generic.List<string>();
+            for (int start = 1; start <= 4; start++)
+            {
+                if (start > 1) run.Restart();
+                run.Do("click SwitchChildButton");
+                run.Do("wait 12");
+                run.Do("click HideNotification(false)");
+                shown.Add(StubServer.Get(run.Server).Requests.Last(r => r.path == "skippedNotification").form["id_notification"]);
+            }
+            // The server sends notification 1 (shown at most twice) and 2 (once), each start shows the next.
+            Assert.Equal(new[] { "1", "2", "1" }, shown.Take(3));
+            Assert.Equal(1, shown.Count(id => id == "2"));
+            run.AssertClean();
+        }
+
+        [Fact]
         public void NotificationSkipIsReportedAndTutorialStepsHoldNotificationsBack()
         {
             using (var run = InLobby())
