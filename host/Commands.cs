@@ -34,8 +34,13 @@ namespace Host
                     Player.Wait(1);
                     break;
                 case "drag":
-                    if (args.Count < 3) return "usage: drag NAME TARGET";
-                    if (!Player.Drag(args[1], args[2])) output.AppendLine("not found: " + args[1] + " or " + args[2]);
+                    if (args.Count < 3) return "usage: drag NAME TARGET | drag NAME DX DY";
+                    if (args.Count > 3)
+                    {
+                        var offset = new Vector2(float.Parse(args[2], CultureInfo.InvariantCulture), float.Parse(args[3], CultureInfo.InvariantCulture));
+                        if (!Player.Drag(args[1], offset)) output.AppendLine("not found: " + args[1]);
+                    }
+                    else if (!Player.Drag(args[1], args[2])) output.AppendLine("not found: " + args[1] + " or " + args[2]);
                     Player.Wait(1);
                     break;
                 case "touch":

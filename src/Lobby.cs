@@ -221,10 +221,14 @@ public class Lobby : MonoBehaviour
 
 
     /// <summary>
-    /// Called by FirstIntro once a child is selected; its body is empty.
+    /// Called by FirstIntro once a child is selected; at tutorial step 1 it starts the tutorial's first step.
     /// </summary>
     public void ReadyForTutorial()
     {
+        if (UserData.tutorialStepReady == 1)
+        {
+            Tutorial.instance.ShowStep1();
+        }
     }
 
     public void SetMenuIndex(int index)

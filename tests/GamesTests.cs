@@ -9,7 +9,7 @@ namespace Tests
 {
     public class GamesTests
     {
-        /// <summary>The game started with Noa's parent's saved log-in, on the games screen.</summary>
+        /// <summary>The game started with Noa's parent's saved log-in, Noa chosen, on the games screen.</summary>
         internal static GameRun Games(Action<StubServer.Child> seed = null)
         {
             var run = new GameRun();
@@ -19,6 +19,8 @@ namespace Tests
             UserData.pass = "secret1";
             UserData.Instance.SaveUserOnDrive();
             run.Start(10);
+            run.Do("click SwitchChildButton");
+            run.Do("wait 6");
             run.Do("click GamesScene");
             run.Do("wait 2");
             return run;

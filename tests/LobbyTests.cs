@@ -81,6 +81,28 @@ namespace Tests
         }
 
         [Fact]
+        public void FirstChildsTutorialSwipesTheLobbyLeftAndRightThenOpensTheMap()
+        {
+            using var run = new GameRun().Start(5);
+            foreach (string command in new[] { "type fNameField Ana", "type lNameField Levi", "type mailField ana@example.com",
+                "type passField abc123", "click Registration", "wait 2", "type childName Maya", "type yearFiled 2019", "type monthFiled 4",
+                "click MoveSetp_Right", "click ToggleClick", "wait 2", "click CreateChild", "wait 6", "click HideSubTerms", "wait 6" })
+                run.Do(command);
+            Assert.Contains("tutorialText [Text] \"Welcome! Let's start\"", Player.Show());
+            Assert.Contains("scroll/content/PathMap [Button disabled]", Player.Show());
+
+            run.Do("drag scroll/content -9500 0");
+            Assert.Contains("tutorialText [Text] \"This is your path\"", Player.Show());
+            run.Do("drag scroll/content 9500 0");
+            Assert.Contains("tutorialText [Text] \"Tap a station to play\"", Player.Show());
+            Assert.Contains("scroll/content/VideoScene [Button disabled]", Player.Show());
+
+            Assert.Contains("scene: PathMap", run.Do("click PathMap") + run.Do("wait 3"));
+            Assert.Equal(2, PlayerPrefs.GetInt("tutorialStepReady"));
+            run.AssertClean();
+        }
+
+        [Fact]
         public void StatsBarShowsTheChildsStationAndCrowns()
         {
             using var run = InLobby(site =>

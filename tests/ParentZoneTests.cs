@@ -225,6 +225,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AddedKidIsBornOnTheDateTurnedOnTheWheels()
+        {
+            using var run = Open(InLobby(), "click OpenMyKids", "wait 2", "click AddKid", "wait 2", "type child_name Dan",
+                "click OpenDatePicker", "wait 1", "drag year 0 560", "drag month 0 100", "drag day 0 675", "click CloseDatePicker",
+                "click OpenAvatarSelection(true)", "click SetAvatarId/3", "click SetAvatar", "click DoneOnCreateChild", "wait 3");
+            Assert.Equal(("Dan", "2019-03-12"), (Account(run).children.Last().name, Account(run).children.Last().birthday));
+            run.AssertClean();
+        }
+
+        [Fact]
         public void KidsLimitRefusesAnotherKid()
         {
             using var run = Open(InLobby(seed: site =>

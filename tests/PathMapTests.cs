@@ -43,6 +43,8 @@ namespace Tests
             UserData.tutorialStepReady = 1;
             UserData.Instance.SaveTutorialData();
             run.Start(10);
+            run.Do("click SwitchChildButton");
+            run.Do("wait 6");
             run.Do("click PathMap");
             run.Do("wait 7");
             Assert.Contains("tutorialText [Text] \"Choose your avatar\"", Player.Show());

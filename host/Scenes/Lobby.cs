@@ -28,6 +28,7 @@ namespace Host
             var menu = Add<MenuScroll>("MenuScroll", canvas);
             lobby.menuScroll = menu;
             menu.scroll = lobby.scrollRect;
+            DragEvents(lobby.scrollRect, menu);
             menu.content = lobby.content;
             menu.center = Add<RectTransform>("center", canvas);
             menu.ambient = Add<MusicPattern>("ambient", menu);
@@ -54,6 +55,9 @@ namespace Host
                 int id = i;
                 var button = Add<Button>(lobbySections[i], lobby.content, true);
                 button.onClick.AddListener(() => menu.ShortCutGoTo(id));
+                // Locked on the Lobby that start-up opens, until its intro or log-in unlocks them; on
+                // the Lobby come back to from a section (which unlocks nothing) they take taps.
+                button.interactable = !UserData.fromInit;
                 var rect = (RectTransform)button.transform;
                 rect.sizeDelta = new Vector2(400, 400);
                 rect.anchoredPosition = new Vector2(400 * i, 0);

@@ -115,22 +115,6 @@ namespace Host
             anim.resetPass_SidePanel.SetActive(false);
             anim.LoginElement.SetActive(false);
 
-            // The grown-up gate in front of social sign-in: a sum answered with the keys OnUp/0 to
-            // OnUp/9, one dot a digit.
-            var subscribe = Add<Subscribe_PopUp>("Subscribe_PopUp", canvas);
-            var gate = Add<SubPassword>("subPassword_PopUp", subscribe);
-            subscribe.subPassword_PopUp = gate.gameObject;
-            gate.hint_text = Label("hint_text", gate);
-            gate.content = Add<RectTransform>("content", gate);
-            gate.dot_prefab = DotPrefab();
-            var keys = Add<RectTransform>("OnUp", gate);
-            for (int digit = 0; digit <= 9; digit++)
-            {
-                string key = digit.ToString();
-                Bind(keys, key, () => gate.OnUp(key));
-            }
-            gate.gameObject.SetActive(false);
-
             funnel.EnableObjects_OnLongFullScreen = new[] { ui.ltr_ui };
             funnel.DisableObjects_OnLongFullScreen = new[] { popupVersion.gameObject };
             funnel.DisableObjects_OnShortFullScreen = new[] { shortVersion.gameObject };

@@ -298,17 +298,17 @@ namespace Host
             date.day = Add<DateDay>("day", date);
             date.day.ctrl = date;
             date.day.dayPrefab = WheelRow("day");
-            date.day.content = Add<RectTransform>("content", date.day);
+            date.day.content = WheelContent(date.day);
             date.day.center = Add<RectTransform>("center", date.day);
             date.month = Add<DateMonth>("month", date);
             date.month.ctrl = date;
             date.month.monthPrefab = WheelRow("month");
-            date.month.content = Add<RectTransform>("content", date.month);
+            date.month.content = WheelContent(date.month);
             date.month.center = Add<RectTransform>("center", date.month);
             date.year = Add<DateYear>("year", date);
             date.year.ctrl = date;
             date.year.yearPrefab = WheelRow("year");
-            date.year.content = Add<RectTransform>("content", date.year);
+            date.year.content = WheelContent(date.year);
             date.year.center = Add<RectTransform>("center", date.year);
             date.gameObject.SetActive(false);
 
@@ -354,6 +354,16 @@ namespace Host
             kid.avatarDescription.gameObject.AddComponent<DescriptionAlignment>();
             Bind(kid.ContentAvatar, "SetAvatar", kid.SetAvatar);
             kid.avatarSelection.SetActive(false);
+        }
+
+        /// <summary>A birth-date wheel's rows: its scroll turns them up or down, and holds the wheel's snap while dragged.</summary>
+        static RectTransform WheelContent(MonoBehaviour wheel)
+        {
+            var scroll = wheel.gameObject.AddComponent<ScrollRect>();
+            scroll.horizontal = false;
+            scroll.content = Add<RectTransform>("content", wheel);
+            DragEvents(scroll, wheel);
+            return scroll.content;
         }
 
         /// <summary>A row of a birth-date wheel.</summary>

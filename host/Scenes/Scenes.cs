@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -45,6 +46,18 @@ namespace Host
             var b = Add<Button>(method, parent, true);
             b.onClick.AddListener(action);
             return b;
+        }
+
+        /// <summary>The scroll's drag begin and end call the script's StartDrag and EndDrag, as the scene's EventTrigger does.</summary>
+        static void DragEvents(ScrollRect scroll, MonoBehaviour script)
+        {
+            var trigger = scroll.gameObject.AddComponent<EventTrigger>();
+            foreach (var (id, method) in new[] { (EventTriggerType.BeginDrag, "StartDrag"), (EventTriggerType.EndDrag, "EndDrag") })
+            {
+                var entry = new EventTrigger.Entry { eventID = id };
+                Player.AddPersistentListener(entry.callback, script, method);
+                trigger.triggers.Add(entry);
+            }
         }
 
         /// <summary>A hidden pop-up under the parent: its text, and the button bound to the method that hides it.</summary>

@@ -148,9 +148,26 @@ namespace UnityEngine
             {
                 return false;
             }
+            Drag(source, ScreenPoint(target), target);
+            return true;
+        }
+
+        // The same drag from the object by a screen offset, released over no other object: no drop.
+        public static bool Drag(string nameOrPath, Vector2 offset)
+        {
+            GameObject source = FindActive(nameOrPath, g => ExecuteEvents.CanHandleEvent<IDragHandler>(g));
+            if (source == null)
+            {
+                return false;
+            }
+            Drag(source, ScreenPoint(source) + offset, null);
+            return true;
+        }
+
+        private static void Drag(GameObject source, Vector2 to, GameObject target)
+        {
             PointerEventData data = Press(source);
             Vector2 from = data.position;
-            Vector2 to = ScreenPoint(target);
             Input.SetTouch(from, TouchPhase.Began);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             if (data.pointerDrag != null)
@@ -169,8 +186,8 @@ namespace UnityEngine
 
             data.delta = to - from;
             data.position = to;
-            data.pointerCurrentRaycast = RaycastAt(target, to);
-            data.pointerEnter = target;
+            data.pointerCurrentRaycast = RaycastAt(target ?? source, to);
+            data.pointerEnter = target ?? source;
             if (data.pointerDrag != null && data.dragging)
             {
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
@@ -185,7 +202,10 @@ namespace UnityEngine
             }
             if (data.pointerDrag != null && data.dragging)
             {
-                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
+                if (target != null)
+                {
+                    ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
+                }
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
             Input.ClearTouch();
@@ -193,7 +213,6 @@ namespace UnityEngine
             data.pointerDrag = null;
             data.pointerPress = null;
             data.rawPointerPress = null;
-            return true;
         }
 
         // The screen as text: the active scene, then each active object that shows text or takes
