@@ -38,7 +38,7 @@ namespace Tests
 
             run.Restart();
             Assert.Equal(2, SavedList(run).downloads.Count(saved => saved.completed && saved.offlineAvailable == 48));
-            MediaTests.Go(run, "click SwitchChildButton", "click DownloadScene", "wait 2");
+            MediaTests.Go(run, "click SwitchChildButton", "wait 6", "click DownloadScene", "wait 2");
             screen = Player.Show();
             Assert.Contains("ReadyContent/DownloadsElement(Clone)/episodeName [Text] \"Morning on the farm\"", screen);
             Assert.Contains("ReadyContent/DownloadsElement(Clone)/episodeName [Text] \"The letter A\"", screen);
