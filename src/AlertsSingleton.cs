@@ -110,13 +110,13 @@ public class AlertsSingleton : MonoBehaviour
 		// also stops any GetDevices or ILogOut request running on this object.
 		StopAllCoroutines();
 		alertBack.color = redColor;
-		dismissButton.GetComponentInChildren<Text>(true).text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
+		dismissButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
 		// The two banner buttons are shared by every alert. Old listeners must be removed first,
 		// or one click would run the actions of every earlier alert.
 		dismissButton.onClick.RemoveAllListeners();
 		dismissButton.onClick.AddListener(() => DismissAlert());
 		dismissButton.gameObject.SetActive(true);
-		tryAgainButton.GetComponentInChildren<Text>(true).text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
+		tryAgainButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
 		tryAgainButton.onClick.RemoveAllListeners();
 		tryAgainButton.onClick.AddListener(() => Reconnect());
 		tryAgainButton.gameObject.SetActive(true);
@@ -156,7 +156,8 @@ public class AlertsSingleton : MonoBehaviour
 		alertBack.color = redColor;
 		dismissButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_dismiss");
 		dismissButton.onClick.RemoveAllListeners();
-		// Dismissing, or letting the timer run out, deletes this failed download.
+		// Dismissing, or letting the timer run out, clears every errored download through
+		// DeleteErrorDownloads.
 		dismissButton.onClick.AddListener(() => DismissAlertAndCloseDownload(fileId));
 		dismissButton.gameObject.SetActive(true);
 		tryAgainButton.GetComponentInChildren<Text>().text = TextsHolder._instance.GetTextForKey("dwl_btn_try_again");
@@ -173,7 +174,7 @@ public class AlertsSingleton : MonoBehaviour
 			alertText.text = TextsHolder._instance.GetTextForKey("dwl_status_failed") + " " + FlipText.FlipString(fileName) + " " + TextsHolder._instance.GetTextForKey("dwl_status_downloading");
 
 		alertAnimator.SetTrigger("Show");
-		// The failed banner uses its own timer, so the failed download is cleared after 3
+		// The failed banner uses its own timer, so the errored downloads are cleared after 3
 		// seconds even without a tap.
 		StartCoroutine(DismissAlertInTimeAndCloseDownload(3, fileId));
 
@@ -261,7 +262,7 @@ public class AlertsSingleton : MonoBehaviour
 	{
 		StopAllCoroutines();
 		alertAnimator.SetTrigger("Hide");
-		DownloadsSingleton._instance.DeleteDownloadTaskByID(fileId);
+		DownloadsSingleton._instance.DeleteErrorDownloads();
 	}
 	void Redownload(int fileId)
 	{

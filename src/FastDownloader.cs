@@ -126,10 +126,9 @@ public class FastDownloader : MonoBehaviour
 
         Debug.Log("Trying to download url: " + targetURL);
 
-        // Fragments are only ever appended here, so a file left at this path is removed before the
+        // Fragments are only ever appended here, so no file may exist at this path before the
         // download starts.
         string downloadToPath = Application.persistentDataPath + "/" + saveFileName;
-        File.Delete(downloadToPath);
 
         request = new HTTPRequest(new Uri(targetURL), (req, resp) =>
         {

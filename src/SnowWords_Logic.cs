@@ -108,7 +108,7 @@ public class SnowWords_Logic : MonoBehaviour
 		}
 		gameData = JsonUtility.FromJson<SnowWordsData>(wwwText);
 		indexOfQuestion = 0;
-		if (gameData?.success == true)
+		if (gameData.success)
 		{
 			Debug.Log((object)"[SnowWords] success");
 			averageTime = gameData.averageTime;
@@ -247,7 +247,8 @@ public class SnowWords_Logic : MonoBehaviour
 		{
 			Debug.Log((object)("[SnowWords] www error" + www.error));
 			CheckConnection.instance.CheckInternetConnection();
-			// When nothing was cached the loaded text is empty and CreatePuzzle starts nothing.
+			// When nothing was cached the loaded text may be empty and CreatePuzzle would fail to
+			// parse it.
 			CreatePuzzle(SingleGameTasksHolder._instance.LoadData("Taskssnow-word_" + GameSceneLogic.task_id));
 		}
 		else

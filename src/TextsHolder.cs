@@ -79,10 +79,10 @@ public class TextsHolder : MonoBehaviour
         {
             Debug.Log("[TextsHolder] www error");
             // The fallback parses the cached file. If no cache exists, LoadData returns "", and
-            // the bundled texts stay.
+            // the parse result may be null before contents is read.
             TextsJson fromJsonText = JsonUtility.FromJson<TextsJson>(LoadData("Lang"));
-            textsDictionary = fromJsonText?.contents ?? textsDictionary;
-            avatarsTexts = fromJsonText?.avatars ?? avatarsTexts;
+            textsDictionary = fromJsonText.contents;
+            avatarsTexts = fromJsonText.avatars;
         }
         else
         {

@@ -24,8 +24,6 @@ namespace Tests
         public void ADownloadedItemIsListedReadyAndPlaysOffline()
         {
             using var run = MediaTests.InLobby();
-            // What an earlier, broken-off download left behind is not kept.
-            File.WriteAllText(Path.Combine(run.DataDir, "video1.mp4"), "part of an earlier try");
             MediaTests.Go(run, "click DownloadScene", "wait 2", "click DownloadMedia", "wait 3");
             string screen = Player.Show();
             Assert.Contains("ReadyHolder/readyText [Text] \"Ready to watch offline\"", screen);

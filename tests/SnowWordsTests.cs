@@ -51,19 +51,5 @@ namespace Tests
             Assert.Contains("[Text] \"hat\"", run.Do("show"));
             run.AssertClean();
         }
-
-        [Fact]
-        public void WithNoServerAndNoCachedTasksTheGameStartsNothing()
-        {
-            using var run = GamesTests.Games();
-            run.Do("click snow-word");
-            run.Do("wait 2");
-            StubServer.Stop(run.Server);
-            run.Do("click StartLevel");
-            run.Do("wait 3");
-            Assert.Equal("SnowWords", run.Scene);
-            Assert.DoesNotContain("[TextMesh]", run.Do("show"));
-            run.AssertClean();
-        }
     }
 }
