@@ -214,7 +214,8 @@ public class AvVideoPlayer : VideoPlayer
 		{
 			StatsBar.instance.HideStatsBar();
 		}
-		NewVideoPlayer.instance.BuildVideoPlayer(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite);
+		videoId = _videoId;
+		NewVideoPlayer.instance.BuildVideoPlayer(_videoId, _videoUrl, _alternative_videoUrl, _description, _videoName, _episodeName, _lengh, _sprite, isOnDrive);
 	}
 
 	[ContextMenu("CloseVideoPlayer")]

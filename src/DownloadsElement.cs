@@ -466,7 +466,7 @@ public class DownloadsElement : MonoBehaviour
                 }
                 // videoUrl is passed for both URL arguments. The thumbnail is sent only once
                 // loading has finished, meaning the holder is hidden.
-                FindObjectOfType<NewVideoPlayer>().BuildVideoPlayer(id, videoUrl, videoUrl, description, videoName, fullName, lengh, loadingHolder.activeSelf ? null : image.texture, isOnDrive);
+                VideoPlayer.instance.BuildVideoPlayer(id, videoUrl, videoUrl, description, videoName, fullName, lengh, loadingHolder.activeSelf ? null : image.texture, isOnDrive);
             }
             else
             {

@@ -196,7 +196,7 @@ public class NewVideoPlayer : MonoBehaviour
             thumbnailFull_img.texture = _sprite;
         }
 
-        this.videoId = VideoPlayer.instance.videoId = _videoId;
+        this.videoId = _videoId;
         description.text = _description;
         // videoName receives the episode name and episodeName receives the video name. SetVideo
         // makes the same swap.

@@ -213,7 +213,7 @@ public class PromotedElement : MonoBehaviour
                 }
                 // The thumbnail is passed only once it has loaded, i.e. when the loading holder is
                 // hidden; otherwise null.
-                FindObjectOfType<NewVideoPlayer>().BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, videoName,fullName, lengh,(loadingHolder.activeSelf == true ? null : image.texture), false);
+                VideoPlayer.instance.BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, videoName,fullName, lengh,(loadingHolder.activeSelf == true ? null : image.texture), false);
             }
             else
             {

@@ -317,12 +317,12 @@ public class VideoElement : MonoBehaviour
                 {
                     // While the loading placeholder is showing there is no real thumbnail, so the
                     // player receives null instead of the placeholder texture.
-                    videoPlayer.BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, serieName,
+                    VideoPlayer.instance.BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, serieName,
                     fullName, lengh, loadingHolder.activeSelf ? null : image.texture, false);
                 }
                 else
                 {
-                    videoPlayer.BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, videoName,
+                    VideoPlayer.instance.BuildVideoPlayer(id, videoUrl, alternative_videoUrl, description, videoName,
                     fullName, lengh, loadingHolder.activeSelf ? null : image.texture, false);
                 }
             }

@@ -57,7 +57,7 @@ public class VideoPlayer : MonoBehaviour
 
     private string backup_link;
     protected int deviceSleepTimeout;
-    public int videoId;
+    protected int videoId;
     protected bool isPromoted;
     public bool isRecommended;
 
