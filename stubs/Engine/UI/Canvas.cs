@@ -11,43 +11,10 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
-        public float planeDistance = 100f;
-        public bool overrideSorting;
         public int sortingOrder;
-        public int sortingLayerID;
         public string sortingLayerName = "Default";
-        public bool pixelPerfect;
         public float scaleFactor = 1f;
         public float referencePixelsPerUnit = 100f;
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform parent = transform.parent;
-                return parent == null || parent.GetComponentInParent<Canvas>() == null;
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                Transform t = transform.parent;
-                while (t != null)
-                {
-                    Canvas canvas = t.GetComponent<Canvas>();
-                    if (canvas != null)
-                    {
-                        root = canvas;
-                    }
-                    t = t.parent;
-                }
-                return root;
-            }
-        }
 
         // Layout is not computed here, so there is nothing to bring up to date.
         public static void ForceUpdateCanvases()
@@ -92,10 +59,6 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         private Color m_Color = Color.white;
-        private float m_Alpha = 1f;
-
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
 
         public void SetColor(Color color)
         {
@@ -109,12 +72,6 @@ namespace UnityEngine
 
         public void SetAlpha(float alpha)
         {
-            m_Alpha = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return m_Alpha;
         }
 
         public void Clear()

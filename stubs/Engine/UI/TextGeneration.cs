@@ -41,7 +41,6 @@ namespace UnityEngine
         public int startCharIdx;
         public int height;
         public float topY;
-        public float leading;
     }
 
     public struct UICharInfo
@@ -96,27 +95,6 @@ namespace UnityEngine
             get { return m_Characters; }
         }
 
-        public int lineCount
-        {
-            get { return m_Lines.Count; }
-        }
-
-        public int characterCount
-        {
-            get { return m_Characters.Count; }
-        }
-
-        public int characterCountVisible
-        {
-            get { return m_Characters.Count; }
-        }
-
-        public void Invalidate()
-        {
-            m_Lines.Clear();
-            m_Characters.Clear();
-        }
-
         public bool Populate(string str, TextGenerationSettings settings)
         {
             m_Lines.Clear();
@@ -158,11 +136,6 @@ namespace UnityEngine
             end.cursorPos = new Vector2(x, y);
             m_Characters.Add(end);
             return true;
-        }
-
-        public bool PopulateWithErrors(string str, TextGenerationSettings settings, GameObject context)
-        {
-            return Populate(str, settings);
         }
 
         public float GetPreferredWidth(string str, TextGenerationSettings settings)

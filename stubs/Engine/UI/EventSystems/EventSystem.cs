@@ -19,39 +19,15 @@ namespace UnityEngine.EventSystems
     public abstract class BaseRaycaster : UIBehaviour
     {
         public abstract Camera eventCamera { get; }
-
-        public virtual int sortOrderPriority
-        {
-            get { return int.MinValue; }
-        }
-
-        public virtual int renderOrderPriority
-        {
-            get { return int.MinValue; }
-        }
     }
 
     public abstract class BaseInputModule : UIBehaviour
     {
     }
 
-    public class StandaloneInputModule : BaseInputModule
-    {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
-        public string cancelButton = "Cancel";
-        public float inputActionsPerSecond = 10f;
-        public float repeatDelay = 0.5f;
-    }
-
     public class EventSystem : UIBehaviour
     {
         private static EventSystem s_Current;
-
-        public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
 
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
@@ -81,11 +57,6 @@ namespace UnityEngine.EventSystems
         public BaseInputModule currentInputModule
         {
             get { return GetComponent<BaseInputModule>(); }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_CurrentSelected; }
         }
 
         public bool alreadySelecting

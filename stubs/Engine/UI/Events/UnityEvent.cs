@@ -57,26 +57,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public int GetPersistentEventCount()
-        {
-            return Persistent.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return Persistent[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return Persistent[index].methodName;
-        }
-
-        public void SetPersistentListenerState(int index, UnityEventCallState state)
-        {
-            Persistent[index].callState = state;
-        }
-
         public void RemoveAllListeners()
         {
             Runtime.Clear();

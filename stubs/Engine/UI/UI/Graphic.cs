@@ -40,11 +40,6 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
         public virtual Texture mainTexture
         {
             get { return null; }
@@ -86,23 +81,7 @@ namespace UnityEngine.UI
             get { return -1; }
         }
 
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
         public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
-        {
-        }
-
-        public virtual void SetNativeSize()
         {
         }
 
@@ -119,30 +98,9 @@ namespace UnityEngine.UI
                 useRGB ? targetColor.b : current.b, useAlpha ? targetColor.a : current.a);
             canvasRenderer.SetColor(result);
         }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer.SetAlpha(alpha);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-
-        public virtual void RecalculateClipping()
-        {
-        }
-
-        public virtual void RecalculateMasking()
-        {
-        }
     }
 }

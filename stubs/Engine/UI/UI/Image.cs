@@ -11,51 +11,6 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
-        public enum OriginHorizontal
-        {
-            Left = 0,
-            Right = 1
-        }
-
-        public enum OriginVertical
-        {
-            Bottom = 0,
-            Top = 1
-        }
-
-        public enum Origin90
-        {
-            BottomLeft = 0,
-            TopLeft = 1,
-            TopRight = 2,
-            BottomRight = 3
-        }
-
-        public enum Origin180
-        {
-            Bottom = 0,
-            Left = 1,
-            Top = 2,
-            Right = 3
-        }
-
-        public enum Origin360
-        {
-            Bottom = 0,
-            Right = 1,
-            Top = 2,
-            Left = 3
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
 
@@ -65,14 +20,8 @@ namespace UnityEngine.UI
         private Sprite m_OverrideSprite;
 
         public Type type = Type.Simple;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public int fillOrigin;
-        public bool fillClockwise = true;
         public bool fillCenter = true;
         public bool preserveAspect;
-        public bool useSpriteMesh;
-        public float pixelsPerUnitMultiplier = 1f;
-        public float alphaHitTestMinimumThreshold;
 
         public Sprite sprite
         {
@@ -90,11 +39,6 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool hasBorder
-        {
-            get { return false; }
         }
 
         public override Texture mainTexture

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI layout, masking, scaling, raycasting and effect components: settings kept as data; nothing is drawn.
+// Stand-in for Unity's UI layout, scaling and mesh-effect components: settings kept as data; nothing is drawn.
 // Horizontal and vertical layout groups place their children (positions only, sizes as set); nothing else is laid out.
 using System.Text;
 using UnityEngine.EventSystems;
@@ -8,14 +8,6 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public TextAnchor childAlignment = TextAnchor.UpperLeft;
-
-        public virtual void CalculateLayoutInputHorizontal()
-        {
-        }
-
-        public virtual void CalculateLayoutInputVertical()
-        {
-        }
 
         public virtual void SetLayoutHorizontal()
         {
@@ -29,13 +21,6 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing;
-        public bool childForceExpandWidth = true;
-        public bool childForceExpandHeight = true;
-        public bool childControlWidth = true;
-        public bool childControlHeight = true;
-        public bool childScaleWidth;
-        public bool childScaleHeight;
-        public bool reverseArrangement;
 
         string laidOut;
 
@@ -128,33 +113,12 @@ namespace UnityEngine.UI
             Vertical = 1
         }
 
-        public enum Constraint
-        {
-            Flexible = 0,
-            FixedColumnCount = 1,
-            FixedRowCount = 2
-        }
-
         public Corner startCorner = Corner.UpperLeft;
-        public Axis startAxis = Axis.Horizontal;
-        public Vector2 cellSize = new Vector2(100f, 100f);
         public Vector2 spacing = Vector2.zero;
-        public Constraint constraint = Constraint.Flexible;
-        public int constraintCount = 2;
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode
-        {
-            Unconstrained,
-            MinSize,
-            PreferredSize
-        }
-
-        public FitMode horizontalFit = FitMode.Unconstrained;
-        public FitMode verticalFit = FitMode.Unconstrained;
-
         public virtual void SetLayoutHorizontal()
         {
         }
@@ -162,21 +126,6 @@ namespace UnityEngine.UI
         public virtual void SetLayoutVertical()
         {
         }
-    }
-
-    public class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode
-        {
-            None,
-            WidthControlsHeight,
-            HeightControlsWidth,
-            FitInParent,
-            EnvelopeParent
-        }
-
-        public AspectMode aspectMode = AspectMode.None;
-        public float aspectRatio = 1f;
     }
 
     public class LayoutElement : UIBehaviour
@@ -188,16 +137,11 @@ namespace UnityEngine.UI
         public float preferredHeight = -1f;
         public float flexibleWidth = -1f;
         public float flexibleHeight = -1f;
-        public int layoutPriority = 1;
     }
 
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-        }
-
-        public static void MarkLayoutForRebuild(RectTransform rect)
         {
         }
     }
@@ -235,30 +179,6 @@ namespace UnityEngine.UI
             return 0f;
         }
 
-        public static float GetMinWidth(RectTransform rect)
-        {
-            LayoutElement element = Element(rect);
-            return element != null && element.minWidth >= 0f ? element.minWidth : 0f;
-        }
-
-        public static float GetMinHeight(RectTransform rect)
-        {
-            LayoutElement element = Element(rect);
-            return element != null && element.minHeight >= 0f ? element.minHeight : 0f;
-        }
-
-        public static float GetFlexibleWidth(RectTransform rect)
-        {
-            LayoutElement element = Element(rect);
-            return element != null && element.flexibleWidth >= 0f ? element.flexibleWidth : 0f;
-        }
-
-        public static float GetFlexibleHeight(RectTransform rect)
-        {
-            LayoutElement element = Element(rect);
-            return element != null && element.flexibleHeight >= 0f ? element.flexibleHeight : 0f;
-        }
-
         private static LayoutElement Element(RectTransform rect)
         {
             LayoutElement element = rect.GetComponent<LayoutElement>();
@@ -270,99 +190,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
-
-        public Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
-
-        public virtual bool MaskEnabled()
-        {
-            return IsActive() && graphic != null;
-        }
-    }
-
-    public class RectMask2D : UIBehaviour
-    {
-        public Vector4 padding;
-        public Vector2Int softness;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
-    }
-
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
-
-        public enum ScreenMatchMode
-        {
-            MatchWidthOrHeight = 0,
-            Expand = 1,
-            Shrink = 2
-        }
-
-        public enum Unit
-        {
-            Centimeters,
-            Millimeters,
-            Inches,
-            Points,
-            Picas
-        }
-
-        public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit = 100f;
         public float scaleFactor = 1f;
-        public Vector2 referenceResolution = new Vector2(800f, 600f);
-        public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
-        public float matchWidthOrHeight;
-        public Unit physicalUnit = Unit.Points;
-        public float fallbackScreenDPI = 96f;
-        public float defaultSpriteDPI = 96f;
-        public float dynamicPixelsPerUnit = 1f;
-    }
-
-    public class GraphicRaycaster : BaseRaycaster
-    {
-        public enum BlockingObjects
-        {
-            None = 0,
-            TwoD = 1,
-            ThreeD = 2,
-            All = 3
-        }
-
-        public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
-
-        public override Camera eventCamera
-        {
-            get
-            {
-                Canvas canvas = GetComponent<Canvas>();
-                if (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay)
-                {
-                    return null;
-                }
-                return canvas.worldCamera;
-            }
-        }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
@@ -371,16 +202,5 @@ namespace UnityEngine.UI
         {
             get { return GetComponent<Graphic>(); }
         }
-    }
-
-    public class Shadow : BaseMeshEffect
-    {
-        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
-        public bool useGraphicAlpha = true;
-    }
-
-    public class Outline : Shadow
-    {
     }
 }

@@ -7,13 +7,6 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
     {
-        public enum MovementType
-        {
-            Unrestricted,
-            Elastic,
-            Clamped
-        }
-
         public enum ScrollbarVisibility
         {
             Permanent,
@@ -30,17 +23,9 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public MovementType movementType = MovementType.Elastic;
         public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
         public float scrollSensitivity = 1f;
-        public Scrollbar horizontalScrollbar;
-        public Scrollbar verticalScrollbar;
-        public ScrollbarVisibility horizontalScrollbarVisibility;
         public ScrollbarVisibility verticalScrollbarVisibility;
-        public float horizontalScrollbarSpacing;
-        public float verticalScrollbarSpacing;
 
         [SerializeField]
         private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
@@ -65,16 +50,6 @@ namespace UnityEngine.UI
         {
             get { return m_Velocity; }
             set { m_Velocity = value; }
-        }
-
-        public RectTransform viewRect
-        {
-            get { return viewport != null ? viewport : transform as RectTransform; }
-        }
-
-        public void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)

@@ -9,32 +9,16 @@ namespace UnityEngine.UI
         IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler,
         ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
-        }
-
         [SerializeField]
         private bool m_Interactable = true;
 
         [SerializeField]
         private Graphic m_TargetGraphic;
 
-        public Transition transition = Transition.ColorTint;
-
         public bool interactable
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         public Image image

@@ -126,10 +126,6 @@ namespace UnityEngine.UI
             get { return -1f; }
         }
 
-        public void FontTextureChanged()
-        {
-        }
-
         public override string ToString()
         {
             return name + " (UnityEngine.UI.Text)";

@@ -8,18 +8,11 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition
-        {
-            None,
-            Fade
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
 
         [SerializeField]
@@ -147,14 +140,6 @@ namespace UnityEngine.UI
             return members;
         }
 
-        public void RegisterToggle(Toggle toggle)
-        {
-        }
-
-        public void UnregisterToggle(Toggle toggle)
-        {
-        }
-
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
             foreach (Toggle other in Members())
@@ -197,33 +182,6 @@ namespace UnityEngine.UI
                 }
             }
             return on;
-        }
-
-        public Toggle GetFirstActiveToggle()
-        {
-            foreach (Toggle toggle in ActiveToggles())
-            {
-                return toggle;
-            }
-            return null;
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in Members())
-            {
-                if (sendCallback)
-                {
-                    toggle.isOn = false;
-                }
-                else
-                {
-                    toggle.SetIsOnWithoutNotify(false);
-                }
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
         }
 
         // With switch-off not allowed, one toggle is on: the first if none is, the first on if several are.
