@@ -117,11 +117,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; private set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
     public class ProductCollection
@@ -141,11 +136,6 @@ namespace UnityEngine.Purchasing
         public Product WithID(string id)
         {
             return Array.Find(products, p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return Array.Find(products, p => p.definition.storeSpecificId == id);
         }
     }
 

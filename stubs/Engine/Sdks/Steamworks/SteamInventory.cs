@@ -1,11 +1,11 @@
-// Stand-in for Steamworks.NET's SteamInventory: answers unpaid (no items) and a purchase fails, unless a test set owned items through Player.SetSteamOwned.
+// Stand-in for Steamworks.NET's SteamInventory: answers unpaid (no items) and a purchase fails.
 using System.Collections.Generic;
 
 namespace Steamworks
 {
     public static class SteamInventory
     {
-        /// <summary>The result is ready at once and holds the owned items (none unless a test set some).</summary>
+        /// <summary>The result is ready at once and holds no items.</summary>
         public static bool GetAllItems(out SteamInventoryResult_t pResultHandle)
         {
             pResultHandle = SteamStandIn.NewResult();
@@ -48,21 +48,10 @@ namespace Steamworks
             });
         }
 
-        /// <summary>Fails unless every item asked for was set owned by a test.</summary>
+        /// <summary>Fails: nothing is bought.</summary>
         public static SteamAPICall_t StartPurchase(SteamItemDef_t[] pArrayItemDefs, uint[] punArrayQuantity, uint unArrayLength)
         {
-            bool paid = pArrayItemDefs != null && unArrayLength > 0;
-            for (int i = 0; paid && i < unArrayLength; i++)
-            {
-                paid = i < pArrayItemDefs.Length && SteamStandIn.IsOwned(pArrayItemDefs[i]);
-            }
-            var result = new SteamInventoryStartPurchaseResult_t { m_result = paid ? EResult.k_EResultOK : EResult.k_EResultFail };
-            if (paid)
-            {
-                result.m_ulOrderID = SteamStandIn.NextId();
-                result.m_ulTransID = SteamStandIn.NextId();
-            }
-            return SteamStandIn.NewCall(result);
+            return SteamStandIn.NewCall(new SteamInventoryStartPurchaseResult_t { m_result = EResult.k_EResultFail });
         }
     }
 }

@@ -167,36 +167,6 @@ namespace Steamworks
         }
     }
 
-    public struct SteamItemInstanceID_t : IEquatable<SteamItemInstanceID_t>
-    {
-        public ulong m_SteamItemInstanceID;
-
-        public SteamItemInstanceID_t(ulong value)
-        {
-            m_SteamItemInstanceID = value;
-        }
-
-        public bool Equals(SteamItemInstanceID_t other)
-        {
-            return m_SteamItemInstanceID == other.m_SteamItemInstanceID;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is SteamItemInstanceID_t other && Equals(other);
-        }
-
-        public override int GetHashCode()
-        {
-            return m_SteamItemInstanceID.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return m_SteamItemInstanceID.ToString();
-        }
-    }
-
     public struct SteamInventoryResult_t : IEquatable<SteamInventoryResult_t>
     {
         public static readonly SteamInventoryResult_t Invalid = new SteamInventoryResult_t(-1);
@@ -241,10 +211,6 @@ namespace Steamworks
 
     public struct SteamItemDetails_t
     {
-        public SteamItemInstanceID_t m_itemId;
-        public SteamItemDef_t m_iDefinition;
-        public ushort m_unQuantity;
-        public ushort m_unFlags;
     }
 
     public struct SteamInventoryResultReady_t
@@ -262,14 +228,10 @@ namespace Steamworks
     public struct SteamInventoryStartPurchaseResult_t
     {
         public EResult m_result;
-        public ulong m_ulOrderID;
-        public ulong m_ulTransID;
     }
 
     public struct AddAppDependencyResult_t
     {
         public EResult m_eResult;
-        public ulong m_nPublishedFileId;
-        public AppId_t m_nAppID;
     }
 }

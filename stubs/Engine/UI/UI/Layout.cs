@@ -195,12 +195,4 @@ namespace UnityEngine.UI
         public float referencePixelsPerUnit = 100f;
         public float scaleFactor = 1f;
     }
-
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        protected Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
-    }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public RectTransform handleRect;
         public Direction direction = Direction.LeftToRight;
 
         [SerializeField]
