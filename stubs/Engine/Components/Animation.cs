@@ -8,19 +8,12 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
     public struct AnimatorStateInfo
     {
         internal string stateName;
         internal float enteredAt;
 
         public bool IsName(string name) => stateName == name;
-
-        public int shortNameHash => Animator.StringToHash(stateName ?? "");
 
         public float length => 1f;
 
@@ -30,7 +23,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // Parameters by name; a trigger is a bool that stays set until a transition or ResetTrigger takes it.
+        // Parameters by name; a trigger is a bool that stays set until a transition takes it.
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         // Stand-in-only transitions set through Player: trigger i leads from state i (null: any) to state i.
         internal List<string> transitionFrom = new List<string>();
@@ -43,17 +36,6 @@ namespace UnityEngine
         internal List<(string state, float time, System.Action action)> events = new List<(string, float, System.Action)>();
 
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = 17;
-                foreach (char c in name) h = h * 31 + c;
-                return h;
-            }
-        }
 
         public void SetTrigger(string name)
         {
@@ -67,15 +49,9 @@ namespace UnityEngine
             }
         }
 
-        public void ResetTrigger(string name) => parameters[name] = false;
-
         public void SetBool(string name, bool value) => parameters[name] = value;
 
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-
-        public void SetInteger(string name, int value) => parameters[name] = value;
-
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 
         public void SetFloat(string name, float value) => parameters[name] = value;
 
@@ -89,12 +65,6 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { stateName = stateName, enteredAt = stateEnteredAt };
-
-        public void Rebind()
-        {
-            parameters.Clear();
-            EnterState("");
-        }
 
         internal void EnterState(string name)
         {

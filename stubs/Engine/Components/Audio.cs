@@ -77,13 +77,6 @@ namespace UnityEngine
             paused = true;
         }
 
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt = Time.unscaledTime;
-        }
-
         /// <summary>Makes no sound; the clip is not kept.</summary>
         /// <summary>The delay in samples is not kept: there is no sound.</summary>
         public void Play(ulong delay) => Play();

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
@@ -33,8 +32,6 @@ namespace UnityEngine
             get { return fixedAspect > 0 ? fixedAspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { fixedAspect = value; }
         }
-
-        public void ResetAspect() => fixedAspect = -1f;
 
         public Rect pixelRect
         {

@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public bool isPaused => paused;
 
-        public bool isStopped => !playing;
-
-        public bool isEmitting => playing && !paused;
-
         /// <summary>Nothing is emitted, so there are never live particles.</summary>
         public int particleCount => 0;
 

@@ -109,8 +109,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2[] GetPath(int index) => (Vector2[])pathList[index].Clone();
-
         public void SetPath(int index, Vector2[] points)
         {
             if (index >= pathList.Count) pathCount = index + 1;
@@ -118,8 +116,6 @@ namespace UnityEngine
         }
 
         public void SetPath(int index, List<Vector2> points) => SetPath(index, points.ToArray());
-
-        public int GetTotalPointCount() => pathList.Sum(p => p.Length);
 
         internal override Shape2D WorldShape()
         {

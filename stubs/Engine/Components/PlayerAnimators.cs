@@ -3,9 +3,6 @@ namespace UnityEngine
 {
     public static partial class Player
     {
-        /// <summary>Puts the animator in the named state (what GetCurrentAnimatorStateInfo reports).</summary>
-        public static void SetAnimatorState(Animator animator, string state) => animator.EnterState(state);
-
         /// <summary>From now on, SetTrigger(trigger) on this animator takes the trigger and enters the state.</summary>
         public static void AddAnimatorTransition(Animator animator, string trigger, string state) =>
             AddAnimatorTransition(animator, null, trigger, state);

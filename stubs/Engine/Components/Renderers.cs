@@ -17,12 +17,6 @@ namespace UnityEngine
             set { mat = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { mat = value; }
-        }
-
         /// <summary>The world box the renderer covers; a point at the transform unless a subclass knows its size.</summary>
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
@@ -61,8 +55,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
 
         public override Bounds bounds => sprite == null ? base.bounds : WorldBounds(sprite.bounds);
@@ -91,12 +83,6 @@ namespace UnityEngine
             get { return meshData ?? (meshData = new Mesh()); }
             set { meshData = value; }
         }
-
-        public Mesh sharedMesh
-        {
-            get { return meshData; }
-            set { meshData = value; }
-        }
     }
 
     public class LineRenderer : Renderer
@@ -106,10 +92,7 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
         public int numCapVertices { get; set; }
 
         /// <summary>Growing keeps the points and adds zeros; shrinking drops the last ones.</summary>
@@ -144,18 +127,6 @@ namespace UnityEngine
             return points[index];
         }
 
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < points.Count; i++) points[i] = positions[i];
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Mathf.Min(positions.Length, points.Count);
-            for (int i = 0; i < n; i++) positions[i] = points[i];
-            return n;
-        }
-
         public override Bounds bounds
         {
             get
@@ -179,6 +150,5 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
     }
 }

@@ -23,13 +23,7 @@ namespace UnityEngine
     {
         public int width { get; protected set; } = 2;
         public int height { get; protected set; } = 2;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-
-    public enum FilterMode { Point, Bilinear, Trilinear }
-
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10 }
 
@@ -59,12 +53,6 @@ namespace UnityEngine
         public byte[] EncodeToJPG() => data;
 
         public byte[] EncodeToJPG(int quality) => data;
-
-        public void Apply() { }
-
-        public void SetPixel(int x, int y, Color c) { }
-
-        public Color GetPixel(int x, int y) => Color.clear;
     }
 
     public class Sprite : Object
@@ -167,8 +155,6 @@ namespace UnityEngine
         }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
-
-        public static void UnloadAsset(Object asset) { }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -194,8 +180,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static AssetBundle LoadFromMemory(byte[] bytes) => new AssetBundle();
-
         public T LoadAsset<T>(string name) where T : Object => (T)Resources.Placeholder(typeof(T), name);
 
         public Object LoadAsset(string name, Type type) => Resources.Placeholder(type, name);
@@ -210,13 +194,9 @@ namespace UnityEngine
 
         public T[] LoadAllAssets<T>() where T : Object => new T[0];
 
-        public string[] GetAllAssetNames() => new string[0];
-
         public bool Contains(string name) => false;
 
         public void Unload(bool unloadAllLoadedObjects) { }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
     }
 
     /// <summary>Unity's JSON rules on Newtonsoft.Json: public and [SerializeField] fields only; nested classes only when [Serializable].</summary>
@@ -348,7 +328,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 }

@@ -158,8 +158,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken, started, onEnableCalled;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -218,8 +216,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) => Player.IsInvoking(this, methodName);
 
         public bool IsInvoking() => Player.IsInvoking(this, null);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class GameObject : Object
@@ -260,8 +256,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public HideFlags hideFlags { get; set; }
-
-        public bool isStatic { get; set; }
 
         public GameObject gameObject => this;
 

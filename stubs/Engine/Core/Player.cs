@@ -39,7 +39,6 @@ namespace UnityEngine
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pendingLoads = new List<(string, LoadSceneMode, AsyncOperation)>();
         static int building;
         static bool inFrame;
-        static bool endOfFramePhase;
 
         /// <summary>Every line that Debug wrote, in order.</summary>
         public static readonly List<string> Log = new List<string>();
@@ -107,8 +106,6 @@ namespace UnityEngine
         {
             g.sceneData?.roots.Remove(g);
         }
-
-        internal static int RootIndex(GameObject g) => g.sceneData?.roots.IndexOf(g) ?? 0;
 
         internal static void MoveRoot(GameObject g, SceneData scene)
         {
@@ -467,11 +464,8 @@ namespace UnityEngine
                 }
                 RunAnimationEvents();
                 foreach (var b in LiveBehaviours()) if (Runs(b)) Message(b, "LateUpdate");
-                Input.EndFrame();
-                endOfFramePhase = true;
                 foreach (var b in LiveBehaviours())
                     foreach (var c in b.coroutines.ToArray()) if (!c.done && c.waitsEndOfFrame) StepCoroutine(c, true);
-                endOfFramePhase = false;
                 foreach (var d in destroyQueue.ToArray())
                 {
                     if (d.time > Time.time) continue;
@@ -483,7 +477,6 @@ namespace UnityEngine
             finally
             {
                 inFrame = false;
-                endOfFramePhase = false;
             }
             ProcessLoads();
         }
@@ -492,10 +485,6 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> LiveBehaviours() =>
             behaviours.ToArray().Where(b => !b.destroyed && b.gameObject != null && IsLive(b.gameObject));
-
-        internal static int FrameCount => Time.frameCount;
-
-        internal static bool EndOfFramePhase => endOfFramePhase;
 
         /// <summary>Runs frames for that much game time.</summary>
         public static void Wait(float seconds)
@@ -508,12 +497,6 @@ namespace UnityEngine
         public static void Pause(bool paused)
         {
             foreach (var b in LiveBehaviours()) if (b.awoken && b.gameObject.activeInHierarchy) Message(b, "OnApplicationPause", paused);
-        }
-
-        /// <summary>Runs the given number of frames.</summary>
-        public static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++) Frame();
         }
 
         /// <summary>Simulated touch: one finger down at the first screen point, through the others, up at the last.</summary>

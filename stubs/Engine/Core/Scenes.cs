@@ -19,10 +19,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => data != null && data.isLoaded;
 
-        public bool IsValid() => data != null;
-
-        public int rootCount => data?.roots.Count ?? 0;
-
         public GameObject[] GetRootGameObjects() => data?.roots.Where(g => !g.destroyed).ToArray() ?? new GameObject[0];
 
         internal SceneData Data => data;
@@ -44,22 +40,9 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => Player.LoadedScenes.Count();
-
-        public static int sceneCountInBuildSettings => Enumerable.Range(0, 1000).TakeWhile(i => Player.SceneName(i) != null).Count();
-
         public static Scene GetActiveScene() => new Scene(Player.ActiveScene);
 
-        public static Scene GetSceneAt(int index) => new Scene(Player.LoadedScenes.ElementAt(index));
-
         public static Scene GetSceneByName(string name) => new Scene(Player.LoadedScenes.FirstOrDefault(s => s.name == name));
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.Data == null || !scene.isLoaded) return false;
-            Player.ActiveScene = scene.Data;
-            return true;
-        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 

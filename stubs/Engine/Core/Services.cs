@@ -13,9 +13,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; internal set; }
 
         internal static void Advance(float step)
@@ -34,12 +31,8 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Player.AddLog(message?.ToString() ?? "Null");
 
         public static void Log(object message, Object context) => Log(message);
@@ -54,10 +47,6 @@ namespace UnityEngine
 
         public static void LogException(Exception e) => Player.LogException(e);
 
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-
         public static void DrawLine(Vector3 a, Vector3 b) { }
 
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
@@ -66,10 +55,6 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum SystemLanguage { English = 10, French = 14, Hebrew = 18, Russian = 30, Unknown = 42 }
 
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
@@ -94,21 +79,13 @@ namespace UnityEngine
 
         internal static void ResetDataPath() => dataDir = null;
 
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
         public static bool isEditor => false;
 
         public static bool isPlaying => true;
-
-        public static bool isMobilePlatform => false;
-
-        public static bool runInBackground { get; set; }
 
         public static int targetFrameRate { get; set; } = -1;
 
@@ -117,12 +94,6 @@ namespace UnityEngine
         public static string identifier => "com.game.kids";
 
         public static string productName => "Kids";
-
-        public static string companyName => "Kids";
-
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
@@ -153,8 +124,6 @@ namespace UnityEngine
         public int width, height, refreshRate;
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
@@ -167,10 +136,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         public static float dpi => 160f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SystemInfo
@@ -178,8 +144,6 @@ namespace UnityEngine
         public static int systemMemorySize => 4096;
         public static string deviceName => Environment.MachineName;
         public static string deviceModel => "Stand-in device";
-        public static string deviceUniqueIdentifier => "stand-in-device-" + Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -199,24 +163,15 @@ namespace UnityEngine
     {
         static Touch? touch, lastTouch;
         static bool down, up;
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static int touchCount => touch.HasValue ? 1 : 0;
-        public static Touch[] touches => touch.HasValue ? new[] { touch.Value } : new Touch[0];
         public static Touch GetTouch(int index) => touch.Value;
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static string inputString => "";
-        public static bool anyKeyDown => down || keysDown.Count > 0;
         public static bool GetMouseButton(int button) => button == 0 && touch.HasValue && touch.Value.phase != TouchPhase.Ended;
-        public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static float GetAxis(string name) => 0f;
+        public static bool GetKeyDown(KeyCode key) => false;
 
         internal static void SetTouch(Vector2 p, TouchPhase phase)
         {
@@ -233,9 +188,6 @@ namespace UnityEngine
             down = up = false;
         }
 
-        /// <summary>Stand-in only: presses a key for the next frame.</summary>
-        internal static void PressKey(KeyCode key) => keysDown.Add(key);
-
         internal static void BeginFrame()
         {
             if (lastTouch.HasValue && touch.HasValue && lastTouch.Value.phase == touch.Value.phase && touch.Value.phase != TouchPhase.Began && touch.Value.phase != TouchPhase.Ended && lastTouch.Value.position == touch.Value.position)
@@ -245,11 +197,6 @@ namespace UnityEngine
                 touch = t;
             }
             lastTouch = touch;
-        }
-
-        internal static void EndFrame()
-        {
-            keysDown.Clear();
         }
     }
 

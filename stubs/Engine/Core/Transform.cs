@@ -84,8 +84,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
         public void Translate(Vector3 d) => Translate(d, Space.Self);
 
         public void Translate(Vector3 d, Space space) => position += space == Space.Self ? rotation * d : d;
@@ -104,10 +102,6 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-
-        public int GetSiblingIndex() => parentTr != null ? parentTr.children.IndexOf(this) : Player.RootIndex(gameObject);
-
         public void SetSiblingIndex(int index)
         {
             if (parentTr == null) return;
@@ -125,11 +119,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null);
-        }
-
         public Transform Find(string path)
         {
             if (string.IsNullOrEmpty(path)) return this;
@@ -145,8 +134,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string path) => Find(path);
-
-        public void LookAt(Transform target) { }
     }
 
     public class RectTransform : Transform
@@ -165,8 +152,6 @@ namespace UnityEngine
             get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
@@ -191,19 +176,5 @@ namespace UnityEngine
                 anchoredPosition = min + Vector2.Scale(sizeDelta, pivot);
             }
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

@@ -7,7 +7,6 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public float timeScale = 1f;
-        public bool isBackwards;
         public object id;
         public object target;
         public TweenCallback onPlay;

@@ -73,11 +73,6 @@ namespace DG.Tweening
             return t != null && t.active && t.isPlaying;
         }
 
-        public static bool IsComplete(this Tween t)
-        {
-            return t != null && t.active && t.isComplete;
-        }
-
         public static float Duration(this Tween t, bool includeLoops = true)
         {
             if (t == null || !t.active)

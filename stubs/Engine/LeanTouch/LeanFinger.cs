@@ -32,22 +32,7 @@ namespace Lean.Touch
 
         internal bool seen;
 
-        public Vector2 ScreenDelta => ScreenPosition - LastScreenPosition;
-
         /// <summary>No UI raycasts are made, so a finger is never over the GUI.</summary>
         public bool IsOverGui => false;
-
-        public Vector3 GetWorldPosition(float distance, Camera camera = null) => ToWorld(ScreenPosition, distance, camera);
-
-        public Vector3 GetLastWorldPosition(float distance, Camera camera = null) => ToWorld(LastScreenPosition, distance, camera);
-
-        public Vector3 GetStartWorldPosition(float distance, Camera camera = null) => ToWorld(StartScreenPosition, distance, camera);
-
-        static Vector3 ToWorld(Vector2 screen, float distance, Camera camera)
-        {
-            if (camera == null) camera = Camera.main;
-            if (camera == null) return Vector3.zero;
-            return camera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, distance));
-        }
     }
 }

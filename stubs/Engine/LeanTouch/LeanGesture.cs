@@ -22,8 +22,6 @@ namespace Lean.Touch
             return sum / fingers.Count;
         }
 
-        public static Vector2 GetScreenDelta(List<LeanFinger> fingers) => GetScreenCenter(fingers) - GetLastScreenCenter(fingers);
-
         /// <summary>How much the fingers spread since last frame: above 1 apart, below 1 together; 1 for fewer than two.</summary>
         public static float GetPinchScale(List<LeanFinger> fingers)
         {

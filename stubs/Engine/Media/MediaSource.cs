@@ -11,40 +11,12 @@ namespace UnityEngine
         public const double DefaultSeconds = 60.0;
 
         static readonly Dictionary<string, double> lengths = new Dictionary<string, double>();
-        static readonly HashSet<string> failing = new HashSet<string>();
 
         public static void SetLength(string path, double seconds)
         {
             lock (lengths)
             {
                 lengths[path ?? ""] = seconds;
-            }
-        }
-
-        public static void SetFails(string path, bool fails)
-        {
-            lock (failing)
-            {
-                if (fails)
-                {
-                    failing.Add(path ?? "");
-                }
-                else
-                {
-                    failing.Remove(path ?? "");
-                }
-            }
-        }
-
-        public static void Clear()
-        {
-            lock (lengths)
-            {
-                lengths.Clear();
-            }
-            lock (failing)
-            {
-                failing.Clear();
             }
         }
 
@@ -72,20 +44,9 @@ namespace UnityEngine
             return DefaultSeconds;
         }
 
-        // True when the media cannot be opened: marked as failing (under any of its names), or a
-        // local file that is absent (the first name is the full path).
+        // True when the media cannot be opened: a local file that is absent (the first name is the full path).
         public static bool Fails(params string[] names)
         {
-            lock (failing)
-            {
-                foreach (string name in names)
-                {
-                    if (failing.Contains(name ?? ""))
-                    {
-                        return true;
-                    }
-                }
-            }
             string local = LocalPath(names.Length > 0 ? names[0] : null);
             return local != null && !File.Exists(local);
         }
@@ -112,17 +73,6 @@ namespace UnityEngine
         public static void SetMediaLength(string pathOrUrl, double seconds)
         {
             MediaSource.SetLength(pathOrUrl, seconds);
-        }
-
-        // Makes opening this path or URL fail as a broken stream would (a missing local file always fails).
-        public static void SetMediaFails(string pathOrUrl, bool fails = true)
-        {
-            MediaSource.SetFails(pathOrUrl, fails);
-        }
-
-        public static void ClearMediaSettings()
-        {
-            MediaSource.Clear();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's download and upload handlers: keep the body, decode text, make placeholder textures, write files.
+// Stand-in for Unity's download and upload handlers: keep the body, decode text, write files.
 using System;
 using System.IO;
 using System.Text;
@@ -84,50 +84,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www)
-        {
-            return www.downloadHandler == null ? null : www.downloadHandler.text;
-        }
-    }
-
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        Texture2D loaded;
-
-        public DownloadHandlerTexture()
-        {
-        }
-
-        public DownloadHandlerTexture(bool readable)
-        {
-        }
-
-        public Texture2D texture
-        {
-            get { return loaded; }
-        }
-
-        protected override void CompleteContent()
-        {
-            loaded = MakeTexture(Body);
-        }
-
-        /// <summary>A placeholder texture holding the image bytes (a PNG header gives its size).</summary>
-        internal static Texture2D MakeTexture(byte[] bytes)
-        {
-            var tex = new Texture2D(2, 2);
-            if (bytes != null && bytes.Length > 0)
-            {
-                tex.LoadImage(bytes);
-            }
-            return tex;
-        }
-
-        public static Texture2D GetContent(UnityWebRequest www)
-        {
-            var handler = www.downloadHandler as DownloadHandlerTexture;
-            return handler == null ? null : handler.texture;
-        }
     }
 
     public sealed class DownloadHandlerFile : DownloadHandler
@@ -144,8 +100,6 @@ namespace UnityEngine.Networking
             this.path = path;
             this.append = append;
         }
-
-        public bool removeFileOnAbort { get; set; }
 
         protected override byte[] GetData()
         {

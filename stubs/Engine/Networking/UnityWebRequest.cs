@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         readonly List<KeyValuePair<string, string>> requestHeaders = new List<KeyValuePair<string, string>>();
@@ -96,11 +95,6 @@ namespace UnityEngine.Networking
             get { return result == Result.ConnectionError; }
         }
 
-        public bool isHttpError
-        {
-            get { return result == Result.ProtocolError; }
-        }
-
         public string error { get; private set; }
 
         public long responseCode { get; private set; }
@@ -114,10 +108,6 @@ namespace UnityEngine.Networking
         {
             get { return done || task != null ? 1f : 0f; }
         }
-
-        public ulong downloadedBytes { get; private set; }
-
-        public ulong uploadedBytes { get; private set; }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -264,11 +254,6 @@ namespace UnityEngine.Networking
                 ReasonPhrase = reply.Reason;
                 responseHeaders = reply.Headers;
                 byte[] body = reply.Body ?? new byte[0];
-                downloadedBytes = (ulong)body.Length;
-                if (call.Body != null)
-                {
-                    uploadedBytes = (ulong)call.Body.Length;
-                }
                 if (downloadHandler != null)
                 {
                     downloadHandler.Receive(body, GetResponseHeader("Content-Type"));
@@ -382,19 +367,6 @@ namespace UnityEngine.Networking
         internal void Finish()
         {
             Complete();
-        }
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri)
-        {
-            return GetTexture(uri, false);
-        }
-
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable)
-        {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(!nonReadable), null);
         }
     }
 }

@@ -84,11 +84,6 @@ namespace UnityEngine
             get { return request.uploadProgress; }
         }
 
-        public int bytesDownloaded
-        {
-            get { return (int)request.downloadedBytes; }
-        }
-
         public long responseCode
         {
             get { return request.responseCode; }
@@ -151,15 +146,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A new placeholder texture from the downloaded image on each call.</summary>
+        /// <summary>A new placeholder texture holding the downloaded image on each call (a PNG header gives its size).</summary>
         public Texture2D texture
         {
-            get { return DownloadHandlerTexture.MakeTexture(bytes); }
-        }
-
-        public Texture2D textureNonReadable
-        {
-            get { return texture; }
+            get
+            {
+                var tex = new Texture2D(2, 2);
+                if (bytes != null && bytes.Length > 0)
+                {
+                    tex.LoadImage(bytes);
+                }
+                return tex;
+            }
         }
 
         public void LoadImageIntoTexture(Texture2D texture)

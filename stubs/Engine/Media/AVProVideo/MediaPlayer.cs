@@ -61,12 +61,6 @@ namespace RenderHeads.Media.AVProVideo
             set { volume = Mathf.Clamp01(value); }
         }
 
-        public bool AudioMuted
-        {
-            get { return muted; }
-            set { muted = value; }
-        }
-
         // The path opened at Start when AutoOpen is set, and the last path opened.
         public MediaPath MediaPath { get; set; }
 

@@ -62,11 +62,6 @@ namespace RenderHeads.Media.AVProVideo
             listeners.Clear();
         }
 
-        public bool HasListeners()
-        {
-            return listeners.Count > 0;
-        }
-
         public void Invoke(MediaPlayer player, EventType eventType, ErrorCode code)
         {
             foreach (Action<MediaPlayer, EventType, ErrorCode> call in listeners.ToArray())

@@ -97,8 +97,6 @@ namespace BestHTTP
 
         public byte[] RawData { get; set; }
 
-        public object Tag { get; set; }
-
         public bool IsDone
         {
             get { return State >= HTTPRequestStates.Finished; }
@@ -124,12 +122,6 @@ namespace BestHTTP
                 }
             }
             headers.Add(new KeyValuePair<string, List<string>>(name, new List<string> { value }));
-        }
-
-        public void SetHeader(string name, string value)
-        {
-            headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
-            AddHeader(name, value);
         }
 
         public List<string> GetHeaderValues(string name)

@@ -35,11 +35,6 @@ namespace BestHTTP
             get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; }
         }
 
-        public bool IsFromCache
-        {
-            get { return false; }
-        }
-
         public Dictionary<string, List<string>> Headers { get; private set; }
 
         public byte[] Data { get; private set; }
@@ -60,19 +55,9 @@ namespace BestHTTP
             }
         }
 
-        public Texture2D DataAsTexture2D
-        {
-            get { return Data == null ? null : DownloadHandlerTexture.MakeTexture(Data); }
-        }
-
         public bool IsStreamed { get; private set; }
 
         public bool IsStreamingFinished { get; internal set; }
-
-        public bool HasHeader(string headerName)
-        {
-            return GetHeaderValues(headerName) != null;
-        }
 
         public List<string> GetHeaderValues(string name)
         {
