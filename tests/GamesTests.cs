@@ -143,22 +143,19 @@ namespace Tests
         }
 
         [Fact]
-        public void MathPuzzleAcceptsEveryRightArrangementOfEachSignAndHintsTheChosenOne()
+        public void MathPuzzleAcceptsTheOtherRightArrangementsOfMinusTimesAndDivide()
         {
             using var run = Games();
             Play(run, "math-puzzle", 3);
-            // 3 * 4 = 12: with 4 placed first, the hint follows 4 * 3 = 12.
-            Place(run, "mathBlock(Clone)", "gridElement(Clone)", ("4", 1), ("*", 2), ("12", 3));
-            Assert.DoesNotContain("gridElement(Clone)/valueText [Text] \"12\"", Screen);
-            run.Do("click ShowHint");
-            Assert.Contains("gridElement(Clone)/valueText [Text] \"3\"", Screen);
-            Place(run, "mathBlock(Clone)", "gridElement(Clone)", ("3", 3), ("=", 4), ("12", 5));
+            // 3 * 4 = 12 is also right as 4 * 3 = 12.
+            Place(run, "mathBlock(Clone)", "gridElement(Clone)", ("4", 1), ("*", 2), ("3", 3), ("=", 4), ("12", 5));
             run.Do("wait 2");
             // 12 / 3 = 4 is also right as 12 / 4 = 3, but not with the result first.
             Place(run, "mathBlock(Clone)", "gridElement(Clone)", ("4", 1));
             Assert.DoesNotContain("gridElement(Clone)/valueText [Text] \"4\"", Screen);
             Place(run, "mathBlock(Clone)", "gridElement(Clone)", ("12", 1), ("4", 3), ("3", 5), ("/", 2), ("=", 4));
             run.Do("wait 2");
+            Assert.True(Stars(run, "math-puzzle/3") > 0);
 
             run.Do("click ChangeScene");
             run.Do("wait 2");

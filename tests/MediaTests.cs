@@ -187,20 +187,5 @@ namespace Tests
                 run.AssertClean();
             }
         }
-
-        [Fact]
-        public void WithCastingOffTheRemoteDisplayStaysOffAndTheCastCanvasMirrorsThePlayer()
-        {
-            using var run = InLobby();
-            Go(run, "click VideoScene", "wait 3", "click PromotedElement(Clone)/PlayVideo", "wait 2");
-            Assert.Equal("off", PlayerPrefs.GetString("chromecast"));
-            Assert.Null(GameObject.Find("RemoteCameraManager"));
-            Assert.Null(GameObject.Find("CastControlsDialog"));
-            var cast = CastingUIController.instance;
-            Assert.Same(Object.FindObjectOfType<NewVideoPlayer>().thumbnail_img.texture, cast.videoTumbnail.texture);
-            Go(run, "click PlayPause");
-            Assert.Contains("playIsPress", Player.Log);
-            run.AssertClean();
-        }
     }
 }

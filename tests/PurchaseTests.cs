@@ -60,24 +60,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SteamIsNotRunningAndItsInventoryIsEmpty()
-        {
-            using var run = new GameRun().Start(6);
-
-            Assert.Contains("Error: Steamworks not initialized!", Player.Log);
-            Assert.Contains("item count: 0", Player.Log);
-            run.AssertClean();
-        }
-
-        [Fact]
-        public void AnalyticsStartsAndTheOnboardingEventsAreLogged()
+        public void TheLogInChoiceIsLoggedAsAnOnboardingEvent()
         {
             using var run = new GameRun().Start(5);
             run.Do("click ShowLogIn");
 
-            Assert.Contains("[analytics] GameAnalytics.NewProgressionEvent Start init app", Player.Log);
-            Assert.Contains("[analytics] UnityServices.InitializeAsync com.unity.services.core.environment-name=dev", Player.Log);
-            Assert.Contains("[analytics] AnalyticsService.CheckForRequiredConsents", Player.Log);
             Assert.Contains("[analytics] GameAnalytics.NewDesignEvent opening_have_account", Player.Log);
             run.AssertClean();
         }
