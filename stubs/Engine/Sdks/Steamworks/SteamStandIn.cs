@@ -14,7 +14,7 @@ namespace Steamworks
             UnityEngine.Player.ResetHooks += Reset;
         }
 
-        /// <summary>No open results or calls.</summary>
+        /// <summary>Back to no open results or calls.</summary>
         internal static void Reset()
         {
             results.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI layout, scaling and mesh-effect components: settings kept as data; nothing is drawn.
+// Stand-in for Unity's UI layout and scaling components: settings kept as data; nothing is drawn.
 // Horizontal and vertical layout groups place their children (positions only, sizes as set); nothing else is laid out.
 using System.Text;
 using UnityEngine.EventSystems;
