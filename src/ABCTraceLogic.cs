@@ -65,13 +65,13 @@ public class ABCTraceLogic : MonoBehaviour
             {
                 AnalyticsSingleton._instance.SendGamePlayed("ABCTrace");
 
-                StartCoroutine(IDownloadConfig());
-
                 if (StatsBar.instance)
                 {
                     StatsBar.instance.ShowStatsBar();
                 }
             }
+
+            StartCoroutine(IDownloadConfig());
         }
     }
 
@@ -167,13 +167,13 @@ public class ABCTraceLogic : MonoBehaviour
             GenericLoading._instance.ShowLoading(false);
         }
 
-        // JsonUtility leaves missing fields at their defaults, so a cache miss that gives empty or
-        // invalid JSON can fail here or leave success false.
+        // JsonUtility leaves missing fields at their defaults. A cache miss gives empty text, which
+        // parses to null and counts as not success.
         gameData = JsonUtility.FromJson<ABCTraceData>(wwwText);
 
-        if (!gameData.success)
+        if (gameData == null || !gameData.success)
         {
-            if (gameData.message == "user blocked")
+            if (gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block", true), true);
             }
