@@ -42,6 +42,7 @@ public class Badge_Ctrl : MonoBehaviour
     
     private float startBagePos;
     private int previousMinButtonNum = -1;
+    private bool spritesFromBundle;
 
     /// <summary>
     /// Covers callers that run before this object's Awake has assigned the static instance.
@@ -77,6 +78,7 @@ public class Badge_Ctrl : MonoBehaviour
         content.anchoredPosition = new Vector2(2619.5f, 160f);
 
         ResetBadges();
+        spritesFromBundle = GenericLoading._instance != null && GenericLoading._instance.badgesAssetBundle != null;
 
         // Badge i uses asset "level" + (i + 1), so the names start at level1; if the bundle is
         // missing, the sprites stay as they are.
@@ -84,7 +86,7 @@ public class Badge_Ctrl : MonoBehaviour
         {
             var b = i + 1;
             // Update sprite manually from the asset bundle
-            if (GenericLoading._instance != null && GenericLoading._instance.badgesAssetBundle != null)
+            if (spritesFromBundle)
                 badgeObj[i].badge_img.sprite =
                     GenericLoading._instance.badgesAssetBundle.LoadAsset<Sprite>("level" + b);
         }
@@ -155,7 +157,7 @@ public class Badge_Ctrl : MonoBehaviour
     private System.Collections.IEnumerator DeleteSprites()
     {
         yield return new WaitForSeconds(1f);
-        if (!isOpen)
+        if (!isOpen && spritesFromBundle)
         {
             for (int i = 0; i < badgeObj.Length; i++)
             {
