@@ -172,7 +172,7 @@ public class BlockLightManager : MonoBehaviour
     
     /// <summary>
     /// Questions come from the station task when one exists, otherwise from the server. The
-    /// download runs in parallel, and the spawning below starts after a fixed one-second wait.
+    /// spawning below starts one second after the first round is set up.
     /// </summary>
     private IEnumerator Start()
     {
@@ -181,13 +181,14 @@ public class BlockLightManager : MonoBehaviour
             if (StationTask._instance)
             {
                 ParseTasks(StationTask._instance.GetTask());
+                GetTask();
                 if (StatsBar.instance) StatsBar.instance.ShowStatsBar();
             }
             else
             {
                 AnalyticsSingleton._instance.SendGamePlayed("block-light");
                 
-                StartCoroutine(IDownloadConfig());
+                yield return StartCoroutine(IDownloadConfig());
                 if (StatsBar.instance) StatsBar.instance.ShowStatsBar();
             }
         }
@@ -197,6 +198,7 @@ public class BlockLightManager : MonoBehaviour
             {
                 Destroy(blockContainer.gameObject);
             }
+            GetTask();
         }
         
         yield return new WaitForSeconds(1f);
