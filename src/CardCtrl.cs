@@ -13,7 +13,7 @@ public class CardCtrl : MonoBehaviour {
 	Vector3 startPos;
 
 	
-	IEnumerable Start () {
+	IEnumerator Start () {
 		yield return new WaitForEndOfFrame();
 		// The rest position is captured after one frame so layout has already placed the card.
 		startPos = gameObject.transform.localPosition;
