@@ -115,13 +115,8 @@ public class CharacterScroll : MonoBehaviour
 			if (goToLast)
 			{
 				ReCalculate();
-				// ChildData.avatarId must be a valid index into menuElements. When its element
-				// already sits at x 0 the glide never runs, so goToLast stays set and isReady
-				// stays false.
-				if (-menuElements[ChildData.avatarId].localPosition.x != 0)
-				{
-					LerpToBttn(-menuElements[ChildData.avatarId].localPosition.x);
-				}
+				// ChildData.avatarId must be a valid index into menuElements.
+				LerpToBttn(-menuElements[ChildData.avatarId].localPosition.x);
 			}
 		}
 	}
