@@ -607,6 +607,12 @@ public class Curriculum : MonoBehaviour
 			}
 
 		}
+
+		if (isReadyToUpdate)
+		{
+			isReadyToUpdate = false;
+			isNewChild = false;
+		}
 	}
 
 	/// <summary>

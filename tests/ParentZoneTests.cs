@@ -287,6 +287,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEditTheServerMissedLeavesTheNextAddedKidANewChild()
+        {
+            using var run = Open(InLobby(), "click OpenMyKids", "wait 2", "click ViewProgress", "wait 2", "click ChangeSection(4)", "wait 2");
+            var site = StubServer.Get(run.Server);
+            site.Down = true;
+            Do(run, "type child_name Noam", "click DoneOnCreateChild", "wait 2");
+            site.Down = false;
+            Do(run, "wait 2", "click ChangeSection(0)", "click OpenMyKids", "wait 2", "click AddKid", "wait 2", "type child_name Dan",
+                "click OpenDatePicker", "wait 1", "click CloseDatePicker", "click OpenAvatarSelection(true)", "click SetAvatarId/3",
+                "click SetAvatar", "click DoneOnCreateChild", "wait 3");
+            Assert.Equal(new[] { "Noa", "Dan" }, Account(run).children.Select(c => c.name));
+            run.AssertClean();
+        }
+
+        [Fact]
         public void DeletingThePlayingKidPlaysTheNextOne()
         {
             using var run = Open(InLobby(seed: site => site.AddChild(site.FindAccount("parent@example.com"), "Tom")),
