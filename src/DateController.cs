@@ -53,14 +53,10 @@ public class DateController : MonoBehaviour
 			closeBt[i].interactable = true;
 			closeBt[i].gameObject.SetActive(true);
 		}
-		// Starts shrunk, then grows to 0.8 scale; at aspect ratios from 2.0 to 2.2 no tween runs
-		// and the popup stays at 0.1.
+		// Starts shrunk, then grows to 0.8 scale.
 		transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 
-		if (!(Camera.main.aspect >= 2.0f && Camera.main.aspect <= 2.2f))
-		{
-			transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.5f).SetEase(Ease.OutCubic);
-		}
+		transform.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.5f).SetEase(Ease.OutCubic);
 
 		if (TextsHolder._instance.RTL)
 		{
