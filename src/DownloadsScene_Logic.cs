@@ -282,8 +282,8 @@ public class DownloadsScene_Logic : MonoBehaviour {
 
 	#region PAGES
 	/// <summary>
-	/// Fetches one page of downloadable videos. On failure it falls back to the cached copy of page
-	/// 0, and only a successful page 0 refreshes that cache.
+	/// Fetches one page of downloadable videos. When page 0 fails it falls back to the cached copy of
+	/// page 0, and only a successful page 0 refreshes that cache.
 	/// </summary>
 	IEnumerator GetDownloadsPages(int pageNum) {
 		WWWForm form = new WWWForm();
@@ -300,9 +300,9 @@ public class DownloadsScene_Logic : MonoBehaviour {
 			Debug.Log("[DownloadsScene_Logic] GetDownloads error");
 			CheckConnection.instance.CheckInternetConnection();
 			
-			// The cached list is shown only when the body is empty, not for every error. The
-			// load-more button is hidden because later pages are never cached.
-			if(string.IsNullOrEmpty(www.text)) {
+			// The cached list is shown only for page 0 and only when the body is empty, not for
+			// every error. The load-more button is hidden because later pages are never cached.
+			if(string.IsNullOrEmpty(www.text) && pageNum == 0) {
 				//load more sould not be visible if we have cached scene
 				loadMore_bt.SetActive(false);
 				DownloadsPage page = JsonUtility.FromJson<DownloadsPage>(CachedVideoDesc.Instance.LoadCachedDesc("DownloadsDescData"));
