@@ -443,15 +443,14 @@ public class DownloadsSingleton : MonoBehaviour
     {
         foreach (LocalDownload localTask in localDownloads.downloads)
         {
-            if (!localTask.completed)
+            if (!localTask.completed && !localTask.error)
             {
                 if (simultaneousDownloads >= 1)
                 {
                     return;
                 }
 
-                // An errored task that is still incomplete is a candidate too, so a failed
-                // download can restart on the next call.
+                // An errored task is skipped until Redownload clears its error flag.
                 if (!fastDownload.DownloadRunning(localTask.downloadLink))
                 {
                     Debug.Log("Starting download: " + localTask.downloadLink);
@@ -470,11 +469,14 @@ public class DownloadsSingleton : MonoBehaviour
         {
             if (fileId == localDownloads.downloads[i].fileId)
             {
+                bool wasRunning = !localDownloads.downloads[i].completed && !localDownloads.downloads[i].error && fastDownload.DownloadRunning(localDownloads.downloads[i].downloadLink);
                 fastDownload.StopDownloading(localDownloads.downloads[i].downloadLink);
                 DeleteDownloadTask(localDownloads.downloads[i]);
-                // The counter is lowered for any matching task, even one that was only queued, so
-                // it can drop below zero.
-                simultaneousDownloads--;
+                // The counter is lowered only for a task whose download was actually running.
+                if (wasRunning)
+                {
+                    simultaneousDownloads--;
+                }
             }
         }
         CheckSimultaneousDownloadsNo();
