@@ -73,14 +73,14 @@ public class FAQelement : MonoBehaviour {
                 string _sentence = termsString.Substring(_startIndex, _length);
                 _sentence = FlipText.FlipString(_sentence);
                 
-                if(_sentence[0] == ' ' || _sentence[0] == '\n')
+                if(_sentence.Length > 0 && (_sentence[0] == ' ' || _sentence[0] == '\n'))
                  {
-                     if(_sentence[1] == ' ' || _sentence[1] == '\n') {
-                         _sentence = _sentence.Substring(2, _sentence.Length-3);
+                     if(_sentence.Length > 1 && (_sentence[1] == ' ' || _sentence[1] == '\n')) {
+                         _sentence = _sentence.Substring(2);
                      }
                      else
                      {
-                          _sentence = _sentence.Substring(1, _sentence.Length-2);
+                          _sentence = _sentence.Substring(1);
                           
                      }
                  } 
@@ -97,14 +97,14 @@ public class FAQelement : MonoBehaviour {
                  string _sentence = termsString.Substring(_uiLineInfo[loop].startCharIdx);
                  _sentence = FlipText.FlipString(_sentence);
                  
-                  if(_sentence[0] == ' ' || _sentence[0] == '\n')
+                  if(_sentence.Length > 0 && (_sentence[0] == ' ' || _sentence[0] == '\n'))
                  {
-                     if(_sentence[1] == ' ' || _sentence[1] == '\n') {
-                         _sentence = _sentence.Substring(2, _sentence.Length-3);
+                     if(_sentence.Length > 1 && (_sentence[1] == ' ' || _sentence[1] == '\n')) {
+                         _sentence = _sentence.Substring(2);
                      }
                      else
                      {
-                          _sentence = _sentence.Substring(1, _sentence.Length-2);
+                          _sentence = _sentence.Substring(1);
                           
                      }
                  }
