@@ -126,9 +126,10 @@ public class FastDownloader : MonoBehaviour
 
         Debug.Log("Trying to download url: " + targetURL);
 
-        // Fragments are only ever appended here, so no file may exist at this path before the
-        // download starts.
+        // Fragments are only ever appended here, so what an earlier or failed attempt left at this
+        // path is deleted before the download starts.
         string downloadToPath = Application.persistentDataPath + "/" + saveFileName;
+        File.Delete(downloadToPath);
 
         request = new HTTPRequest(new Uri(targetURL), (req, resp) =>
         {
@@ -190,7 +191,7 @@ public class FastDownloader : MonoBehaviour
                         Debug.Log(status);
 
                         //load from backup if exists
-                        if (req.Uri.AbsoluteUri != backupFileURL && !string.IsNullOrEmpty(backupFileURL))
+                        if (!useBackup && !string.IsNullOrEmpty(backupFileURL))
                         {
                             // The retry re-points the entry's downloadProcess to the new request,
                             // so StopDownloading aborts the retry.
@@ -223,7 +224,7 @@ public class FastDownloader : MonoBehaviour
                     Debug.Log(status);
 
                     //load from backup if exists
-                    if (req.Uri.AbsoluteUri != backupFileURL && !string.IsNullOrEmpty(backupFileURL))
+                    if (!useBackup && !string.IsNullOrEmpty(backupFileURL))
                     {
                         StreamLargeFileTest(URL, backupFileURL, saveFileName, true);
 
@@ -265,7 +266,7 @@ public class FastDownloader : MonoBehaviour
                     Debug.Log(status);
 
                     //load from backup if exists
-                    if (req.Uri.AbsoluteUri != backupFileURL && !string.IsNullOrEmpty(backupFileURL))
+                    if (!useBackup && !string.IsNullOrEmpty(backupFileURL))
                     {
                         StreamLargeFileTest(URL, backupFileURL, saveFileName, true);
 
@@ -292,7 +293,7 @@ public class FastDownloader : MonoBehaviour
                     Debug.Log(status);
 
                     //load from backup if exists
-                    if (req.Uri.AbsoluteUri != backupFileURL && !string.IsNullOrEmpty(backupFileURL))
+                    if (!useBackup && !string.IsNullOrEmpty(backupFileURL))
                     {
                         StreamLargeFileTest(URL, backupFileURL, saveFileName, true);
 
