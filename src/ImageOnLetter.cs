@@ -75,7 +75,7 @@ public class ImageOnLetter : MonoBehaviour
     private IEnumerator IStartPos(Vector3 pos, Action callBack)
     {
         StartParticle(false);
-        while(Vector3.Distance(transform.position, pos) > float.Epsilon)
+        while(img.transform.position != pos)
         {
             // Each frame covers a fraction of the remaining distance, about deltaTime × 2.5 of it,
             // so the motion eases in.
@@ -100,9 +100,10 @@ public class ImageOnLetter : MonoBehaviour
             img.transform.Rotate(-Vector3.back * Time.deltaTime * 400f);
             // Steps toward the current line point at 150 units per second, held at z = -4.5 in
             // front of the letter.
-            Vector3 pos = (img.transform.position - (img.transform.position - lineRenderer.GetPosition(currentPos)).normalized * Time.deltaTime * 150f);
+            Vector3 target = new Vector3(lineRenderer.GetPosition(currentPos).x, lineRenderer.GetPosition(currentPos).y, -4.5f);
+            Vector3 pos = Vector3.MoveTowards(img.transform.position, target, Time.deltaTime * 150f);
             img.transform.position = new Vector3(pos.x, pos.y, -4.5f);
-            if (Vector3.Distance(lineRenderer.GetPosition(currentPos), img.transform.position) > float.Epsilon)
+            if (img.transform.position == target)
             {
                 currentPos++;
             }
