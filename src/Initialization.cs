@@ -163,6 +163,17 @@ public class Initialization : MonoBehaviour
                 // the load can happen twice.
                 SceneManager.LoadScene("Lobby");
             }
+            else
+            {
+                if (GenericLoading._instance)
+                {
+                    GenericLoading._instance.FadeAndLoad(null, new Color(0, 52f / 255f, 93f / 255f, 1), "LogIn");
+                }
+                else
+                {
+                    UnityEngine.SceneManagement.SceneManager.LoadScene("LogIn");
+                }
+            }
         }
         else
         {
@@ -361,6 +372,10 @@ public class Initialization : MonoBehaviour
                 if (GenericLoading._instance)
                 {
                     GenericLoading._instance.FadeAndLoad(null, new Color(0, 52f / 255f, 93f / 255f, 1), "Lobby");
+                }
+                else
+                {
+                    UnityEngine.SceneManagement.SceneManager.LoadScene("Lobby");
                 }
             }
         }
