@@ -140,7 +140,16 @@ public class IntroScene : MonoBehaviour
         }
         else
         {
-            versionjson = JsonUtility.FromJson<VersionData>(www.text);
+            try
+            {
+                versionjson = JsonUtility.FromJson<VersionData>(www.text);
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log("[RegistrationSystem] parse error: " + e.Message);
+                versionjson = new VersionData();
+                versionjson.version_status = -1;
+            }
         }
         // Moves on here only if the video has already ended; otherwise the video end will do it.
         if (videoStop)
