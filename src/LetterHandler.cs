@@ -193,6 +193,7 @@ public class LetterHandler : MonoBehaviour
         else
         {
             isSecondDigitStyle = false;
+            offsetNumber = Vector3.zero;
             Camera.main.transform.position = new Vector3(-0.1f, camPos.y, camPos.z);
             textMesh2.gameObject.SetActive(false);
         }
@@ -404,7 +405,7 @@ public class LetterHandler : MonoBehaviour
         }
         letterDot.Reset();
         SoundManager.instance.PlayLetterMoveDraw();
-        if (SceneManager.GetActiveScene().name == "ABCTrace")
+        if (SceneManager.GetActiveScene().name == "ABCTrace" || SceneManager.GetActiveScene().name == "ABCTrace-old")
             ABCTraceLogic.instance.DeactivateHint();
         else if (SceneManager.GetActiveScene().name == "123Trace")
             NumberTraceLogic.instance.DeactivateHint();
@@ -483,7 +484,7 @@ public class LetterHandler : MonoBehaviour
         Debug.Log("End");
         image.FullReset();
         LetterNumberUtils.UpdateOffset(letter, -offsetNumber);
-        if (SceneManager.GetActiveScene().name == "ABCTrace")
+        if (SceneManager.GetActiveScene().name == "ABCTrace" || SceneManager.GetActiveScene().name == "ABCTrace-old")
             ABCTraceLogic.instance.NextShape();
         else if (SceneManager.GetActiveScene().name == "123Trace")
             NumberTraceLogic.instance.NextShape();
