@@ -122,7 +122,7 @@ public class LevelCompletion : MonoBehaviour
 
         // Each slice after the first is turned by the running sum of the earlier slices so the
         // slices follow each other around the circle.
-        for (int i = 1; i < val; i++)
+        for (int i = 1; i < fill_transform.Length; i++)
         {
             int __img_index = 0;
 
@@ -145,14 +145,14 @@ public class LevelCompletion : MonoBehaviour
             fill_transform[i].localRotation = Quaternion.Euler(0f, 0f, -total_rotation);
         }
 
-        for (int i = 0; i < val; i++)
+        for (int i = 0; i < sectionLines.Length; i++)
         {
             // Each divider is turned to half of its own slice, which places the label at the
             // slice's centre.
             sectionLines[i].localRotation = Quaternion.Euler(0f, 0f, -((fill_img[i].fillAmount * 360) / 2));
         }
 
-        for (int i = 0; i < val; i++)
+        for (int i = 0; i < sectionLines.Length; i++)
         {
             // Labels are reset to world zero rotation so the text stays upright whatever the
             // parents' rotation.
