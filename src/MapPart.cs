@@ -53,15 +53,18 @@ public class MapPart : MonoBehaviour
         Bounds bounds = GetComponent<SpriteRenderer>().sprite.bounds;
         x = bounds.size.x;
 
-        foreach (Station s in Stations)
+        if (NewStations.Count == 0)
         {
-            Station tmp = Instantiate(s, StationsTransform);
-            tmp.transform.position += new Vector3(x * 8 * round, 0, 0);
-            tmp.name = tmp.stationNo.ToString();
-            // Each Instantiate makes a new object, so this check only guards against the same
-            // instance being added twice.
-            if (!NewStations.Contains(tmp))
-                NewStations.Add(tmp);
+            foreach (Station s in Stations)
+            {
+                Station tmp = Instantiate(s, StationsTransform);
+                tmp.transform.position += new Vector3(x * 8 * round, 0, 0);
+                tmp.name = tmp.stationNo.ToString();
+                // Each Instantiate makes a new object, so this check only guards against the same
+                // instance being added twice.
+                if (!NewStations.Contains(tmp))
+                    NewStations.Add(tmp);
+            }
         }
 
         foreach (Station s in NewStations)
