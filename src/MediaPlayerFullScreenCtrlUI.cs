@@ -347,6 +347,9 @@ public class MediaPlayerFullScreenCtrlUI : MonoBehaviour
     {
         fullScreenOn = false;
         back_bt.interactable = true;
+        fullScreen_icon.sprite = fullScreen_open;
+        back_bt.GetComponent<Image>().color = new Color(1, 1, 1, 1);
+        back_img.color = new Color(1, 1, 1, 1);
         backGround_dark.raycastTarget = false;
         backGround_dark.color = new Color(0, 0, 0, 0);
         videoPlayerUI.localScale = new Vector3(50, 50, 1);
@@ -365,5 +368,7 @@ public class MediaPlayerFullScreenCtrlUI : MonoBehaviour
         {
             minFor2400On1080();
         }
+
+        minFor2point164251f();
     }
 }
