@@ -9,7 +9,7 @@ public class OnEnableFader : MonoBehaviour
         // Restarts the fade from transparent back to the image's own alpha each time the object is
         // enabled; killing old tweens first keeps a half-finished fade from fighting this one.
         Image img = GetComponent<Image>();
-        img.DOKill();
+        img.DOKill(true);
         Color col = img.color;
         float origAlpha = col.a;
         col.a = 0;
