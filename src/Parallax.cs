@@ -26,6 +26,18 @@ public class Parallax : MonoBehaviour
     private float border;
     private float refX;
     private RectTransform canvas;
+    private float baseFarlandsMultiplier;
+    private float baseBackgroundMultiplier;
+    private float baseGroundMultiplier;
+    private float baseForegroundMultiplier;
+
+    void Awake()
+    {
+        baseFarlandsMultiplier = farlandsMultiplier;
+        baseBackgroundMultiplier = backgroundMultiplier;
+        baseGroundMultiplier = groundMultiplier;
+        baseForegroundMultiplier = foregroundMultiplier;
+    }
 
     void OnEnable()
     {
@@ -35,13 +47,12 @@ public class Parallax : MonoBehaviour
         border = content.sizeDelta.x / 2;
         refX = Screen.height / 2;
 
-        // 2048 / Screen.height is integer division, so on a 1080-high screen the factor is 1 and
-        // on screens taller than 2048 it is 0, freezing the layers. Each OnEnable multiplies
-        // again, so the factors compound across re-enables.
-        farlandsMultiplier = (2048 / Screen.height) * farlandsMultiplier;
-        backgroundMultiplier = (2048 / Screen.height) * backgroundMultiplier;
-        groundMultiplier = (2048 / Screen.height) * groundMultiplier;
-        foregroundMultiplier = (2048 / Screen.height) * foregroundMultiplier;
+        // The multipliers are scaled by 2048 / Screen.height as a float, starting from the values
+        // captured in Awake, so each OnEnable yields the same factors.
+        farlandsMultiplier = (2048f / Screen.height) * baseFarlandsMultiplier;
+        backgroundMultiplier = (2048f / Screen.height) * baseBackgroundMultiplier;
+        groundMultiplier = (2048f / Screen.height) * baseGroundMultiplier;
+        foregroundMultiplier = (2048f / Screen.height) * baseForegroundMultiplier;
     }
 
     void Update()
