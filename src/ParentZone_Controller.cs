@@ -254,6 +254,7 @@ public class ParentZone_Controller : MonoBehaviour
             dots_menu[i].color = dots_default_col[i];
             dots_menu[i].color = dots_default_col[i];
             text_menu[i].color = text_default_col;
+            buttons_menu[i].interactable = true;
         }
 
         ResetDeepLinking();
