@@ -26,6 +26,8 @@ public class ParticlesTween : MonoBehaviour
 
 	public float endX;
 
+	private readonly HashSet<ParticleSequence> inFlight = new HashSet<ParticleSequence>();
+
 	private void Start()
 	{
 		particlesPool = new List<ParticleSequence>();
@@ -48,7 +50,10 @@ public class ParticlesTween : MonoBehaviour
 		isPlaying = true;
 		foreach (ParticleSequence item in particlesPool)
 		{
-			RestartParticle(item);
+			if (!inFlight.Contains(item))
+			{
+				RestartParticle(item);
+			}
 		}
 	}
 
@@ -69,7 +74,12 @@ public class ParticlesTween : MonoBehaviour
 			particle.flyHeight = endY;
 			// X is random between startX and endX, at the emitter's own y and z.
 			particle.transform.position = new Vector3(UnityEngine.Random.Range(startX, endX), base.transform.position.y, base.transform.position.z);
+			inFlight.Add(particle);
 			particle.PlaySeq();
+		}
+		else
+		{
+			inFlight.Remove(particle);
 		}
 	}
 }
