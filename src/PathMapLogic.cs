@@ -240,7 +240,7 @@ public class PathMapLogic : MonoBehaviour{
             AvatarMarker._instance.SetPositionAnimated(
                 stations[tempStationNo-1].transform.position,
                 stations[tempStationNo - 1]);
-            Invoke("AnimateCamera", 1);
+            StartCoroutine(AnimateCameraDelayed());
         }
     }
 
@@ -302,9 +302,14 @@ public class PathMapLogic : MonoBehaviour{
         if(childSwitched){
             AvatarMarker._instance.SetPositionAnimated(stations[tempStationNo-1].transform.position,
                 stations[tempStationNo - 1]);
-            Invoke("AnimateCamera", 1);
+            StartCoroutine(AnimateCameraDelayed());
         }
 
+    }
+
+    private IEnumerator AnimateCameraDelayed(){
+        yield return new WaitForSeconds(1);
+        AnimateCamera();
     }
 
     /// <summary>
