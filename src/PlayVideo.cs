@@ -316,9 +316,15 @@ public class PlayVideo : MonoBehaviour
 
         Debug.Log("errorCodeExtra: ");
 
-        // Reopens playback from the backup URL that PlayMovie stored. Autoplay is on, so no
+        // Reopens playback once from the backup URL that PlayMovie stored. Autoplay is on, so no
         // separate Play call is needed.
-        scrMedia.OpenMedia(new MediaPath(backupVideoLink, MediaPathType.AbsolutePathOrURL), true);
+        if (string.IsNullOrEmpty(backupVideoLink)) {
+            CantLoadVideo();
+            return;
+        }
+        string link = backupVideoLink;
+        backupVideoLink = null;
+        scrMedia.OpenMedia(new MediaPath(link, MediaPathType.AbsolutePathOrURL), true);
 
     }
 
@@ -340,9 +346,12 @@ public class PlayVideo : MonoBehaviour
 
     public void HideCtrls() {
         // Restarts the 3-second hide countdown, so each call pushes the hiding back.
-        StopAllCoroutines();
-        StartCoroutine(HideControls());
+        if (hideCtrlsRoutine != null)
+            StopCoroutine(hideCtrlsRoutine);
+        hideCtrlsRoutine = StartCoroutine(HideControls());
     }
+
+    private Coroutine hideCtrlsRoutine;
 
     IEnumerator HideControls() {
         yield return new WaitForSeconds(3f);
@@ -610,6 +619,7 @@ public class PlayVideo : MonoBehaviour
 
     public void ContinueMovie() {
         warningPopup.SetActive(false);
+        VideoInPause = true;
         PlayPause();
     }
 
@@ -734,16 +744,19 @@ public class PlayVideo : MonoBehaviour
             videoVolume = 1f;
             volume_icon.sprite = volumeHigh;
         }
+        if (scrMedia)
+            scrMedia.AudioVolume = videoVolume;
     }
 
     public void ShowControls() {
-        StopAllCoroutines();
+        if (hideCtrlsRoutine != null)
+            StopCoroutine(hideCtrlsRoutine);
         if (movieControls.activeSelf) {
             movieControls.SetActive(false);
         }
         else {
             movieControls.SetActive(true);
-            StartCoroutine(HideControls());
+            hideCtrlsRoutine = StartCoroutine(HideControls());
         }
     }
 

@@ -143,6 +143,9 @@ namespace Tests
             PlayStation(run, 3);
             run.Do("click ShowControls");
             run.Do("click CheckForClose");
+            run.Do("click ContinueMovie");
+            Assert.True(PlayVideo.instance.scrMedia.Control.IsPlaying());
+            run.Do("click CheckForClose");
             Assert.Contains("warningPopup/CloseMovie [Button]", Player.Show());
             run.Do("click CloseMovie");
             run.Do("wait 8");
