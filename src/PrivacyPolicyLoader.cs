@@ -182,17 +182,16 @@ public class PrivacyPolicyLoader : MonoBehaviour
                         string line = text.Substring(startIndex, length);
                         line = FlipText.FlipString(line);
                         // After flipping, that trailing space or newline comes first; up to two of
-                        // them are cut from the front, and one more character is cut from the end
-                        // as well.
-                        if (line[0] == ' ' || line[0] == '\n')
+                        // them are cut from the front.
+                        if (line.Length > 0 && (line[0] == ' ' || line[0] == '\n'))
                         {
-                            if (line[1] == ' ' || line[1] == '\n')
+                            if (line.Length > 1 && (line[1] == ' ' || line[1] == '\n'))
                             {
-                                line = line.Substring(2, line.Length - 3);
+                                line = line.Substring(2);
                             }
                             else
                             {
-                                line = line.Substring(1, line.Length - 2);
+                                line = line.Substring(1);
                             }
                         }
 
@@ -209,15 +208,15 @@ public class PrivacyPolicyLoader : MonoBehaviour
                     {
                         string line = text.Substring(lines[i].startCharIdx);
                         line = FlipText.FlipString(line);
-                        if (line[0] == ' ' || line[0] == '\n')
+                        if (line.Length > 0 && (line[0] == ' ' || line[0] == '\n'))
                         {
-                            if (line[1] == ' ' || line[1] == '\n')
+                            if (line.Length > 1 && (line[1] == ' ' || line[1] == '\n'))
                             {
-                                line = line.Substring(2, line.Length - 3);
+                                line = line.Substring(2);
                             }
                             else
                             {
-                                line = line.Substring(1, line.Length - 2);
+                                line = line.Substring(1);
                             }
                         }
                         allLines = allLines + line;
