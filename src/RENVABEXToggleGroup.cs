@@ -11,9 +11,10 @@ public class RENVABEXToggleGroup : MonoBehaviour
     {
         if (instance != null)
         {
-            // Destroy takes effect only at the end of the frame, so the assignment below still
-            // runs and the latest group becomes instance.
+            // Destroy takes effect only at the end of the frame, so return here to keep the
+            // existing group as instance.
             Destroy(this);
+            return;
         }
 
         instance = this;
