@@ -61,6 +61,7 @@ public class RealisticPencil : MonoBehaviour
         lr.material = realisticFinger.material;
         lr.numCapVertices = realisticFinger.numCapVertices;
         lr.startWidth = realisticFinger.startWidth;
+        lr.endWidth = realisticFinger.endWidth;
         lr.useWorldSpace = realisticFinger.useWorldSpace;
         realisticFinger = lr;
         realisticFinger.positionCount = 0;

@@ -92,6 +92,7 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public int numCapVertices { get; set; }
 
