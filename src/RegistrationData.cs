@@ -149,7 +149,10 @@ public class RegistrationData : MonoBehaviour
     private void OnDestroy()
     {
         // Clearing the static reference stops callers from reaching a destroyed component.
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     private void Start () 
@@ -365,7 +368,7 @@ public class RegistrationData : MonoBehaviour
             }
             if (rtl_monthFiled.text.Length > 0)
             {
-                if (rtl_monthFiled.text[0] != '-')
+                if (rtl_monthFiled.text[0] != '-' && rtl_monthFiled.text != "00")
                 {
                     if (int.Parse(rtl_monthFiled.text) > 12)
                     {
@@ -383,7 +386,7 @@ public class RegistrationData : MonoBehaviour
             }
             if (rtl_monthFiled_Popup.text.Length > 0)
             {
-                if (rtl_monthFiled_Popup.text[0] != '-')
+                if (rtl_monthFiled_Popup.text[0] != '-' && rtl_monthFiled_Popup.text != "00")
                 {
                     if (int.Parse(rtl_monthFiled_Popup.text) > 12)
                     {
@@ -585,7 +588,7 @@ public class RegistrationData : MonoBehaviour
                 Step2_Bt_Popup.interactable = false;
                 return;
             }
-            if (englishLevel == 0 && mathLevel == 0 && factsOfLifeLevel >= 0)
+            if (englishLevel == 0 && mathLevel == 0 && factsOfLifeLevel == 0)
             {
                 Step2_Bt.interactable = false;
                 Step2_Bt_Popup.interactable = false;
@@ -610,7 +613,7 @@ public class RegistrationData : MonoBehaviour
                 rtl_Step2_Bt_Popup.interactable = false;
                 return;
             }
-            if (englishLevel == 0 && mathLevel == 0 && factsOfLifeLevel >= 0)
+            if (englishLevel == 0 && mathLevel == 0 && factsOfLifeLevel == 0)
             {
                 rtl_Step2_Bt.interactable = false;
                 rtl_Step2_Bt_Popup.interactable = false;

@@ -46,6 +46,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SignUpGoesOnWithTheLifeSubjectAlone()
+        {
+            using var run = Do(new GameRun().Start(5),
+                "type fNameField Ana", "type lNameField Levi", "type mailField ana@example.com",
+                "type passField abc123", "click Registration", "wait 2",
+                "type childName Maya", "type yearFiled 2019", "type monthFiled 4", "click englishToggle", "click mathToggle");
+            Assert.Contains("MoveSetp_Right [Button]\n", run.Do("show"));
+            run.Do("click lifeToggle");
+            Assert.Contains("MoveSetp_Right [Button disabled]", run.Do("show"));
+            run.AssertClean();
+        }
+
+        [Fact]
         public void SignUpRefusesABadEmailATakenEmailAndAWeakPassword()
         {
             using var run = Do(new GameRun().Start(5), "type fNameField Ana", "type lNameField Levi",
