@@ -221,7 +221,7 @@ public class SessionTimeCounter : MonoBehaviour
     private void OnApplicationPause(bool pause) {
 
         if(pause){
-            EndSession();
+            if(sessionName!=null && !endedSession){EndSession();}
             return;
         }
 
