@@ -154,7 +154,10 @@ public class ShapeTraceLogic : MonoBehaviour {
         else
         {
             // The raw response is cached before parsing, so an unsuccessful reply is stored too.
-            SingleGameTasksHolder._instance.SaveData("Tasksshape_" + GameSceneLogic.task_id.ToString(), www.text);
+            if (SingleGameTasksHolder._instance != null)
+            {
+                SingleGameTasksHolder._instance.SaveData("Tasksshape_" + GameSceneLogic.task_id.ToString(), www.text);
+            }
             ParseTasks(www.text);
         }
     }
