@@ -397,6 +397,7 @@ public class SnowWords_Logic : MonoBehaviour
 			}
 			else
 			{
+				isDrawing = false;
 				ActivateHint();
 				// A wrong full word resets after a short delay so the player sees the filled
 				// slots.
