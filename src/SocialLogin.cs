@@ -202,7 +202,15 @@ public class SocialLogin : MonoBehaviour
                 if (fromReg)
                 {
                     fromReg = false;
-                    ParentZone_Controller._instance.signup.SetInteraction(true);
+                    // As on success, RegistrationSystem tells the onboarding flow from the parent zone.
+                    if (RegistrationSystem._instance != null)
+                    {
+                        UIManager.instance.InteractionMenu1(true);
+                    }
+                    else
+                    {
+                        ParentZone_Controller._instance.signup.SetInteraction(true);
+                    }
                 }
             }
             else
