@@ -168,18 +168,17 @@ public class SpawnSubTerms : MonoBehaviour {
 					int length = startNextIdx - startIdx;
 					string preTr = orgText.Substring (startIdx, length);
 					string tr = FlipText.FlipString(preTr);
-                    if (tr[0] == ' ' || tr[0] == '\n')
+                    if (tr.Length > 0 && (tr[0] == ' ' || tr[0] == '\n'))
                     {
-                        if (tr[1] == ' ' || tr[1] == '\n')
+                        if (tr.Length > 1 && (tr[1] == ' ' || tr[1] == '\n'))
                         {
-                            // After flipping, a leading space or newline is dropped, and the last
-                            // character is dropped as well. With two leading ones, both leading
-                            // characters and the last character are dropped.
-                            tr = tr.Substring(2, tr.Length - 3); //skip first index
+                            // After flipping, a leading space or newline is dropped. With two
+                            // leading ones, both are dropped.
+                            tr = tr.Substring(2); //skip first index
                         }
                         else
                         {
-                            tr = tr.Substring(1, tr.Length - 2); //skip first index
+                            tr = tr.Substring(1); //skip first index
                         }
                     }
 					reconstructedText += tr;
@@ -194,15 +193,15 @@ public class SpawnSubTerms : MonoBehaviour {
 				{
 					string pp = orgText.Substring (lines [i].startCharIdx);
 					string tr = FlipText.FlipString (pp);
-                    if (tr[0] == ' ' || tr[0] == '\n')
+                    if (tr.Length > 0 && (tr[0] == ' ' || tr[0] == '\n'))
                     {
-                        if (tr[1] == ' ' || tr[1] == '\n')
+                        if (tr.Length > 1 && (tr[1] == ' ' || tr[1] == '\n'))
                         {
-                            tr = tr.Substring(2, tr.Length - 3); //skip first index
+                            tr = tr.Substring(2); //skip first index
                         }
                         else
                         {
-                            tr = tr.Substring(1, tr.Length - 2); //skip first index
+                            tr = tr.Substring(1); //skip first index
                         }
                     }
 					reconstructedText += tr;
