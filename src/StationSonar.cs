@@ -22,7 +22,8 @@ public class StationSonar : MonoBehaviour {
 
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 
     public void SetPosition(Vector3 pos)
