@@ -75,7 +75,7 @@ public class StationTask : MonoBehaviour {
 				showWinPopup = false;
 				ShowWinPopup ();
 			}
-		} else if(scene.name == "FallingBalls" || scene.name == "MathPuzzle" || scene.name == "WordsPuzzle" || scene.name == "ABCTrace" || scene.name == "123Trace" || scene.name == "PathMap" || scene.name == "EmptyLoading" || scene.name == "ShapeTrace" || scene.name == "DinoCounting" || scene.name == "SnowWords"){
+		} else if(scene.name == "FallingBalls" || scene.name == "MathPuzzle" || scene.name == "WordsPuzzle" || scene.name == "ABCTrace" || scene.name == "123Trace" || scene.name == "PathMap" || scene.name == "EmptyLoading" || scene.name == "ShapeTrace" || scene.name == "DinoCounting" || scene.name == "SnowWords" || scene.name == "blockLight"){
 
 		} else {
 			Debug.Log ("[StationTask] deleting object");
@@ -281,6 +281,7 @@ public class StationTask : MonoBehaviour {
         AnalyticsSingleton._instance.SendStationPass (levelNo);
 		if (SceneManager.GetActiveScene ().name != "PathMap") { //this is a game
 			showWinPopup = true;
+			timeOfTask = timeOfComplection;
 			crownsNumber = TaskScoreLogic._instance.GetScore ();
 			starsNumber = TaskScoreLogic._instance.GetStars ();
 			mistakesNo = TaskScoreLogic._instance.mistakesNo;

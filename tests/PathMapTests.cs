@@ -137,6 +137,16 @@ namespace Tests
         }
 
         [Fact]
+        public void BlockLightStationKeepsItsTaskAndSetsUpTheStationsFirstSum()
+        {
+            using var run = OnMap(child => Done(child, 11));
+            Assert.Contains("scene: blockLight", PlayStation(run, 12));
+            Assert.True(StationTask._instance);
+            Assert.Contains("equationText [Text] \"1 +  ? =2\"", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
         public void LeavingAStationVideoEarlyWarnsThenScoresNoStarSoTheStationIsToReplay()
         {
             using var run = OnMap(child => Done(child, 2));
