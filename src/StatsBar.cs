@@ -51,6 +51,7 @@ public class StatsBar : MonoBehaviour
     public Vector2[] avatarsRect, avatarsPivot;
 
     IEnumerator nameScrollIenum;
+    float nameContentStartX;
 
     public bool canShow = false;
 
@@ -68,6 +69,7 @@ public class StatsBar : MonoBehaviour
         // The name-scroll enumerator is created once and then stopped and restarted by
         // FixSizeOfNameLabel, so only this one scroll loop ever runs.
         nameScrollIenum = NameScrolling();
+        nameContentStartX = nameContent.anchoredPosition.x;
 
         //SET RENDER FONT FOR TEXTS
         if (TextsHolder._instance.RTL)
@@ -211,6 +213,7 @@ public class StatsBar : MonoBehaviour
         nameRect.sizeDelta = new Vector2(prefferedWidth, nameRect.sizeDelta.y);
         nameContent.sizeDelta = nameRect.sizeDelta;
         StopCoroutine(nameScrollIenum);
+        nameContent.anchoredPosition = new Vector2(nameContentStartX, nameContent.anchoredPosition.y);
 
         // Scrolling starts only when the name is wider than its viewport. Otherwise the coroutine
         // stays stopped.
@@ -500,8 +503,8 @@ public class StatsBar : MonoBehaviour
         yield return new WaitUntil(() => CheckConnection.instance != null);
         CheckConnection.instance.isDone = false;
         CheckConnection.instance.CheckInternet();
-        // Yielding a bool waits only one frame. It does not wait for isDone to become true.
-        yield return CheckConnection.instance.isDone;
+        // Waits until the connection check reports that it is done.
+        yield return new WaitUntil(() => CheckConnection.instance.isDone);
 
         if (CheckConnection.instance.connected)
         {

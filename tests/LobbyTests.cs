@@ -207,8 +207,8 @@ namespace Tests
             var site = StubServer.Get(run.Server);
             site.Down = true;
             run.Do("click ShowSwitch");
-            Assert.Contains("alertText [Text] \"No connection\"", Player.Show());
-            Assert.Contains("tryAgainButton [Text] \"Try again\"", Player.Show());
+            Assert.Contains("noInternet_PopUp/dwl_status_no_connection [Text] \"No connection\"", Player.Show());
+            Assert.False(StatsBar.instance.switchHolder.activeSelf);
             Assert.False(CheckConnection.instance.connectionEstablished);
 
             site.Down = false;
