@@ -65,7 +65,9 @@ public class StatsPathAvatarAnimationHandler : MonoBehaviour
     public void Disapear()
     {
         _isAppearing = false;
+        StopAllCoroutines();
         Stop();
+        Circle.DOKill();
         _seq.Append(MainAvatar.DORotate(Vector3.zero, 0.1f));
         _seq.Append(MainAvatar.DORotate(Vector3.zero, 0.1f));
         _seq.Append(MainAvatar.DORotate(Vector3.forward * 200, 0.5f));
