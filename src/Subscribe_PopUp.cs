@@ -269,17 +269,16 @@ public class Subscribe_PopUp : MonoBehaviour
                     line = FlipText.FlipString(line);
 
                     // After flipping, the break characters that ended the line are now at its
-                    // front. Stripping 1 or 2 leading chars also drops one char from the end. This
-                    // assumes each line has at least 2 or 3 chars.
-                    if (line[0] == ' ' || line[0] == '\n')
+                    // front. Only those 1 or 2 leading chars are stripped.
+                    if (line.Length > 0 && (line[0] == ' ' || line[0] == '\n'))
                     {
-                        if (line[1] == ' ' || line[1] == '\n')
+                        if (line.Length > 1 && (line[1] == ' ' || line[1] == '\n'))
                         {
-                            line = line.Substring(2, line.Length - 3);
+                            line = line.Substring(2);
                         }
                         else
                         {
-                            line = line.Substring(1, line.Length - 2);
+                            line = line.Substring(1);
                         }
                     }
 
@@ -298,15 +297,15 @@ public class Subscribe_PopUp : MonoBehaviour
 
                     line = FlipText.FlipString(line);
 
-                    if (line[0] == ' ' || line[0] == '\n')
+                    if (line.Length > 0 && (line[0] == ' ' || line[0] == '\n'))
                     {
-                        if (line[1] == ' ' || line[1] == '\n')
+                        if (line.Length > 1 && (line[1] == ' ' || line[1] == '\n'))
                         {
-                            line = line.Substring(2, line.Length - 3);
+                            line = line.Substring(2);
                         }
                         else
                         {
-                            line = line.Substring(1, line.Length - 2);
+                            line = line.Substring(1);
                         }
                     }
                     newT += line;
