@@ -113,14 +113,14 @@ public class TextSetter : MonoBehaviour
                         string temp_result = localString.Substring(temp_first, temp_last);
 
                         temp_result = FlipText.FlipString(temp_result);
-                        // Drops the break character that the flip moved to the front, plus one
-                        // character from the end, for the same reason as in the terms loader.
-                        if (temp_result[0] == ' ' || temp_result[0] == '\n')
+                        // Drops the break character that the flip moved to the front, as in the
+                        // terms loader.
+                        if (temp_result.Length > 0 && (temp_result[0] == ' ' || temp_result[0] == '\n'))
                         {
-                            if (temp_result[1] == ' ' || temp_result[1] == '\n')
-                                temp_result = temp_result.Substring(2, temp_result.Length - 3);
+                            if (temp_result.Length > 1 && (temp_result[1] == ' ' || temp_result[1] == '\n'))
+                                temp_result = temp_result.Substring(2);
                             else
-                                temp_result = temp_result.Substring(1, temp_result.Length - 2);
+                                temp_result = temp_result.Substring(1);
                         }
                         result += temp_result;
 
@@ -137,12 +137,12 @@ public class TextSetter : MonoBehaviour
                         string temp_result = localString.Substring(lines[i].startCharIdx);
 
                         temp_result = FlipText.FlipString(temp_result);
-                        if (temp_result[0] == ' ' || temp_result[0] == '\n')
+                        if (temp_result.Length > 0 && (temp_result[0] == ' ' || temp_result[0] == '\n'))
                         {
-                            if (temp_result[1] == ' ' || temp_result[1] == '\n')
-                                temp_result = temp_result.Substring(2, temp_result.Length - 3);
+                            if (temp_result.Length > 1 && (temp_result[1] == ' ' || temp_result[1] == '\n'))
+                                temp_result = temp_result.Substring(2);
                             else
-                                temp_result = temp_result.Substring(1, temp_result.Length - 2);
+                                temp_result = temp_result.Substring(1);
                         }
                         result += temp_result;
                     }
