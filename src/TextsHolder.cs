@@ -78,11 +78,14 @@ public class TextsHolder : MonoBehaviour
         if (www.error != null || string.IsNullOrEmpty(www.text))
         {
             Debug.Log("[TextsHolder] www error");
-            // The fallback parses the cached file. If no cache exists, LoadData returns "", and
-            // the parse result may be null before contents is read.
+            // The fallback parses the cached file. If no cache exists, LoadData returns "", the
+            // parse result is null and the bundled texts stay in place.
             TextsJson fromJsonText = JsonUtility.FromJson<TextsJson>(LoadData("Lang"));
-            textsDictionary = fromJsonText.contents;
-            avatarsTexts = fromJsonText.avatars;
+            if (fromJsonText != null)
+            {
+                textsDictionary = fromJsonText.contents;
+                avatarsTexts = fromJsonText.avatars;
+            }
         }
         else
         {
@@ -92,8 +95,11 @@ public class TextsHolder : MonoBehaviour
             {
                 Debug.Log("[TextsHolder] not success");
                 TextsJson fromJsonText = JsonUtility.FromJson<TextsJson>(LoadData("Lang"));
-                textsDictionary = fromJsonText.contents;
-                avatarsTexts = fromJsonText.avatars;
+                if (fromJsonText != null)
+                {
+                    textsDictionary = fromJsonText.contents;
+                    avatarsTexts = fromJsonText.avatars;
+                }
             }
             else
             {

@@ -67,8 +67,8 @@ namespace Tests
             Assert.Equal(7, MainConfig.Instance.downloadLimit);
             Assert.Equal("Videos", TextsHolder._instance.GetTextForKey("lobby_vod"));
             Assert.Equal("Lobby", run.Scene);
-            // With no cached texts either, the texts' fallback parses nothing and stops there.
-            Assert.All(Player.Exceptions, e => Assert.Contains("TextsHolder.LoadTexts", e.ToString()));
+            // With no cached texts either, the bundled texts stay in place.
+            run.AssertClean();
         }
     }
 }
