@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Endless carousel. Elements that drift past 1.5 widths from the center jump to the other end, the
-/// nearest element picks the lit dot, and it auto-advances every 7 s unless dragging.
+/// Endless carousel. Elements that drift past half the strip (at least 1.5 widths) from the center
+/// jump to the other end, the nearest element picks the lit dot, and it auto-advances every 7 s
+/// unless dragging.
 /// </summary>
 public class TopVideoScroll : MonoBehaviour
 {
@@ -114,9 +115,10 @@ public class TopVideoScroll : MonoBehaviour
 
 
 
-                    // An element more than 1.5 widths left of center jumps right by the whole
-                    // strip. For example, 5 elements of width 400 jump by 2000.
-                    if (distanceReposition[i] > elementsWidth * 1.5f * canvas.localScale.x)
+                    // An element more than half the strip (at least 1.5 widths) left of center jumps
+                    // right by the whole strip. For example, 5 elements of width 400 jump by 2000.
+                    float wrapLimit = elementsWidth * Mathf.Max(1.5f, menuElements.Length * 0.5f) * canvas.localScale.x;
+                    if (distanceReposition[i] > wrapLimit)
                     {
                         float curX = menuElements[i].anchoredPosition.x;
                         float curY = menuElements[i].anchoredPosition.y;
@@ -126,7 +128,7 @@ public class TopVideoScroll : MonoBehaviour
                     }
 
 
-                    if (distanceReposition[i] < -elementsWidth * 1.5f * canvas.localScale.x)
+                    if (distanceReposition[i] < -wrapLimit)
                     {
                         float curX = menuElements[i].anchoredPosition.x;
                         float curY = menuElements[i].anchoredPosition.y;
