@@ -46,13 +46,12 @@ public class TrialElement : MonoBehaviour
                     string tt = fullParagraph.Substring(startPos, length);
                     tt = FlipText.FlipString(tt);
                     // After the flip, the break character sits at the front, and these cuts drop
-                    // one or two leading break characters plus the last one; a line of one or two
-                    // characters would make the index or length invalid.
-                    if (tt[0] == ' ' || tt[0] == '\n')
-                        if (tt[1] == ' ' || tt[1] == '\n')
-                            tt = tt.Substring(2, tt.Length - 3);
+                    // one or two leading break characters.
+                    if (tt.Length > 0 && (tt[0] == ' ' || tt[0] == '\n'))
+                        if (tt.Length > 1 && (tt[1] == ' ' || tt[1] == '\n'))
+                            tt = tt.Substring(2);
                         else
-                            tt = tt.Substring(1, tt.Length - 2);
+                            tt = tt.Substring(1);
 
                     result += tt;
                     if (result.Length > 0)
@@ -63,11 +62,11 @@ public class TrialElement : MonoBehaviour
                 {
                     string tt = fullParagraph.Substring(lines[i].startCharIdx);
                     tt = FlipText.FlipString(tt);
-                    if (tt[0] == ' ' || tt[0] == '\n')
-                        if (tt[1] == ' ' || tt[1] == '\n')
-                            tt = tt.Substring(2, tt.Length - 3);
+                    if (tt.Length > 0 && (tt[0] == ' ' || tt[0] == '\n'))
+                        if (tt.Length > 1 && (tt[1] == ' ' || tt[1] == '\n'))
+                            tt = tt.Substring(2);
                         else
-                            tt = tt.Substring(1, tt.Length - 2);
+                            tt = tt.Substring(1);
                     result += tt;
                 }
             }
