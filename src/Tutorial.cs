@@ -699,6 +699,7 @@ public class Tutorial : MonoBehaviour
     public void SkipTutorial()
     {
         StopAllCoroutines();
+        startLerpCamera = false;
         // Skipping jumps to the start of the next section: lobby progress goes to 3, map steps 2
         // to 6 go to 7, and the last section goes to 0. Other values only hide the hints and save.
         if (UserData.tutorialStepReady == 1)
