@@ -340,14 +340,14 @@ public class UIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both handlers look up the sibling named "ToggleBoy" and force it to the opposite state; a
-    /// missing sibling or component is only logged.
+    /// Each handler looks up the opposite sibling ("ToggleGirl" or "ToggleBoy") and forces it to the
+    /// opposite state; a missing sibling or component is only logged.
     /// </summary>
     public void SetBoy (Toggle toggle) {
         SetToggleBoyGirl (toggle, "boy");
 
         try {
-            Toggle otherToggle = toggle.transform.parent.Find ("ToggleBoy").GetComponent<Toggle> ();
+            Toggle otherToggle = toggle.transform.parent.Find ("ToggleGirl").GetComponent<Toggle> ();
             if (otherToggle.isOn != toggle.isOn) {
                 otherToggle.isOn = !toggle.isOn;
                 SetToggleBoyGirl (otherToggle, "girl");
