@@ -39,6 +39,7 @@ public class VideoElement : MonoBehaviour
     private bool downloadDone;
     private bool imageLoaded;
     private bool imageShouldBeLoaded;
+    private bool holdsBusy;
     private string spriteUrl;
     private bool isSeries;
     private RectTransform rectTrans;
@@ -225,6 +226,7 @@ public class VideoElement : MonoBehaviour
         if (!string.IsNullOrEmpty(spriteUrl))
         {
             CachedImages.Instance.busy = true;
+            holdsBusy = true;
             string fileName = Utils.RequestUtils.GetFilenameFromUrl(spriteUrl);
             string path = Application.persistentDataPath + "/CachedImages/" + fileName;
 
@@ -254,6 +256,7 @@ public class VideoElement : MonoBehaviour
         }
         
         CachedImages.Instance.busy = false;
+        holdsBusy = false;
 
         // The entry is marked loaded even after an error or an empty URL, so Update does not retry
         // it every frame. A retry only happens after UnloadImage clears the flag.
@@ -503,6 +506,12 @@ public class VideoElement : MonoBehaviour
 
     private void OnDisable()
     {
+        if (holdsBusy)
+        {
+            CachedImages.Instance.busy = false;
+            holdsBusy = false;
+        }
+
         // The texture is destroyed only while the loading placeholder is still active, meaning no
         // downloaded thumbnail is in use.
         if (loadingHolder.activeInHierarchy)
