@@ -493,8 +493,8 @@ public class VideoSceneLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// This can run again through GetNewRecommended. The old elements are destroyed here, but
-    /// recomended and videosToDownload keep growing with every call.
+    /// This can run again through GetNewRecommended. The old elements are destroyed and recomended
+    /// is rebuilt here, but videosToDownload keeps growing with every call.
     /// </summary>
     void SpawnRecomended(RecommendedData mediaJson)
     {
@@ -519,6 +519,7 @@ public class VideoSceneLogic : MonoBehaviour
         else
             recommendedScroll.title.text = mediaJson.name;
         recommendedContent.localPosition = Vector3.zero;
+        recomended.Clear();
         recommendedElements = new GameObject[mediaJson.videos.Length];
         for (int i = 0; i < mediaJson.videos.Length; i++)
         {
