@@ -210,7 +210,8 @@ public class WordsPuzzleLogic : MonoBehaviour
 
         // A bundled sprite named after the word is looked for first; the image URL is downloaded
         // only when none exists.
-        if(Resources.Load<Sprite>("WordsAnimals/" + exampleString) == null)
+        Sprite bundledSprite = Resources.Load<Sprite>("WordsAnimals/" + exampleString);
+        if(bundledSprite == null)
         {
             if (!string.IsNullOrEmpty(gameData.questions[indexOfQuestion].image))
             {
@@ -242,6 +243,11 @@ public class WordsPuzzleLogic : MonoBehaviour
                 animalImage.sprite = Sprite.Create(imageTexture, new Rect(0f, 0f, imageTexture.width, imageTexture.height), new Vector2(0.5f, 0.5f), 100.0f);
                 animalImage.color = Color.white;
             }
+        }
+        else
+        {
+            animalImage.sprite = bundledSprite;
+            animalImage.color = Color.white;
         }
 
         ProgressBar._instance.SetCurrentTaskBall(false, false, indexOfQuestion);
