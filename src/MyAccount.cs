@@ -186,14 +186,13 @@ public class MyAccount : MonoBehaviour
                     temp = FlipText.FlipString(temp);
 
                     // After reversal the line break or space from the end sits at the front; one
-                    // or two of them are removed together with one trailing character. This
-                    // assumes the piece is at least two characters long.
-                    if (temp[0] == ' ' || temp[0] == '\n')
+                    // or two of them are removed.
+                    if (temp.Length > 0 && (temp[0] == ' ' || temp[0] == '\n'))
                     {
-                        if (temp[1] == ' ' || temp[1] == '\n')
-                            temp = temp.Substring(2, temp.Length - 3);
+                        if (temp.Length > 1 && (temp[1] == ' ' || temp[1] == '\n'))
+                            temp = temp.Substring(2);
                         else
-                            temp = temp.Substring(1, temp.Length - 2);
+                            temp = temp.Substring(1);
                     }
 
                     flipWord += temp;
@@ -209,12 +208,12 @@ public class MyAccount : MonoBehaviour
                     string temp = _text.Substring(lines[i].startCharIdx);
                     temp = FlipText.FlipString(temp);
 
-                    if (temp[0] == ' ' || temp[0] == '\n')
+                    if (temp.Length > 0 && (temp[0] == ' ' || temp[0] == '\n'))
                     {
-                        if (temp[1] == ' ' || temp[1] == '\n')
-                            temp = temp.Substring(2, temp.Length - 3);
+                        if (temp.Length > 1 && (temp[1] == ' ' || temp[1] == '\n'))
+                            temp = temp.Substring(2);
                         else
-                            temp = temp.Substring(1, temp.Length - 2);
+                            temp = temp.Substring(1);
                     }
 
                     flipWord += temp;

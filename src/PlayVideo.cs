@@ -574,15 +574,13 @@ public class PlayVideo : MonoBehaviour
                         str = FlipText.FlipString(str);
 
                         // After flipping, a trailing space or newline ends up at the front. One or
-                        // two such characters are dropped from the front, and the same number plus
-                        // one from the end. The check reads str[1], so it assumes the slice is at
-                        // least two characters long.
-                        if (str[0] == ' ' || str[0] == '\n') {
-                            if (str[1] == ' ' || str[1] == '\n') {
-                                str = str.Substring(2, str.Length - 3);
+                        // two such characters are dropped from the front.
+                        if (str.Length > 0 && (str[0] == ' ' || str[0] == '\n')) {
+                            if (str.Length > 1 && (str[1] == ' ' || str[1] == '\n')) {
+                                str = str.Substring(2);
                             }
                             else {
-                                str = str.Substring(1, str.Length - 2);
+                                str = str.Substring(1);
                             }
                         }
 
@@ -598,12 +596,12 @@ public class PlayVideo : MonoBehaviour
                         var strFirst = textValue.Substring((warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx);
                         strFirst = FlipText.FlipString(strFirst);
 
-                        if (strFirst[0] == ' ' || strFirst[0] == '\n') {
-                            if (strFirst[1] == ' ' || strFirst[1] == '\n') {
-                                strFirst = strFirst.Substring(2, strFirst.Length - 3);
+                        if (strFirst.Length > 0 && (strFirst[0] == ' ' || strFirst[0] == '\n')) {
+                            if (strFirst.Length > 1 && (strFirst[1] == ' ' || strFirst[1] == '\n')) {
+                                strFirst = strFirst.Substring(2);
                             }
                             else {
-                                strFirst = strFirst.Substring(1, strFirst.Length - 2);
+                                strFirst = strFirst.Substring(1);
                             }
 
                         }

@@ -210,14 +210,13 @@ public class TermsAndConditionsLoader : MonoBehaviour
 
                         temp_result = FlipText.FlipString(temp_result);
                         // After flipping, the break character that ended the line sits at the
-                        // front; one or two such characters are dropped, and one character is also
-                        // cut from the end.
-                        if (temp_result[0] == ' ' || temp_result[0] == '\n')
+                        // front; one or two such characters are dropped.
+                        if (temp_result.Length > 0 && (temp_result[0] == ' ' || temp_result[0] == '\n'))
                         {
-                            if (temp_result[1] == ' ' || temp_result[1] == '\n')
-                                temp_result = temp_result.Substring(2, temp_result.Length - 3);
+                            if (temp_result.Length > 1 && (temp_result[1] == ' ' || temp_result[1] == '\n'))
+                                temp_result = temp_result.Substring(2);
                             else
-                                temp_result = temp_result.Substring(1, temp_result.Length - 2);
+                                temp_result = temp_result.Substring(1);
                         }
                         result += temp_result;
 
@@ -234,12 +233,12 @@ public class TermsAndConditionsLoader : MonoBehaviour
                         // The last line runs to the end of the string and gets no added newline.
                         string temp_result = localString.Substring(lines[i].startCharIdx);
                         temp_result = FlipText.FlipString(temp_result);
-                        if (temp_result[0] == ' ' || temp_result[0] == '\n')
+                        if (temp_result.Length > 0 && (temp_result[0] == ' ' || temp_result[0] == '\n'))
                         {
-                            if (temp_result[1] == ' ' || temp_result[1] == '\n')
-                                temp_result = temp_result.Substring(2, temp_result.Length - 3);
+                            if (temp_result.Length > 1 && (temp_result[1] == ' ' || temp_result[1] == '\n'))
+                                temp_result = temp_result.Substring(2);
                             else
-                                temp_result = temp_result.Substring(1, temp_result.Length - 2);
+                                temp_result = temp_result.Substring(1);
                         }
                         result += temp_result;
                     }
