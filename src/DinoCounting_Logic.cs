@@ -142,8 +142,8 @@ public class DinoCounting_Logic : MonoBehaviour {
 
 		// On failure nothing is spawned, so the round stays empty; only "user blocked" shows a
 		// popup.
-		if (gameData.success == false) {
-            if (gameData.message == "user blocked")
+		if (gameData == null || gameData.success == false) {
+            if (gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey ("alt_btn_block", true), true);
             }

@@ -119,9 +119,9 @@ public partial class MathPuzzleLogic : MonoBehaviour
         // starts.
         gameData = JsonUtility.FromJson<MathPuzzleData>(wwwText);
 
-        if (!gameData.success)
+        if (gameData == null || !gameData.success)
         {
-            if (gameData.message == "user blocked")
+            if (gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block", true), true);
             }

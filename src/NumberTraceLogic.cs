@@ -184,9 +184,9 @@ public class NumberTraceLogic : MonoBehaviour
 		gameData = JsonUtility.FromJson<ABCTraceData>(wwwText);
 
 		//CHECK IF REQUEST WAS SUCCESSFUL
-		if (!gameData.success)
+		if (gameData == null || !gameData.success)
 		{
-            if(gameData.message == "user blocked")
+            if(gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block", true), true);
             }

@@ -108,7 +108,7 @@ public class SnowWords_Logic : MonoBehaviour
 		}
 		gameData = JsonUtility.FromJson<SnowWordsData>(wwwText);
 		indexOfQuestion = 0;
-		if (gameData.success)
+		if (gameData != null && gameData.success)
 		{
 			Debug.Log((object)"[SnowWords] success");
 			averageTime = gameData.averageTime;

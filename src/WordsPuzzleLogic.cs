@@ -79,9 +79,9 @@ public class WordsPuzzleLogic : MonoBehaviour
         gameData = JsonUtility.FromJson<WordPuzzleData>(wwwText);
 
         // On failure no puzzle is started, so the scene stays without tiles.
-        if (!gameData.success)
+        if (gameData == null || !gameData.success)
         {
-            if (gameData.message == "user blocked")
+            if (gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
             }
