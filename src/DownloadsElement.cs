@@ -45,6 +45,7 @@ public class DownloadsElement : MonoBehaviour
 
     bool imageLoaded;
     bool imageShouldBeLoaded;
+    bool holdsBusy;
 
     string videoName;
     string serieName;
@@ -206,6 +207,7 @@ public class DownloadsElement : MonoBehaviour
         if(!string.IsNullOrEmpty(spriteUrl))
         {
             CachedImages.Instance.busy = true;
+            holdsBusy = true;
             var httpIndex = Utils.RequestUtils.GetFilenameFromUrl(spriteUrl);
             filePath = Application.persistentDataPath + "/CachedImages/" + httpIndex;
 
@@ -274,6 +276,7 @@ public class DownloadsElement : MonoBehaviour
 
         // busy is cleared on every path: an empty URL, a cache hit, a fresh download or an error.
         CachedImages.Instance.busy = false;
+        holdsBusy = false;
     }
 
     public void DelayForPlay()
@@ -658,6 +661,12 @@ public class DownloadsElement : MonoBehaviour
 
     void OnDestroy()
     {
+        // A thumbnail load cut short by the destroy gives the shared busy flag back.
+        if (holdsBusy)
+        {
+            CachedImages.Instance.busy = false;
+        }
+
         // This destroys whatever texture the tile holds when it goes away. That includes a texture
         // handed in through SetElementData or returned by GetSpriteForTask.
         DestroyImmediate(image.texture);
