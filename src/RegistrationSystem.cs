@@ -203,7 +203,7 @@ public class RegistrationSystem : MonoBehaviour
 			}
 			else if (moveToLobby)
 			{
-				if ((bool)GenericLoading._instance)
+				if (GenericLoading._instance)
 				{
 					GenericLoading._instance.FadeAndLoad(null, new Color(0f, 0.20392157f, 93f / 255f), "Lobby");
 				}
@@ -326,7 +326,7 @@ public class RegistrationSystem : MonoBehaviour
 			StatsBar.instance.SetLeftAndRightText(num.ToString(), set_Max);
 			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), false);
 		}
-		if ((bool)GenericLoading._instance)
+		if (GenericLoading._instance)
 		{
 			GenericLoading._instance.FadeAndLoad(null, new Color(0f, 0.20392157f, 93f / 255f), "Lobby");
 		}
@@ -520,7 +520,7 @@ public class RegistrationSystem : MonoBehaviour
 				AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block"), true);
 			}
 			Debug.Log("not success");
-			if ((bool)GenericLoading._instance)
+			if (GenericLoading._instance)
 			{
 				GenericLoading._instance.FadeAndLoad(null, new Color(0f, 0.20392157f, 93f / 255f), "Lobby");
 			}
@@ -556,7 +556,7 @@ public class RegistrationSystem : MonoBehaviour
 			StatsBar.instance.SetCrownsBar(MainConfig.Instance.GetCrownsForPreviousBadge(ChildData.crownsNo), MainConfig.Instance.GetCrownsForNextBadge(ChildData.crownsNo), ChildData.crownsNo, ChildData.tempCrownsNo, MainConfig.Instance.getSpriteForNextBadge(ChildData.crownsNo), MainConfig.Instance.getSpriteForCurBadge(ChildData.crownsNo), false);
 			UserData.autoLogIn = true;
 		}
-		if ((bool)GenericLoading._instance)
+		if (GenericLoading._instance)
 		{
 			GenericLoading._instance.FadeAndLoad(null, new Color(0f, 0.20392157f, 93f / 255f), "Lobby");
 		}

@@ -72,7 +72,7 @@ public class SnowWords_Logic : MonoBehaviour
 	{
 		// Inside a station path the task text is supplied locally and the played-game analytics
 		// call is skipped.
-		if ((bool)StationTask._instance)
+		if (StationTask._instance)
 		{
 			CreatePuzzle(StationTask._instance.GetTask());
 
@@ -102,7 +102,7 @@ public class SnowWords_Logic : MonoBehaviour
 	/// </summary>
 	private void CreatePuzzle(string wwwText)
 	{
-		if ((bool)GenericLoading._instance)
+		if (GenericLoading._instance)
 		{
 			GenericLoading._instance.ShowLoading(false);
 		}
@@ -110,7 +110,7 @@ public class SnowWords_Logic : MonoBehaviour
 		indexOfQuestion = 0;
 		if (gameData != null && gameData.success)
 		{
-			Debug.Log((object)"[SnowWords] success");
+			Debug.Log("[SnowWords] success");
 			averageTime = gameData.averageTime;
 			TaskScoreLogic._instance.clueUsedPercentageDrop = gameData.percent;
 			ProgressBar._instance.SpawnTasks(gameData.questions.Length);
@@ -164,7 +164,7 @@ public class SnowWords_Logic : MonoBehaviour
 			}
 			else
 			{
-				Debug.Log((object)("[SnowWords] www error" + www.error));
+				Debug.Log("[SnowWords] www error" + www.error);
 				CheckConnection.instance.CheckInternetConnection();
 			}
 			wordImage.sprite = Sprite.Create(imageTexture, new Rect(0f, 0f, imageTexture.width, imageTexture.height), new Vector2(0.5f, 0.5f), 100f);
@@ -174,7 +174,7 @@ public class SnowWords_Logic : MonoBehaviour
 		currentLetter = 0;
 		isCorrect = true;
 		// Drops a trail left from the previous round before new bubbles spawn.
-		if ((bool)trace_particle_temp)
+		if (trace_particle_temp)
 		{
 			trace_particle_temp.GetComponent<SnowWord_Particle>().DestroyParticle();
 			trace_particle_temp = null;
@@ -193,7 +193,7 @@ public class SnowWords_Logic : MonoBehaviour
 		WWWForm wWWForm = new WWWForm();
 		wWWForm.AddField("game", "snow-word");
 		wWWForm.AddField("id_child", ChildData.childId);
-		if ((bool)StationTask._instance)
+		if (StationTask._instance)
 		{
 			wWWForm.AddField("type", "path");
 		}
@@ -209,12 +209,12 @@ public class SnowWords_Logic : MonoBehaviour
 		yield return www;
 		if (www.error != null || string.IsNullOrEmpty(www.text))
 		{
-			Debug.Log((object)("[SnowWords] www error" + www.error));
+			Debug.Log("[SnowWords] www error" + www.error);
 			CheckConnection.instance.CheckInternetConnection();
 		}
 		else
 		{
-			Debug.Log((object)"success");
+			Debug.Log("success");
 		}
 	}
 
@@ -245,7 +245,7 @@ public class SnowWords_Logic : MonoBehaviour
 		yield return www;
 		if (www.error != null || string.IsNullOrEmpty(www.text))
 		{
-			Debug.Log((object)("[SnowWords] www error" + www.error));
+			Debug.Log("[SnowWords] www error" + www.error);
 			CheckConnection.instance.CheckInternetConnection();
 			// When nothing was cached the loaded text may be empty and CreatePuzzle would fail to
 			// parse it.
@@ -327,7 +327,7 @@ public class SnowWords_Logic : MonoBehaviour
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			if ((bool)trace_particle_temp)
+			if (trace_particle_temp)
 			{
 				trace_particle_temp.position = new Vector3(vector.x, vector.y, 0f);
 			}
@@ -424,7 +424,7 @@ public class SnowWords_Logic : MonoBehaviour
 		// Stops input after the last question so Update no longer reacts.
 		ready = false;
 		ProgressBar._instance.StarCurrentTaskBall(hintUsed, indexOfQuestion);
-		if ((bool)StationTask._instance)
+		if (StationTask._instance)
 		{
 			StationTask._instance.TaskFinished(0f, TaskScoreLogic._instance.GetTimeOfComplection());
 		}
@@ -456,7 +456,7 @@ public class SnowWords_Logic : MonoBehaviour
 		{
 			correctWord_arr[j].GetComponent<WordCircle>().ResetCircle();
 		}
-		if ((bool)trace_particle_temp)
+		if (trace_particle_temp)
 		{
 			trace_particle_temp.GetComponent<SnowWord_Particle>().DestroyParticle();
 			trace_particle_temp = null;
@@ -516,7 +516,7 @@ public class SnowWords_Logic : MonoBehaviour
 	private void StartTask()
 	{
 		numberOfAttempts = 0;
-		Debug.Log((object)("StartTask.numberOfAttempts: " + numberOfAttempts));
+		Debug.Log("StartTask.numberOfAttempts: " + numberOfAttempts);
 		TimerSingle.Instance.StartTimer();
 	}
 
@@ -525,13 +525,13 @@ public class SnowWords_Logic : MonoBehaviour
 	/// </summary>
 	public void ChangeScene(string scene)
 	{
-		if ((bool)StationTask._instance)
+		if (StationTask._instance)
 		{
 			StationTask._instance.TaskFinished(0f, TaskScoreLogic._instance.GetTimeOfComplection());
 			return;
 		}
 		GameSceneLogic.previous_game_name = "SnowWords";
-		if ((bool)GenericLoading._instance)
+		if (GenericLoading._instance)
 		{
 			GenericLoading._instance.FadeAndLoad(null, new Color(79f / 255f, 145f / 255f, 244f / 255f), scene);
 		}
@@ -565,7 +565,7 @@ public class SnowWords_Logic : MonoBehaviour
 		yield return www;
 		if (www.error != null || string.IsNullOrEmpty(www.text))
 		{
-			Debug.Log((object)("[SnowWords] www error" + www.error));
+			Debug.Log("[SnowWords] www error" + www.error);
 			CheckConnection.instance.CheckInternetConnection();
 		}
 	}
