@@ -565,12 +565,11 @@ public class PlayVideo : MonoBehaviour
                 for (int i = 0; i < (warningtext.cachedTextGenerator.lines as List<UILineInfo>).Count; i++) {
                     if (i < (warningtext.cachedTextGenerator.lines as List<UILineInfo>).Count - 1) {
                         int start = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
-                        // Despite its name, this is a length: the gap between this line's start
-                        // and the next line's. With lines starting at 0 and 12, the first slice is
-                        // 12 characters.
-                        int end = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i + 1].startCharIdx - (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
+                        // The gap between this line's start and the next line's. With lines
+                        // starting at 0 and 12, the first slice is 12 characters.
+                        int length = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i + 1].startCharIdx - (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
 
-                        String str = textValue.Substring(start, end);
+                        String str = textValue.Substring(start, length);
                         str = FlipText.FlipString(str);
 
                         // After flipping, a trailing space or newline ends up at the front. One or
