@@ -316,9 +316,15 @@ public class PlayVideo : MonoBehaviour
 
         Debug.Log("errorCodeExtra: ");
 
-        // Reopens playback from the backup URL that PlayMovie stored. Autoplay is on, so no
+        // Reopens playback once from the backup URL that PlayMovie stored. Autoplay is on, so no
         // separate Play call is needed.
-        scrMedia.OpenMedia(new MediaPath(backupVideoLink, MediaPathType.AbsolutePathOrURL), true);
+        if (string.IsNullOrEmpty(backupVideoLink)) {
+            CantLoadVideo();
+            return;
+        }
+        string link = backupVideoLink;
+        backupVideoLink = null;
+        scrMedia.OpenMedia(new MediaPath(link, MediaPathType.AbsolutePathOrURL), true);
 
     }
 
@@ -340,9 +346,12 @@ public class PlayVideo : MonoBehaviour
 
     public void HideCtrls() {
         // Restarts the 3-second hide countdown, so each call pushes the hiding back.
-        StopAllCoroutines();
-        StartCoroutine(HideControls());
+        if (hideCtrlsRoutine != null)
+            StopCoroutine(hideCtrlsRoutine);
+        hideCtrlsRoutine = StartCoroutine(HideControls());
     }
+
+    private Coroutine hideCtrlsRoutine;
 
     IEnumerator HideControls() {
         yield return new WaitForSeconds(3f);
@@ -556,24 +565,21 @@ public class PlayVideo : MonoBehaviour
                 for (int i = 0; i < (warningtext.cachedTextGenerator.lines as List<UILineInfo>).Count; i++) {
                     if (i < (warningtext.cachedTextGenerator.lines as List<UILineInfo>).Count - 1) {
                         int start = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
-                        // Despite its name, this is a length: the gap between this line's start
-                        // and the next line's. With lines starting at 0 and 12, the first slice is
-                        // 12 characters.
-                        int end = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i + 1].startCharIdx - (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
+                        // The gap between this line's start and the next line's. With lines
+                        // starting at 0 and 12, the first slice is 12 characters.
+                        int length = (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i + 1].startCharIdx - (warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx;
 
-                        String str = textValue.Substring(start, end);
+                        String str = textValue.Substring(start, length);
                         str = FlipText.FlipString(str);
 
                         // After flipping, a trailing space or newline ends up at the front. One or
-                        // two such characters are dropped from the front, and the same number plus
-                        // one from the end. The check reads str[1], so it assumes the slice is at
-                        // least two characters long.
-                        if (str[0] == ' ' || str[0] == '\n') {
-                            if (str[1] == ' ' || str[1] == '\n') {
-                                str = str.Substring(2, str.Length - 3);
+                        // two such characters are dropped from the front.
+                        if (str.Length > 0 && (str[0] == ' ' || str[0] == '\n')) {
+                            if (str.Length > 1 && (str[1] == ' ' || str[1] == '\n')) {
+                                str = str.Substring(2);
                             }
                             else {
-                                str = str.Substring(1, str.Length - 2);
+                                str = str.Substring(1);
                             }
                         }
 
@@ -589,12 +595,12 @@ public class PlayVideo : MonoBehaviour
                         var strFirst = textValue.Substring((warningtext.cachedTextGenerator.lines as List<UILineInfo>)[i].startCharIdx);
                         strFirst = FlipText.FlipString(strFirst);
 
-                        if (strFirst[0] == ' ' || strFirst[0] == '\n') {
-                            if (strFirst[1] == ' ' || strFirst[1] == '\n') {
-                                strFirst = strFirst.Substring(2, strFirst.Length - 3);
+                        if (strFirst.Length > 0 && (strFirst[0] == ' ' || strFirst[0] == '\n')) {
+                            if (strFirst.Length > 1 && (strFirst[1] == ' ' || strFirst[1] == '\n')) {
+                                strFirst = strFirst.Substring(2);
                             }
                             else {
-                                strFirst = strFirst.Substring(1, strFirst.Length - 2);
+                                strFirst = strFirst.Substring(1);
                             }
 
                         }
@@ -610,6 +616,7 @@ public class PlayVideo : MonoBehaviour
 
     public void ContinueMovie() {
         warningPopup.SetActive(false);
+        VideoInPause = true;
         PlayPause();
     }
 
@@ -734,16 +741,19 @@ public class PlayVideo : MonoBehaviour
             videoVolume = 1f;
             volume_icon.sprite = volumeHigh;
         }
+        if (scrMedia)
+            scrMedia.AudioVolume = videoVolume;
     }
 
     public void ShowControls() {
-        StopAllCoroutines();
+        if (hideCtrlsRoutine != null)
+            StopCoroutine(hideCtrlsRoutine);
         if (movieControls.activeSelf) {
             movieControls.SetActive(false);
         }
         else {
             movieControls.SetActive(true);
-            StartCoroutine(HideControls());
+            hideCtrlsRoutine = StartCoroutine(HideControls());
         }
     }
 

@@ -154,7 +154,10 @@ public class ShapeTraceLogic : MonoBehaviour {
         else
         {
             // The raw response is cached before parsing, so an unsuccessful reply is stored too.
-            SingleGameTasksHolder._instance.SaveData("Tasksshape_" + GameSceneLogic.task_id.ToString(), www.text);
+            if (SingleGameTasksHolder._instance != null)
+            {
+                SingleGameTasksHolder._instance.SaveData("Tasksshape_" + GameSceneLogic.task_id.ToString(), www.text);
+            }
             ParseTasks(www.text);
         }
     }
@@ -172,9 +175,9 @@ public class ShapeTraceLogic : MonoBehaviour {
         gameData = JsonUtility.FromJson<ABCTraceData>(wwwText);
 
         //CHECK IF REQUEST WAS SUCCESSFUL
-        if (!gameData.success)
+        if (gameData == null || !gameData.success)
         {
-            if (gameData.message == "user blocked")
+            if (gameData != null && gameData.message == "user blocked")
             {
                 AlertsSingleton._instance.ServerMessage_PopUp_Show(TextsHolder._instance.GetTextForKey("alt_btn_block", true), true);
             }

@@ -137,11 +137,24 @@ namespace Tests
         }
 
         [Fact]
+        public void BlockLightStationKeepsItsTaskAndSetsUpTheStationsFirstSum()
+        {
+            using var run = OnMap(child => Done(child, 11));
+            Assert.Contains("scene: blockLight", PlayStation(run, 12));
+            Assert.True(StationTask._instance);
+            Assert.Contains("equationText [Text] \"1 +  ? =2\"", Player.Show());
+            run.AssertClean();
+        }
+
+        [Fact]
         public void LeavingAStationVideoEarlyWarnsThenScoresNoStarSoTheStationIsToReplay()
         {
             using var run = OnMap(child => Done(child, 2));
             PlayStation(run, 3);
             run.Do("click ShowControls");
+            run.Do("click CheckForClose");
+            run.Do("click ContinueMovie");
+            Assert.True(PlayVideo.instance.scrMedia.Control.IsPlaying());
             run.Do("click CheckForClose");
             Assert.Contains("warningPopup/CloseMovie [Button]", Player.Show());
             run.Do("click CloseMovie");
