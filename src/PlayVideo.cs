@@ -753,7 +753,7 @@ public class PlayVideo : MonoBehaviour
         }
         else {
             movieControls.SetActive(true);
-            hideCtrlsRoutine = StartCoroutine(HideControls());
+            HideCtrls();
         }
     }
 
