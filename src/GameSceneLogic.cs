@@ -59,9 +59,8 @@ public class GameSceneLogic : MonoBehaviour
 
         UserReports.instance.SendClick_Open_GamePage();
 
-        // This compares against string.Empty, so only an empty name shows the stats bar. A null
-        // name goes to the else branch and hides it.
-        if (previous_game_name == string.Empty)
+        // A null or empty name shows the stats bar; a game's name hides it for its popup.
+        if (string.IsNullOrEmpty(previous_game_name))
         {
             if (StatsBar.instance)
                 StatsBar.instance.ShowStatsBar();
@@ -72,9 +71,7 @@ public class GameSceneLogic : MonoBehaviour
                 StatsBar.instance.HideStatsBar();
         }
 
-        // Maps each game scene name back to the game id used by the server. "block_light" uses an
-        // underscore here, while StartLevel matches "block-light", and OpenGameLevels has no case
-        // for either spelling.
+        // Maps each game scene name back to the game id used by the server and StartLevel.
         switch (previous_game_name)
         {
             case "MathPuzzle":
@@ -102,7 +99,7 @@ public class GameSceneLogic : MonoBehaviour
                 OpenGamePopUp("snow-word");
                 break;
             case "block_light":
-                OpenGamePopUp("block_light");
+                OpenGamePopUp("block-light");
                 break;
         }
     }
@@ -503,8 +500,8 @@ public class GameSceneLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the JSON last saved for this game. If nothing has been saved, FromJson can return null
-    /// or leave tasks unset.
+    /// Reads the JSON last saved for this game. If nothing has been saved, FromJson returns null and
+    /// no levels are spawned.
     /// </summary>
     private void LoadLevelsFromLocal()
     {
@@ -513,7 +510,7 @@ public class GameSceneLogic : MonoBehaviour
 
         levelsData = JsonUtility.FromJson<GameSceneLevels>(SingleGameTasksHolder._instance.LoadData("Levels" + gameId));
 
-        if (levelsData.tasks.Length > 0)
+        if (levelsData != null && levelsData.tasks.Length > 0)
         {
             SpawnLevels();
         }

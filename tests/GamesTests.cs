@@ -113,6 +113,11 @@ namespace Tests
             Assert.Equal(4, Levels.Length);
             Assert.Equal(new[] { false, false, false }, Levels[0].starsHole.Select(s => s.activeSelf));
 
+            // A game never opened before has no saved levels: its pop-up opens empty.
+            run.Do("click CloseGamePopUp");
+            run.Do("click block-light");
+            Assert.Empty(Levels);
+
             run.Do("click CloseGamePopUp");
             run.Do("click word-puzzle");
             Assert.False(UnityEngine.Object.FindObjectOfType<GameSceneLogic>().gamePopUp.activeSelf);
