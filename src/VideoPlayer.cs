@@ -79,8 +79,8 @@ public class VideoPlayer : MonoBehaviour
     /// </summary>
     public int index;
     /// <summary>
-    /// Filled from the server's kids_limit by getChildCount. Until that reply arrives it stays 0,
-    /// so index &gt;= MaxMoveToSee holds from the first video.
+    /// Filled from the server's kids_limit by getChildCount. Until that reply arrives, or when it
+    /// fails, the scene's value holds.
     /// </summary>
     public int MaxMoveToSee;
 
@@ -201,8 +201,13 @@ public class VideoPlayer : MonoBehaviour
                 headers);
         yield return www;
 
-        // Parsed with no error check, so a failed or empty reply leaves kids_limit at its default
-        // or throws here.
+        // A failed or empty reply keeps the limit the player already has.
+        if (www.error != null || string.IsNullOrEmpty(www.text))
+        {
+            Debug.Log("[VideoPlayer] getChildCount error");
+            yield break;
+        }
+
         var resultDataClass = JsonUtility.FromJson<GetChildMax>(www.text);
         MaxMoveToSee = resultDataClass.kids_limit;
         Debug.Log(resultDataClass.kids_limit.ToString() + " come on work");

@@ -46,6 +46,11 @@ namespace Tests
             Assert.Equal("file://" + run.DataDir + "/video1.mp4", MediaTests.Media.MediaPath.Path);
             Assert.True(MediaTests.Media.Control.IsPlaying());
             Assert.False(AlertsSingleton._instance.noInternetVideo_PopUp.activeSelf);
+
+            // Entered with the server down, the player keeps its limit and the video plays on.
+            MediaTests.Go(run, "click CloseVideoPlayer", "click ChangeScene", "wait 3", "click DownloadScene", "wait 3");
+            MediaTests.Go(run, "click \"ReadyContent/DownloadsElement(Clone)/PlayVideo\"", "wait 2");
+            Assert.True(MediaTests.Media.Control.IsPlaying());
             run.AssertClean();
         }
 

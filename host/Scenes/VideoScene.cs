@@ -133,6 +133,8 @@ namespace Host
         static AvVideoPlayer BuildMediaPlayer(Component canvas, Camera camera, UnityEngine.Events.UnityAction closed = null)
         {
             var av = Add<AvVideoPlayer>("AvVideoPlayer", canvas);
+            // The scene's limit of videos in a row, until the server's kids_limit replaces it.
+            av.MaxMoveToSee = 4;
             var newPlayer = Add<NewVideoPlayer>("NewVideoPlayer", canvas);
             av.newVideoPlayer = newPlayer;
             av.mediaPlayer = newPlayer.mediaPlayer = Add<MediaPlayer>("MediaPlayer", canvas);
