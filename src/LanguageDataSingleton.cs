@@ -8,7 +8,7 @@ public class LanguageDataSingleton : MonoBehaviour
 
     public Language language
     {
-        get { return LanguageData._language; }
+        get { return _language; }
     }
     
     public Language _language;

@@ -206,14 +206,13 @@ public class MediaPlayerFullScreenCtrlUI : MonoBehaviour
             videoPlayerUI.DOMove(center.position, duration);
             videoHolder.DOMove(center.position, duration);
 
-            // Above 2.2 the 85 scale comes from FullFor2400On1080. Between 2 and 2.2 no scale is
-            // set here, and FullFor2point164251f only covers up to 2.19, so an aspect from 2.19 to
-            // 2.2 keeps its current scale.
+            // Above 2.2 the 85 scale comes from FullFor2400On1080, and above 2 up to 2.19 from
+            // FullFor2point164251f. Every other aspect gets 77.
             if (Camera.main.aspect > 2.200000f)
             {
                 FullFor2400On1080();
             }
-            else if (!(Camera.main.aspect >= 2f && Camera.main.aspect <= 2.20000f))
+            else if (!(Camera.main.aspect > 2f && Camera.main.aspect < 2.190000f))
             {
                 videoPlayerUI.DOScale(new Vector3(77, 77, 1), duration);
                 videoHolder.DOScale(new Vector3(77, 77, 1), duration);

@@ -133,6 +133,27 @@ namespace Tests
         }
 
         [Fact]
+        public void OnWideScreensTheVideoOpensAndFullScreenScalesItUp()
+        {
+            using var run = InLobby();
+            try
+            {
+                Screen.width = 2592;
+                Go(run, "click VideoScene", "wait 3", "click \"ScrollCategory(Clone)/Content/VideoElement(Clone)/PlayVideo\"", "wait 2");
+                Assert.True(Media.Control.IsPlaying());
+                // An 18:9 screen.
+                Screen.width = 2160;
+                Go(run, "click FullScreen", "wait 1");
+                Assert.Equal(77, Object.FindObjectOfType<MediaPlayerFullScreenCtrlUI>().videoPlayerUI.localScale.x, 1);
+            }
+            finally
+            {
+                Screen.width = 1920;
+            }
+            run.AssertClean();
+        }
+
+        [Fact]
         public void ThePlayersVolumeSliderSetsTheListenerAndThePlayersVolume()
         {
             using var run = InLobby();
