@@ -13,7 +13,7 @@ public class LetterHandler : MonoBehaviour
 {
     public List<SegmentLetterRenderer> segments;
     public List<SegmentLetterRenderer> backSegments;
-    public string keyforLetter = "circle";
+    public static string keyforLetter = "circle";
     private string number = String.Empty;
 
     private Vector3 offsetNumber = Vector3.zero;

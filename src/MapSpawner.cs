@@ -27,7 +27,9 @@ public class MapSpawner : MonoBehaviour
         // pieces are placed.
         double maths = Math.Ceiling(((ChildData.stationNo - 180) / 20) + 0.5f);
 
-        for (int i = 0; i < maths; i++)
+        // Each round places two pieces; rounds already placed are kept, so only the missing ones are
+        // added.
+        for (int i = maps.Count / 2; i < maths; i++)
         {
             bool lastToSpown;
             if (i == maths - 1)
@@ -38,8 +40,8 @@ public class MapSpawner : MonoBehaviour
             {
                 lastToSpown = false;
             }
-            SetPiece(lastToSpown);
             SetPiece();
+            SetPiece(lastToSpown);
         }
     }
 
